@@ -1,0 +1,19 @@
+namespace BRARIMEX.IO.JSON
+{
+    [EntryPoint]
+    public static class JsonTool
+    {
+        static JsonTool()
+        {
+            SerializerFactory.Register<DefaultJsonSerializer>("JSON", false);
+
+            Serializer = new DefaultJsonSerializer();
+        }
+
+        public static ISerializer Serializer
+        {
+            get;
+            private set;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using BRARIMEX.IO;
+using BRARIMEX.IO.XML;
+
+namespace BRARIMEX.IO.XML
+{
+	[EntryPoint]
+	public static class XmlTool
+	{
+		static XmlTool()
+		{
+			Serializer = new DefaultXmlSerializer();
+			SerializerFactory.Register<DefaultXmlSerializer>("XML", false);
+		}
+
+		public static ISerializer Serializer { get; private set; }
+	}
+}

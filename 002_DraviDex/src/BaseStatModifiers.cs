@@ -1,0 +1,5 @@
+/// <summary>
+/// Contains no members.
+/// </summary>
+public class BaseStatModifiers
+{}

@@ -1,0 +1,43 @@
+using System.Collections;
+using UnityEngine;
+
+[RequireComponent(typeof(Camera))]
+public class TowerDeathCamera : MonoBehaviour
+{
+    public float TimeScale = 0.5f;
+    public float CameraEnableTime = 4;
+
+    private void OnEnable()
+    {
+        camera.enabled = false;
+        // Subscribes to the pre-lost event even though the handler's name says pre-won.
+        LevelEvents.OnLevelPreLost += LevelEventsOnOnLevelPreWon;
+    }
+
+    private void OnDisable()
+    {
+        LevelEvents.OnLevelPreLost -= LevelEventsOnOnLevelPreWon;
+    }
+
+
+    private void LevelEventsOnOnLevelPreWon(object sender, System.EventArgs e)
+    {
+        StartCoroutine(TowerDeathDelay());
+    }
+
+    private IEnumerator TowerDeathDelay()
+    {
+        LevelEvents.LevelEventsBlocked = true;
+        camera.enabled = true; ///this camera is disabled by default
+        Time.timeScale = TimeScale; //changing time and waiting for
+        // WaitForSeconds runs on scaled time, so at scale 0.5 a wait of 4*0.5 = 2 scaled seconds
+        // takes about 4 real seconds.
+        yield return new WaitForSeconds(CameraEnableTime*TimeScale);
+        Time.timeScale = 1;
+        camera.enabled = false;
+        // The block has to be lifted first, otherwise LoseCurrentLevel would return without doing
+        // anything.
+        LevelEvents.LevelEventsBlocked = false;
+        LevelEvents.LoseCurrentLevel();
+    }
+}
