@@ -1,6 +1,5 @@
 using System;
 using BRARIMEX.Data.Runtime;
-using BRARIMEX.Data.Serialization;
 using BRARIMEX.Reactive;
 
 /// <summary>

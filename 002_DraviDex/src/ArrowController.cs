@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Reactive.Disposables;
-using DraviDex.ExtensionMethods;
 using DraviDex.Spawners;
 using UnityEngine;
 using Object = System.Object;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using DraviDex;
 using DraviDex.Data;
+using BRARIMEX.Reactive.Extensions;
 using Ninject;
 using UnityEngine;
 using UNinja;

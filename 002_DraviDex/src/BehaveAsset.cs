@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Behave.Assets;
-using Behave.Runtime;
 
 /// <summary>
 /// Holds serialized behaviour-tree bytes for Behave.

@@ -54,9 +54,9 @@ public class CharacterSoundManager : BaseComponent
 
         if ((this.mCharacterPerkManager != null))
         {
-            // PerkEvents is static and the handler ignores the GameObject argument, so this
+            // OnPerkUsed is static and the handler ignores the GameObject argument, so this
             // manager plays the sound for every perk used.
-            PerkEvents.OnPerkUsed += this.CharacterPerkManagerOnOnPerkUsed;
+            CharacterPerkManager.OnPerkUsed += this.CharacterPerkManagerOnOnPerkUsed;
         }
         this.characterStatInteraction.OnDamageReceivedFromScene += CharacterStatInteractionOnOnDamageReceivedFromScene;
 
@@ -188,7 +188,7 @@ public class CharacterSoundManager : BaseComponent
 
         if ((this.mCharacterPerkManager != null))
         {
-            PerkEvents.OnPerkUsed -= this.CharacterPerkManagerOnOnPerkUsed;
+            CharacterPerkManager.OnPerkUsed -= this.CharacterPerkManagerOnOnPerkUsed;
         }
 
         if (((this.characterStatInteraction.characterInfo.CreatureRole == CreatureRole.Player)))

@@ -1,7 +1,6 @@
 using DraviDex.Data;
 using System.Collections;
 using UnityEngine;
-using DraviDex.Sounds;
 
 /// <summary>
 /// Spawns pooled visual effects in response to the character's stat events and destroys each one

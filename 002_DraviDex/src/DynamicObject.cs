@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using DraviDex.Gameplay;
-using ModesContainer;
 using UnityEngine;
 
 /// <summary>

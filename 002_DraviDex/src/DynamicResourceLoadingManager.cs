@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ModesContainer;
 using UnityEngine;
-using UnityEngineInternal;
 
 [Serializable]
 public class DynamicResourceLoadingManager

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using DraviDex.Player;
 using Ninject;
-using BRARIMEX.Disposer;
 using BRARIMEX.Reactive;
 using BRARIMEX.Reactive.Extensions;
 using UNinja;
@@ -38,9 +37,9 @@ public class EquipmentProxy : INotifyPropertyChanged, IEquipmentProxy
 
     public EquipmentProxy()
     {
-        mSkin = this.Create(() => Skin, OnPropertyChanged);
+        mSkin = ReactiveField.Create(this, () => Skin, OnPropertyChanged);
         // Primary weapon starts empty, and SkinRequestSolved uses that to decide whether to wait.
-        mPrimaryWeapon = this.Create(() => PrimaryWeapon, OnPropertyChanged, string.Empty);
+        mPrimaryWeapon = ReactiveField.Create(this, () => PrimaryWeapon, OnPropertyChanged, string.Empty);
     }
 
     RequestStack<ResourceLoadRequest> mSkinQueue;
@@ -51,7 +50,7 @@ public class EquipmentProxy : INotifyPropertyChanged, IEquipmentProxy
     {
         // Only the skin queue unloads a replaced request from storage.
         mSkinQueue = new RequestStack<ResourceLoadRequest>(StaticResourceManager.ResourceManager.LoadingRequest, OnLoaded);
-        mWeaponQueue = new RequestStack<ResourceLoadRequest>(StaticResourceManager.ResourceManager.LoadingRequest);
+        mWeaponQueue = new RequestStack<ResourceLoadRequest>(StaticResourceManager.ResourceManager.LoadingRequest, null);
 
 		var xRoot = UKernel.Locator;
 		var xPlayerStuff = xRoot.Get<IPlayerStuff>();

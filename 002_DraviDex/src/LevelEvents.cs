@@ -1,6 +1,5 @@
 using System;
 using DraviDex.Data;
-using DraviDex.GameTimers;
 using DraviDex.Spawners;
 using Ninject;
 using BRARIMEX.Features.Timer;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BRARIMEX.IO;
 using BRARIMEX.IO.Files;
-using BRARIMEX.IO.Serializer;
 
 /// <summary>
 /// Holds the per-level state that changes during play, stored as JSON in Unity's persistent data

@@ -24,9 +24,9 @@ public class ChangableLevelInfo
     {
         LevelName = pLevelInfo.LevelName;
         
-        // Available and Current both collapse to Unlocked when saved, so which level was current
-        // is not kept; any other status is saved as Locked.
-        LevelStatus = pLevelInfo.LevelStatus == global::LevelStatus.Available || pLevelInfo.LevelStatus == global::LevelStatus.Current ? LevelStatus.Unlocked : LevelStatus.Locked;
+        // Available and Current both collapse to Available when saved, so which level was current
+        // is not kept; any other status is saved as NotAvailable.
+        LevelStatus = pLevelInfo.LevelStatus == global::LevelStatus.Available || pLevelInfo.LevelStatus == global::LevelStatus.Current ? LevelStatus.Available : LevelStatus.NotAvailable;
 
         // Awards are saved in the same order as LevelAwards, and GetAwards later matches them up
         // by index.

@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Linq;
-using Data;
 using Ninject;
-using BRARIMEX.ExternalSharp;
 using UnityEngine;
 using UNinja;
 
@@ -100,7 +98,7 @@ public static class LevelOperations
             yield break;
         }
 
-        AsyncOperation mAsync = Application.LoadLevelAsync(mLevelName);
+        UnityEngine.AsyncOperation mAsync = Application.LoadLevelAsync(mLevelName);
         mAsync.allowSceneActivation = true;
 
         while (!mAsync.isDone)
@@ -207,7 +205,7 @@ public static class LevelOperations
             yield break;
         }
 
-        AsyncOperation mAsync = Application.LoadLevelAdditiveAsync(pLevelName);
+        UnityEngine.AsyncOperation mAsync = Application.LoadLevelAdditiveAsync(pLevelName);
         mAsync.allowSceneActivation = true;
         while (!mAsync.isDone)
         {

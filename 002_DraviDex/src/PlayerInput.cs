@@ -4,7 +4,6 @@ using DraviDex;
 using DraviDex.Controls;
 using System.ComponentModel;
 using BRARIMEX.Reactive;
-using BRARIMEX.Binding;
 using UNinja;
 
 

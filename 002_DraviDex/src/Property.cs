@@ -24,7 +24,7 @@ public class Property : Property<object>, IProperty
 /// Represents a property.
 /// </summary>
 [Serializable]
-public class Property<T> : IReadOnlyProperty, IProperty<T>
+public class Property<T> : IReadOnlyProperty, IReadOnlyProperty<T>, IProperty<T>
 {
     #region Fields
     /// <summary>

@@ -18,7 +18,7 @@ public class RemoteProperty : RemoteProperty<object>, IProperty
 /// <summary>
 /// Represents a remote property.
 /// </summary>
-public class RemoteProperty<T> : IReadOnlyProperty, IProperty<T>
+public class RemoteProperty<T> : IReadOnlyProperty, IReadOnlyProperty<T>, IProperty<T>
 {
     #region Ctors & Dtor
     /// <summary>

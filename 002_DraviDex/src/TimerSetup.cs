@@ -8,7 +8,7 @@ using DraviDex;
 /// </summary>
 public class TimerSetup : MonoBehaviour {
 
-    public GameTimersSetup.TimerSettingsSerialized gameTimer = new GameTimersSetup.TimerSettingsSerialized();
+    public TimerSettingsSerialized gameTimer = new TimerSettingsSerialized();
     
     public void Start()
     {

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using DynamicObject = UnityEngine.Object;
 
 public class WeaponParticleOpertorMaster : MonoBehaviour
 {

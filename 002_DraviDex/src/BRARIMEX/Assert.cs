@@ -131,6 +131,7 @@ namespace BRARIMEX
                 _dynamicMethod = EmitDynamicMethod(target);
             }
             
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(target.TypeHandle);
             var result = Convert.ToBoolean(_dynamicMethod.Invoke(null, null));
 
             // Only a nonzero result marks the type as processed.

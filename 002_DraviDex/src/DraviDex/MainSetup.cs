@@ -53,10 +53,9 @@ namespace DraviDex
         public void LoadLevel(string levelName)
         {
             // Loading starts before the loading window opens. The window only reports progress.
-            if (additive)
-                Application.LoadLevelAdditiveAsync(levelName);
-            else
-                Application.LoadLevelAsync(levelName);
+            AsyncOperation operation = additive
+                ? Application.LoadLevelAdditiveAsync(levelName)
+                : Application.LoadLevelAsync(levelName);
 
             LoadingWindow wnd = VALTANIX.UIWindow.GetWindow<LoadingWindow>();
 
@@ -71,7 +70,7 @@ namespace DraviDex
                 window.DestroyWindow();
             };
             wnd.OpenWindow();
-            wnd.StartTrace(() => LevelOperations.LevelLoadingProgress);
+            wnd.StartTrace(() => operation.progress);
         }
 
         private void AutoLoad(string levelName)

@@ -20,7 +20,7 @@ namespace DraviDex
             LevelEvents.OnLevelPreStart += LevelEventsOnOnLevelPreStart;
             LevelOperations.LevelChanging += OnLevelChanging;
             CreatureRegistry.OnCreatureDeath += OnCreatureDeath;
-            PerkEvents.OnPerkUsed += OnPerkUsed;
+            CharacterPerkManager.OnPerkUsed += OnPerkUsed;
         }
 
         public void Start()
@@ -48,7 +48,7 @@ namespace DraviDex
             UIWindow.GetWindow("Comix").Executed -= OnComixWindowExecuted;
             LevelOperations.LevelChanging -= OnLevelChanging;
             CreatureRegistry.OnCreatureDeath -= OnCreatureDeath;
-            PerkEvents.OnPerkUsed -= OnPerkUsed;
+            CharacterPerkManager.OnPerkUsed -= OnPerkUsed;
             LevelEvents.OnLevelPreStart -= LevelEventsOnOnLevelPreStart;
         }
 

@@ -44,4 +44,8 @@ namespace Heyzap
 
         bool IsAvailable { get; }
     }
+
+    public interface IHeyzapSdk : IHeyzap, IHeyzapAds
+    {
+    }
 }

@@ -1,5 +1,7 @@
 using System;
 using Ninject;
+using Ninject.Activation;
+using Ninject.Infrastructure;
 using UnityEngine;
 
 namespace UNinja
@@ -34,6 +36,9 @@ namespace UNinja
         [SerializeField]
         private string[] _extensionSearchPatterns;
 
+        [SerializeField]
+        private bool _throwOnGetServiceNotFound = false;
+
         #endregion
 
         #region Public API
@@ -44,6 +49,7 @@ namespace UNinja
             // serialized, so they are set again on every construction.
             CachePruningInterval = TimeSpan.FromSeconds(30);
             InjectAttribute = typeof (InjectAttribute);
+            DefaultScopeCallback = StandardScopeCallbacks.Transient;
         }
 
         /// <summary>
@@ -67,6 +73,7 @@ namespace UNinja
 
         public Type InjectAttribute { get; private set; }
         public TimeSpan CachePruningInterval { get; private set; }
+        public Func<IContext, object> DefaultScopeCallback { get; private set; }
 
         public bool UseReflectionBasedInjection
         {
@@ -108,6 +115,12 @@ namespace UNinja
         {
             get { return _extensionSearchPatterns; }
             private set { _extensionSearchPatterns = value; }
+        }
+
+        public bool ThrowOnGetServiceNotFound
+        {
+            get { return _throwOnGetServiceNotFound; }
+            set { _throwOnGetServiceNotFound = value; }
         }
 
         #endregion

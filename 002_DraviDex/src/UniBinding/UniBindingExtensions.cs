@@ -34,4 +34,12 @@ namespace UniBinding
             }
         }
     }
+
+    public static class ViewModelExtensions
+    {
+        public static T GetViewModel<T>(this GameObject target) where T : ViewModel
+        {
+            return ViewModel.GetViewModel<T>(target);
+        }
+    }
 }

@@ -1,5 +1,4 @@
 using System;
-using BRARIMEX.Logging;
 using System.Linq;
 using BRARIMEX.Data;
 using BRARIMEX.Data.Runtime;

@@ -1,6 +1,5 @@
 using System.Reactive.Linq;
 using System.ComponentModel;
-using DraviDex.Weapons.Bullets;
 using RxLinq = System.Reactive.Linq.Observable;
 
 using BRARIMEX.Reactive;

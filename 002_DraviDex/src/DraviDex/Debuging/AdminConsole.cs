@@ -1,11 +1,8 @@
 using UnityEngine;
 
 using DraviDex.Data;
-using DraviDex.DataSources;
 
-using Behave.Runtime;
 using Ninject;
-using Behave.Infrastructure;
 
 namespace DraviDex.Debuging
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DraviDex.Data;
+using BRARIMEX.Data;
 using DraviDex.Save;
 using Ninject;
 using UNinja;

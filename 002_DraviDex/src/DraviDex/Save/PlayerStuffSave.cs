@@ -4,6 +4,7 @@ using DraviDex.Player;
 using DraviDex.Save;
 using Ninject;
 using PlayerPrefs = UnityEngine.PlayerPrefs;
+using BRARIMEX.Data;
 using BRARIMEX.Payments;
 using BRARIMEX.Reactive.Extensions;
 using UNinja;

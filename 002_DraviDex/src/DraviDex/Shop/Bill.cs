@@ -87,20 +87,20 @@ namespace DraviDex.Shop
         {
             Assert.NotNull(account);
 
-            if (Result != PaymentResult.Undefined)
+            if (Result != PaymentResult.None)
             {
                 throw new InvalidOperationException("This bill has been already processed.");
             }
 
             // fetch result
             Error = account.ExecutePayment(Details);
-            Result = Error == PaymentAccountError.None ? PaymentResult.Accept : PaymentResult.NotEnoughMoney;
+            Result = Error == PaymentAccountError.None ? PaymentResult.Approve : PaymentResult.Deny;
         }
 
         public void Reject()
         {
             // check state
-            if (Result != PaymentResult.Undefined)
+            if (Result != PaymentResult.None)
             {
                 throw new InvalidOperationException("This bill has been already processed.");
             }

@@ -24,7 +24,7 @@ namespace DraviDex.Spawners
                 .Subscribe(
                     x =>
                     {
-                        if (x.Role == CreatureRole.Mob &&
+                        if (x.Role == (int)CreatureRole.Mob &&
                             x.Amount == LowestAmountOfMobsPossible)
                         {
                             ActionOnMobAbsence();

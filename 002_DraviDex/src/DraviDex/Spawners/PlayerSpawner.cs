@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Ninject;
 using BRARIMEX.Reactive.Extensions;
-using BRARIMEX.Utility.UnityEditor;
 using UnityEngine;
 using UNinja;
 

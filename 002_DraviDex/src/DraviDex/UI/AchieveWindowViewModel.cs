@@ -2,7 +2,7 @@ using DraviDex.Data;
 using DraviDex.Finances;
 using DraviDex.Player;
 using VALTANIX;
-using VALTANIX.Windows;
+using BRARIMEX.Reactive.Extensions;
 using System;
 using System.Linq;
 using System.Reactive.Disposables;
@@ -135,7 +135,7 @@ namespace DraviDex.UI
 
             var result = this.Account.ExecutePayment(payment);
 
-            if (result == PaymentAccountError.NoError)
+            if (result == PaymentAccountError.None)
             {
                 // Marked received only after the deposit succeeds; a failed deposit leaves it open
                 // to claim again.

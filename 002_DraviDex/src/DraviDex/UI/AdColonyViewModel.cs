@@ -5,6 +5,7 @@ using Ninject;
 using UNinja;
 using DraviDex.Player;
 using BRARIMEX.Payments;
+using BRARIMEX.Reactive;
 using System;
 
 namespace DraviDex.UI

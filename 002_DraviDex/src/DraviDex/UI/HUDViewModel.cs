@@ -3,18 +3,17 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Disposables;
 using Heyzap;
-using DraviDex.Ads;
 using DraviDex.Data;
 using DraviDex.Finances;
 using DraviDex.Player;
 using DraviDex.Save;
-using DraviDex.ScriptableObjects;
 using DraviDex.UI;
 using VALTANIX;
 using BRARIMEX;
 using BRARIMEX.Finances;
 using BRARIMEX.Payments;
 using BRARIMEX.Reactive;
+using BRARIMEX.Reactive.Extensions;
 using UniBinding;
 using UnityEngine;
 
@@ -382,7 +381,7 @@ namespace DraviDex.UI
 			var payment = new Payment(new Gold(RevivePrice), PaymentOperation.Withdraw);
 
 			var error = Account.ExecutePayment(payment);
-			if (error != PaymentAccountError.NoError)
+			if (error != PaymentAccountError.None)
 			{
 				UIWindow.OpenWindow<NoFundsWindow>();
 				Debug.Log("Payment Error = " + error);

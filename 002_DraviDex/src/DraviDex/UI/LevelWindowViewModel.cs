@@ -125,12 +125,12 @@ namespace DraviDex.UI
 				return;
 			}
 
-			// Withdraws the unlock price in gold; any status other than Success opens the no-funds
+			// Withdraws the unlock price in gold; any status other than None opens the no-funds
 			// window and leaves the level locked.
 			var payment = new Payment(new Gold(levelInfo.UnlockPrice), PaymentOperation.Withdraw);
 			var status = PlayerAccount.ExecutePayment(payment);
 			
-			if (status == PaymentAccountError.Success)
+			if (status == PaymentAccountError.None)
 			{
 				levelInfo.Unlocked = true;
 				

@@ -10,7 +10,6 @@ namespace DraviDex.UI
     using BRARIMEX;
     using BRARIMEX.Payments;
     using BRARIMEX.Reactive;
-    using BRARIMEX.Reactive.Disposables;
     using BRARIMEX.Reactive.Extensions;
     using BRARIMEX.Utils;
     using BRARIMEX.Utils.Extensions;

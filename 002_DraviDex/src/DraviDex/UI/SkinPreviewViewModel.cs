@@ -7,7 +7,6 @@ using VALTANIX;
 using BRARIMEX.Reactive.Extensions;
 using BRARIMEX.Utils.Extensions;
 using UniBinding;
-using UniBinding.Types;
 using UnityEngine;
 	
 namespace DraviDex.UI

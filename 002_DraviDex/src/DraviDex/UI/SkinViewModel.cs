@@ -11,7 +11,6 @@ using BRARIMEX.Reactive;
 using BRARIMEX.Reactive.Extensions;
 using BRARIMEX.Utils.Extensions;
 using UniBinding;
-using UniBinding.Types;
 using UnityEngine;
 	
 namespace DraviDex.UI

@@ -9,7 +9,6 @@ using BRARIMEX.Payments;
 using UnityEngine;
 using RepositoryExtensions = BRARIMEX.Data.RepositoryExtensions;
 using UniBinding;
-using UniBinding.Types;
 using System.Reactive.Subjects;
 	
 namespace DraviDex.UI

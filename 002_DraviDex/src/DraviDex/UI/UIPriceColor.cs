@@ -5,7 +5,6 @@ using VALTANIX;
 using BRARIMEX.Reactive;
 using BRARIMEX.Reactive.Extensions;
 using UniBinding;
-using UniBinding.Extensions;
 using UnityEngine;
 using System;
 	

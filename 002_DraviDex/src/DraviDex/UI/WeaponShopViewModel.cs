@@ -10,7 +10,6 @@ using BRARIMEX;
 using BRARIMEX.Data;
 using BRARIMEX.Payments;
 using UniBinding;
-using UniBinding.Types;
 using UnityEngine;
 using Component = UnityEngine.Component;
 	

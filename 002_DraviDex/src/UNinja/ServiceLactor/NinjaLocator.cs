@@ -8,7 +8,7 @@ using Ninject;
 using Ninject.Infrastructure;
 using Ninject.Modules;
 
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 
 using CommonServiceLocator.NinjectAdapter;
 using Debug = UnityEngine.Debug;

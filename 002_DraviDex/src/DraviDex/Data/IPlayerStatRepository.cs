@@ -1,0 +1,9 @@
+using BRARIMEX.Data;
+
+
+namespace DraviDex.Data
+{
+    public interface IPlayerStatRepository : IRepository<IPlayerStatData>, IKeyedRepository<string, IPlayerStatData>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+using BRARIMEX.Data;
+
+
+public interface IAchievementRepository : IRepository<IAchievementData>, IKeyedRepository<string, IAchievementData>
+{
+}

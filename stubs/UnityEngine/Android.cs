@@ -1,0 +1,33 @@
+// Stand-in for the Unity engine (UnityEngine): the Java bridge to an Android device; there is no device, so calls do nothing and return the default.
+using System;
+
+namespace UnityEngine
+{
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args)
+        {
+            ClassName = className;
+        }
+
+        internal string ClassName { get; }
+
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+        public T Get<T>(string fieldName) { return default(T); }
+        public T GetStatic<T>(string fieldName) { return default(T); }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className)
+        {
+        }
+    }
+}

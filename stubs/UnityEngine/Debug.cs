@@ -1,0 +1,37 @@
+// Stand-in for the Unity engine (UnityEngine): Debug, logging to the console.
+using System;
+
+namespace UnityEngine
+{
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.WriteLine("[Log] " + message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.WriteLine("[Warning] " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.WriteLine("[Error] " + message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.WriteLine("[Exception] " + exception);
+        }
+
+        // Nothing is drawn.
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
+        {
+        }
+
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration)
+        {
+        }
+    }
+}

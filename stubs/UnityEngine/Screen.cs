@@ -1,0 +1,14 @@
+// Stand-in for the Unity engine (UnityEngine): Screen, the display values, kept as set.
+namespace UnityEngine
+{
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class Screen
+    {
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+    }
+}
