@@ -23,15 +23,16 @@ namespace DraviDex.Host
 
             Startup.Configure();
             Startup.Boot();
+            Debug.Log(string.Format("Startup scene built; kernel '{0}' is the locator. Saves in {1}.", Startup.Kernel.KernelKey, Application.persistentDataPath));
             if (!Startup.RunUntilMenu(lFrames))
             {
                 Debug.LogError("The main menu did not load.");
                 return 1;
             }
+            Debug.Log(string.Format("'{0}' loaded and the loading window closed at frame {1}.", Application.loadedLevelName, Time.frameCount - lFrames));
 
             var lStuff = UKernel.Locator.Get<IPlayerStuff>();
-            Debug.Log(string.Format("Loaded '{0}'. Gold: {1}. Skin: {2}. Weapons: {3}, {4}.", Application.loadedLevelName,
-                lStuff.Account.Balance, lStuff.Equipment.Skin.Name, lStuff.Equipment.PrimaryWeapon.Name, lStuff.Equipment.SecondaryWeapon.Name));
+            Debug.Log(string.Format("Gold: {0}. Skin: {1}. Weapons: {2}, {3}.", lStuff.Account.Balance, lStuff.Equipment.Skin.Name, lStuff.Equipment.PrimaryWeapon.Name, lStuff.Equipment.SecondaryWeapon.Name));
             return 0;
         }
     }
