@@ -138,8 +138,8 @@ namespace DraviDex.Tests
             Assert.False(lDb.Skins["Vampire"].IsLocked);
             Assert.True(lDb.Levels["Secret Level"].IsLocked);
 
-            // The menu plays the queued notices; each "Open" button sends "React" to the window.
-            lNotify.Play();
+            // The menu's message plays the queued notices; each "Open" button sends "React" to the window.
+            lNotify.gameObject.SendMessage("Play", SendMessageOptions.RequireReceiver);
             Assert.Equal("Pumpkin Field", lNotify.Current.MessageText);
             lNotify.gameObject.SendMessage("React", SendMessageOptions.RequireReceiver);
             Assert.Equal("Crossbow", lNotify.Current.MessageText);
