@@ -32,7 +32,11 @@ namespace DraviDex {
 			if (autoLoadOnStart) Load ();
 		}
 
-		public virtual void Update() {}
+		public virtual void Update() {
+			if (saveNow) { saveNow = false; Save (); }
+			if (loadNow) { loadNow = false; Load (); }
+			if (resetNow) { resetNow = false; Reset (); }
+		}
 
 		#endregion
 		

@@ -193,9 +193,8 @@ namespace DraviDex.Save
 				}
 				
 				Debug.LogError("JSON Load Failed: " + e.Message);
-				// A failed load raises the event with Action.Save, and null is returned to the
-				// caller.
-				OnFailed(Action.Save, string.Format("ERROR = {0}", (int)ErrorCode.FailOpenJSON));
+				// A failed load raises the event, and null is returned to the caller.
+				OnFailed(Action.Load, string.Format("ERROR = {0}", (int)ErrorCode.FailOpenJSON));
 				return null;
 			}
 			

@@ -59,6 +59,12 @@ namespace DraviDex.Save
 
 		public void Update()
 		{
+			if (clearPrefsNow)
+			{
+				clearPrefsNow = false;
+				BoostPackPrefs = false;
+				AdBlockPrefs = false;
+			}
 		}
 
 		protected override void Push(ref IPlayerSaveData data)
@@ -136,8 +142,8 @@ namespace DraviDex.Save
 			{
 				// The current gear is unequipped first, so a name that can't be resolved leaves
 				// that slot empty.
-				lEquipment.EquipWeapon(lEquipment.PrimaryWeapon, false);
 				lEquipment.EquipWeapon(lEquipment.SecondaryWeapon, false);
+				lEquipment.EquipWeapon(lEquipment.PrimaryWeapon, false);
 				lEquipment.Skin = null;
                 IHunterDb lPlayerData = Kernel.Get<IHunterDb>();
 				if (lPlayerData != null)
@@ -149,13 +155,14 @@ namespace DraviDex.Save
 					{
 						IWeaponData lWeapon;
 						// The same local variable is reused for both lookups; each successful
-						// lookup equips its weapon.
-						if (lWeaponRepo.TryGetValue(lEquipmentData.PrimaryWeapon, out lWeapon))
+						// lookup equips its weapon, and equipping pushes the primary down, so the
+						// secondary goes first.
+						if (lWeaponRepo.TryGetValue(lEquipmentData.SecondaryWeapon, out lWeapon))
 						{
 							lEquipment.EquipWeapon(lWeapon, true);
 						}
 
-						if (lWeaponRepo.TryGetValue(lEquipmentData.SecondaryWeapon, out lWeapon))
+						if (lWeaponRepo.TryGetValue(lEquipmentData.PrimaryWeapon, out lWeapon))
 						{
 							lEquipment.EquipWeapon(lWeapon, true);
 						}
