@@ -25,14 +25,6 @@ namespace DraviDex.Tests
             get { return Object.FindObjectsOfType<PlayerSave>().Single(); }
         }
 
-        /// <summary>The next start: the world is cleared and booted again on the same folder.</summary>
-        private void Restart()
-        {
-            Startup.Clear();
-            Startup.Configure(Folder);
-            BootToMenu();
-        }
-
         [Fact]
         public void ProgressSavedInTheMenuComesBackOnTheNextStart()
         {
@@ -55,7 +47,7 @@ namespace DraviDex.Tests
             SaveUtils.Save<PlayerSave>();
 
             Assert.DoesNotContain("Shotgun", File.ReadAllText(SaveFile));
-            Restart();
+            MenuScene.Restart(Folder);
             lStuff = Get<IPlayerStuff>();
             lDb = Get<IHunterDb>();
             Assert.Equal(750m, lStuff.Account.Balance);
@@ -103,7 +95,7 @@ namespace DraviDex.Tests
             Engine.Run(1);
             Assert.Equal(0, lStuff.Scores);
             Assert.False(lStuff.Adblock);
-            Restart();
+            MenuScene.Restart(Folder);
             Assert.Equal(0, Get<IPlayerStuff>().Scores);
         }
 

@@ -1,5 +1,8 @@
+using BRARIMEX.Data;
+using DraviDex.Host;
 using DraviDex.UI;
 using UnityEngine;
+using Xunit;
 
 namespace DraviDex.Tests
 {
@@ -20,6 +23,33 @@ namespace DraviDex.Tests
             lObject.SetActive(true);
             Engine.Run(1);
             return lWindow;
+        }
+
+        /// <summary>The next start: the world is cleared and booted again on the same folder.</summary>
+        public static void Restart(string folder)
+        {
+            Startup.Clear();
+            Startup.Configure(folder);
+            Startup.Boot();
+            Assert.True(Startup.RunUntilMenu(5));
+        }
+
+        /// <summary>A table filled from its CSV as the startup scene's tables are.</summary>
+        public static UTable Table(string name, Transform parent)
+        {
+            var lObject = new GameObject(name);
+            lObject.transform.parent = parent;
+            var lTable = lObject.AddComponent<UTable>();
+            var lCodec = lObject.AddComponent<UTableCodecCSV>();
+            lCodec.Settings.headers = true;
+            var lSource = lObject.AddComponent<UTableTextSource>();
+            lSource.Codec = lCodec;
+            lSource.Asset = Resources.Load("Tables/" + name);
+            var lMediator = lObject.AddComponent<UTableMediator>();
+            lMediator.Target = lTable;
+            lMediator.DataSource = lSource;
+            lMediator.Load();
+            return lTable;
         }
 
         public static T Child<T>(GameObject parent, string name) where T : Component

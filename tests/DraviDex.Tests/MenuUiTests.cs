@@ -1,0 +1,148 @@
+using System.Collections.Generic;
+using BRARIMEX.Data;
+using BRARIMEX.Payments;
+using DraviDex.Data;
+using DraviDex.Finances;
+using DraviDex.Player;
+using DraviDex.UI;
+using UniBinding;
+using UniBinding.NGUI;
+using UnityEngine;
+using Xunit;
+
+namespace DraviDex.Tests
+{
+    /// <summary>Menu jobs 9 (notifications), 10 (settings), 11 (price colour) and 13 (hints).</summary>
+    public class MenuUiTests : World
+    {
+        private static NotifyWindow.NotifyContext Notice(string header, int priority, System.Action reaction = null)
+        {
+            return new NotifyWindow.NotifyContext { HeaderText = header, MessageText = header, Priority = priority, Reaction = reaction };
+        }
+
+        [Fact]
+        public void NotificationsShowOneAtATimeInTheirQueueOrder()
+        {
+            var lWindow = MenuScene.Notify();
+            var lReacted = 0;
+            lWindow.Enqueue(Notice("Late", 2), Notice("Early", 1, () => lReacted++));
+            Assert.False(lWindow.IsActive);
+
+            lWindow.Play();
+            Assert.Equal("Early", lWindow.HeaderText);
+            Assert.False(lWindow.layout.buttonObject.activeSelf);
+            lWindow.Display(Notice("Urgent", 0));
+            Assert.Equal("Early", lWindow.HeaderText);
+
+            lWindow.gameObject.SendMessage("React", SendMessageOptions.RequireReceiver);
+            Assert.Equal(1, lReacted);
+            Assert.Equal("Urgent", lWindow.HeaderText);
+            lWindow.Pause();
+            Assert.False(lWindow.IsActive);
+            lWindow.Continue();
+            Assert.Equal("Late", lWindow.HeaderText);
+            lWindow.React();
+            Assert.False(lWindow.IsActive);
+            Assert.Null(lWindow.Current);
+        }
+
+        /// <summary>The settings window with its two sliders and the auto-aim checkbox.</summary>
+        private static SettingsViewModel Settings(out UISlider music, out UISlider effects, out UICheckbox autoAim)
+        {
+            var lObject = new GameObject("Settings");
+            lObject.SetActive(false);
+            var lModel = lObject.AddComponent<SettingsViewModel>();
+            music = MenuScene.Child<UISlider>(lObject, "Music");
+            effects = MenuScene.Child<UISlider>(lObject, "Effects");
+            autoAim = MenuScene.Child<UICheckbox>(lObject, "AutoAim");
+            foreach (var lPair in new (Component Widget, string Property)[] { (music, "MusicVolume"), (effects, "EffectVolume"), (autoAim, "AutoAim") })
+            {
+                DuplexView lView = lPair.Widget is UISlider ? lPair.Widget.gameObject.AddComponent<UISliderView>() : lPair.Widget.gameObject.AddComponent<UICheckboxView>();
+                lView.PropertyName = lPair.Property;
+                lView.viewMode = ViewMode.Operator;
+            }
+            lObject.SetActive(true);
+            Engine.Run(1);
+            return lModel;
+        }
+
+        [Fact]
+        public void SettingsChangedInTheMenuReachTheGameAndSurviveARestart()
+        {
+            BootToMenu();
+            var lModel = Settings(out var lMusic, out var lEffects, out var lAutoAim);
+            Assert.Equal(1f, lMusic.sliderValue);
+            Assert.True(lAutoAim.isChecked);
+
+            lMusic.sliderValue = 0.25f;
+            lEffects.sliderValue = 0.5f;
+            lAutoAim.isChecked = false;
+            Assert.Equal(0.25f, lModel.MusicVolume);
+            Assert.Equal(0.25f, Get<IAudioSettings>().MusicVolume);
+            Assert.Equal(0.5f, Get<IAudioSettings>().EffectVolume);
+            Assert.Equal(0.5f, NGUITools.soundVolume);
+            Assert.False(Get<IGameSettings>().AutoAim);
+
+            Application.Quit();
+            MenuScene.Restart(Folder);
+            NGUITools.soundVolume = 1f;
+            Settings(out lMusic, out lEffects, out lAutoAim);
+            Assert.Equal(0.25f, lMusic.sliderValue);
+            Assert.Equal(0.5f, lEffects.sliderValue);
+            Assert.Equal(0.5f, NGUITools.soundVolume);
+            Assert.False(lAutoAim.isChecked);
+
+            // The settings services are shared statics: give the next tests their defaults back.
+            lMusic.sliderValue = lEffects.sliderValue = 1f;
+            lAutoAim.isChecked = true;
+            Assert.True(Get<IGameSettings>().AutoAim);
+        }
+
+        [Fact]
+        public void APriceTurnsRedWhileTheWalletCannotPayIt()
+        {
+            BootToMenu();
+            var lStuff = Get<IPlayerStuff>();
+            var lRow = new GameObject("Weapon[3] - Crossbow");
+            lRow.SetActive(false);
+            var lModel = lRow.AddComponent<PlayerWeaponViewModel>();
+            var lLabel = MenuScene.Child<UILabel>(lRow, "UnlockPrice");
+            var lColor = lLabel.gameObject.AddComponent<UIPriceColor>();
+            lColor.PropertyName = "UnlockPrice";
+            lRow.SetActive(true);
+            lModel.PlayerStuff = lStuff;
+            lModel.Weapon = Get<IHunterDb>().Weapons["Crossbow"];
+            Engine.Run(30);
+            Assert.Equal(Color.red, lLabel.color);
+
+            lStuff.Account.ExecutePayment(new Payment(new Gold(200), PaymentOperation.Deposit));
+            Engine.Run(30);
+            Assert.Equal(Color.white, lLabel.color);
+        }
+
+        [Fact]
+        public void TheLoadingHintShowsEveryRowOnceBeforeRepeating()
+        {
+            var lObject = new GameObject("Hint");
+            lObject.SetActive(false);
+            var lModel = lObject.AddComponent<HintViewModel>();
+            lModel.hintsTable = MenuScene.Table("Hints", lObject.transform);
+            var lLabel = lObject.AddComponent<UILabel>();
+            lObject.AddComponent<UILabelView>().PropertyName = "Hint";
+            lObject.SetActive(true);
+            Engine.Run(1);
+
+            var lShown = new HashSet<string>();
+            for (var i = 0; i < 4; i++)
+            {
+                lObject.SendMessage("UpdateHint", SendMessageOptions.RequireReceiver);
+                Assert.Equal(lModel.Hint, lLabel.text);
+                lShown.Add(lLabel.text);
+            }
+            Assert.Equal(4, lShown.Count);
+            Assert.Contains("Keep the towers alive, or the level is lost.", lShown);
+            lModel.UpdateHint();
+            Assert.Contains(lModel.Hint, lShown);
+        }
+    }
+}
