@@ -129,20 +129,27 @@ namespace DraviDex.Tests
             lModel.hintsTable = MenuScene.Table("Hints", lObject.transform);
             var lLabel = lObject.AddComponent<UILabel>();
             lObject.AddComponent<UILabelView>().PropertyName = "Hint";
+            // The loading screen's messenger asks for a new hint when shown and every two seconds.
+            var lMessenger = lObject.AddComponent<VALTANIX.UIMessenger>();
+            lMessenger.eventType = VALTANIX.UIEventType.OnEnable;
+            lMessenger.repeat = true;
+            lMessenger.msDelay = 2000;
+            lMessenger.message = new VALTANIX.Message { enabled = true, function = "UpdateHint" };
             lObject.SetActive(true);
-            Engine.Run(1);
 
-            var lShown = new HashSet<string>();
-            for (var i = 0; i < 4; i++)
+            Engine.Run(1);
+            var lShown = new HashSet<string> { lLabel.text };
+            for (var i = 0; i < 3; i++)
             {
-                lObject.SendMessage("UpdateHint", SendMessageOptions.RequireReceiver);
+                var lLast = lLabel.text;
+                Engine.Run(55);
+                Assert.Equal(lLast, lLabel.text);
+                Assert.True(Engine.RunUntil(() => lLabel.text != lLast, 10));
                 Assert.Equal(lModel.Hint, lLabel.text);
                 lShown.Add(lLabel.text);
             }
             Assert.Equal(4, lShown.Count);
             Assert.Contains("Keep the towers alive, or the level is lost.", lShown);
-            lModel.UpdateHint();
-            Assert.Contains(lModel.Hint, lShown);
         }
     }
 }
