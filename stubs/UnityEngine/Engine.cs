@@ -53,9 +53,14 @@ namespace UnityEngine
             return condition();
         }
 
-        // Forgets every object without messages and restarts the clock, the level state and the input.
+        // Destroys what is left of the scene, inactive objects too, as an unload does; then forgets every
+        // object and restarts the clock, the level state and the input.
         public static void Reset()
         {
+            foreach (GameObject go in Object.sLive.OfType<GameObject>().Where(x => !x.mDestroyed && x.transform.parent == null).ToList())
+            {
+                Object.DestroyImmediate(go);
+            }
             foreach (Object o in Object.sLive.ToList())
             {
                 o.mDestroyed = true;
