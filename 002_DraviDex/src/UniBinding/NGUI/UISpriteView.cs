@@ -48,15 +48,15 @@ namespace UniBinding.NGUI
         }
 
         /// <summary>
-        /// The sprite name set in the scene is remembered as the default and passed to
-        /// SetPropertyValue.
+        /// The sprite name set in the scene is remembered as the default before the first refresh;
+        /// the shown name is then passed to SetPropertyValue.
         /// </summary>
         public override void Start()
         {
+            _defaultSpriteName = Sprite != null ? Sprite.spriteName : null;
             base.Start();
             if (Sprite != null)
             {
-                _defaultSpriteName = Sprite.spriteName;
                 SetPropertyValue(Sprite.spriteName, true);
             }
         }
