@@ -160,6 +160,8 @@ namespace DraviDex.Tests
             var lBroadcast = lIcon.gameObject.AddComponent<BroadcastView>();
             lBroadcast.PropertyName = "IsLocked";
             lBroadcast.onViewDecreased.Add(new UniBinding.Message { enabled = true, enableReceiver = true, receiver = lShown });
+            var lRate = MenuScene.Child<UISlider>(lPanel, "AttackRate");
+            lRate.gameObject.AddComponent<UISliderView>().PropertyName = "AttackRate";
             lPanel.SetActive(true);
             lReference.Remote = lModel;
             Engine.Run(1);
@@ -167,6 +169,11 @@ namespace DraviDex.Tests
             Assert.False(lUnlocked.activeSelf);
             Assert.Equal("weapon_crossbow", lIcon.spriteName);
             Assert.False(lShown.activeSelf);
+            Assert.Equal(0.7f, lRate.sliderValue);
+            // The slider is a slave of the model: a drag is undone.
+            lRate.sliderValue = 0.2f;
+            Assert.Equal(0.7f, lRate.sliderValue);
+            Assert.Equal(0.7f, lModel.AttackRate);
 
             lStuff.Scores = 1000;
             Assert.False(lLock.gameObject.activeSelf);

@@ -23,8 +23,10 @@ namespace UniBinding
         {
             switch (viewMode)
             {
-                // A slave discards the widget's value and restores it from the context.
+                // A slave discards the widget's value and restores it from the context; the
+                // widget's value is noted first, so the context's value counts as a change.
                 case ViewMode.Slave:
+                    this.SetPropertyValue(value, false);
                     Refresh();
                     break;
                 case ViewMode.Operator:
