@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using BRARIMEX.Data;
 using BRARIMEX.Payments;
 using DraviDex.Data;
@@ -9,6 +10,7 @@ using UniBinding;
 using UniBinding.NGUI;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace DraviDex.Tests
 {
@@ -82,6 +84,8 @@ namespace DraviDex.Tests
             Assert.Equal(0.5f, Get<IAudioSettings>().EffectVolume);
             Assert.Equal(0.5f, NGUITools.soundVolume);
             Assert.False(Get<IGameSettings>().AutoAim);
+            var lMusicSource = Object.FindObjectsOfType<SpecialAudioSource>().Single(x => x.globalSoundType == GlobalSoundType.BackgroundMusic);
+            Assert.Equal(0.25f, lMusicSource.audioSource.volume);
 
             Application.Quit();
             MenuScene.Restart(Folder);
