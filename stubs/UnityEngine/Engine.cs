@@ -53,13 +53,13 @@ namespace UnityEngine
             return condition();
         }
 
-        // Destroys what is left of the scene, inactive objects too, as an unload does; then forgets every
+        // Destroys the scene's roots (inactive ones too, which a search by type misses), forgets every
         // object and restarts the clock, the level state and the input.
         public static void Reset()
         {
-            foreach (GameObject go in Object.sLive.OfType<GameObject>().Where(x => !x.mDestroyed && x.transform.parent == null).ToList())
+            foreach (GameObject go in Object.sLive.OfType<GameObject>().Where(g => (object)g.transform.parent == null && !g.mIsAsset && !g.mDestroyed).ToList())
             {
-                Object.DestroyImmediate(go);
+                go.DestroyNow();
             }
             foreach (Object o in Object.sLive.ToList())
             {
