@@ -45,7 +45,7 @@ namespace DraviDex.Tests
             var lObject = new GameObject("Achievements");
             lObject.SetActive(false);
             var lModel = lObject.AddComponent<AchieveWindowViewModel>();
-            lModel.table = MenuScene.Child<UITable>(lObject, "Table");
+            lModel.table = MenuSceneParts.Child<UITable>(lObject, "Table");
             lModel.prefab = new GameObject("Achievement");
             var lInjector = lObject.AddComponent<UInjector>();
             lInjector.unityKernel = Startup.Kernel;
@@ -65,7 +65,7 @@ namespace DraviDex.Tests
         public void KillsAndPickupsCompleteAchievementsWhoseRewardIsClaimedOnce()
         {
             BootToMenu();
-            var lNotify = MenuScene.Notify();
+            var lNotify = MenuSceneParts.Notify();
             var lWindow = Window();
             var lAccount = Get<IPlayerStuff>().Account;
             var lLevel = LevelOperations.CurrentLevelInfo;

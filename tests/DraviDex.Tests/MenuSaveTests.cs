@@ -29,7 +29,7 @@ namespace DraviDex.Tests
         public void ProgressSavedInTheMenuComesBackOnTheNextStart()
         {
             BootToMenu();
-            MenuScene.Notify();
+            MenuSceneParts.Notify();
             var lStuff = Get<IPlayerStuff>();
             var lDb = Get<IHunterDb>();
             lStuff.Account.ExecutePayment(new Payment(new Gold(750), PaymentOperation.Deposit));
@@ -47,7 +47,7 @@ namespace DraviDex.Tests
             SaveUtils.Save<PlayerSave>();
 
             Assert.DoesNotContain("Shotgun", File.ReadAllText(SaveFile));
-            MenuScene.Restart(Folder);
+            MenuSceneParts.Restart(Folder);
             lStuff = Get<IPlayerStuff>();
             lDb = Get<IHunterDb>();
             Assert.Equal(750m, lStuff.Account.Balance);
@@ -73,7 +73,7 @@ namespace DraviDex.Tests
         public void TheInspectorTriggersSaveLoadResetAndClearThePrefs()
         {
             BootToMenu();
-            MenuScene.Notify();
+            MenuSceneParts.Notify();
             var lStuff = Get<IPlayerStuff>();
             lStuff.Scores = 300;
             lStuff.Adblock = true;
@@ -95,7 +95,7 @@ namespace DraviDex.Tests
             Engine.Run(1);
             Assert.Equal(0, lStuff.Scores);
             Assert.False(lStuff.Adblock);
-            MenuScene.Restart(Folder);
+            MenuSceneParts.Restart(Folder);
             Assert.Equal(0, Get<IPlayerStuff>().Scores);
         }
 

@@ -25,7 +25,7 @@ namespace DraviDex.Tests
         [Fact]
         public void NotificationsShowOneAtATimeInTheirQueueOrder()
         {
-            var lWindow = MenuScene.Notify();
+            var lWindow = MenuSceneParts.Notify();
             var lReacted = 0;
             lWindow.Enqueue(Notice("Late", 2), Notice("Early", 1, () => lReacted++));
             Assert.False(lWindow.IsActive);
@@ -54,9 +54,9 @@ namespace DraviDex.Tests
             var lObject = new GameObject("Settings");
             lObject.SetActive(false);
             var lModel = lObject.AddComponent<SettingsViewModel>();
-            music = MenuScene.Child<UISlider>(lObject, "Music");
-            effects = MenuScene.Child<UISlider>(lObject, "Effects");
-            autoAim = MenuScene.Child<UICheckbox>(lObject, "AutoAim");
+            music = MenuSceneParts.Child<UISlider>(lObject, "Music");
+            effects = MenuSceneParts.Child<UISlider>(lObject, "Effects");
+            autoAim = MenuSceneParts.Child<UICheckbox>(lObject, "AutoAim");
             foreach (var lPair in new (Component Widget, string Property)[] { (music, "MusicVolume"), (effects, "EffectVolume"), (autoAim, "AutoAim") })
             {
                 DuplexView lView = lPair.Widget is UISlider ? lPair.Widget.gameObject.AddComponent<UISliderView>() : lPair.Widget.gameObject.AddComponent<UICheckboxView>();
@@ -88,7 +88,7 @@ namespace DraviDex.Tests
             Assert.Equal(0.25f, lMusicSource.audioSource.volume);
 
             Application.Quit();
-            MenuScene.Restart(Folder);
+            MenuSceneParts.Restart(Folder);
             NGUITools.soundVolume = 1f;
             Settings(out lMusic, out lEffects, out lAutoAim);
             Assert.Equal(0.25f, lMusic.sliderValue);
@@ -110,7 +110,7 @@ namespace DraviDex.Tests
             var lRow = new GameObject("Weapon[3] - Crossbow");
             lRow.SetActive(false);
             var lModel = lRow.AddComponent<PlayerWeaponViewModel>();
-            var lLabel = MenuScene.Child<UILabel>(lRow, "UnlockPrice");
+            var lLabel = MenuSceneParts.Child<UILabel>(lRow, "UnlockPrice");
             var lColor = lLabel.gameObject.AddComponent<UIPriceColor>();
             lColor.PropertyName = "UnlockPrice";
             lRow.SetActive(true);
@@ -130,7 +130,7 @@ namespace DraviDex.Tests
             var lObject = new GameObject("Hint");
             lObject.SetActive(false);
             var lModel = lObject.AddComponent<HintViewModel>();
-            lModel.hintsTable = MenuScene.Table("Hints", lObject.transform);
+            lModel.hintsTable = MenuSceneParts.Table("Hints", lObject.transform);
             var lLabel = lObject.AddComponent<UILabel>();
             lObject.AddComponent<UILabelView>().PropertyName = "Hint";
             // The loading screen's messenger asks for a new hint when shown and every two seconds.

@@ -105,10 +105,10 @@ namespace DraviDex.Tests
             lControlled.inverse = true;
             var lSlider = Asleep("Volume", lRoot).AddComponent<UISlider>();
             var lText = lSlider.gameObject.AddComponent<UISliderText>();
-            lText.label = MenuScene.Child<UILabel>(lSlider.gameObject, "Value");
-            var lCycle = MenuScene.Child<UILabel>(lRoot, "Dots").gameObject.AddComponent<UICycleText>();
+            lText.label = MenuSceneParts.Child<UILabel>(lSlider.gameObject, "Value");
+            var lCycle = MenuSceneParts.Child<UILabel>(lRoot, "Dots").gameObject.AddComponent<UICycleText>();
             lCycle.buffer.AddRange(new[] { ".", "..", "..." });
-            var lBlink = MenuScene.Child<UISprite>(lRoot, "Blink").gameObject.AddComponent<UIWidgetAnimation>();
+            var lBlink = MenuSceneParts.Child<UISprite>(lRoot, "Blink").gameObject.AddComponent<UIWidgetAnimation>();
             lRoot.SetActive(true);
             Engine.Run(1);
             Assert.False(lMuted.activeSelf);
@@ -131,7 +131,7 @@ namespace DraviDex.Tests
         public void ViewsFollowTheirModelThroughAContextReference()
         {
             BootToMenu();
-            MenuScene.Notify();
+            MenuSceneParts.Notify();
             var lStuff = Get<IPlayerStuff>();
             var lRow = Asleep("Weapon[3] - Crossbow");
             var lModel = lRow.AddComponent<PlayerWeaponViewModel>();
@@ -149,7 +149,7 @@ namespace DraviDex.Tests
             lFree.PropertyName = "IsLocked";
             lFree.target = lUnlocked;
             lFree.invert = true;
-            var lIcon = MenuScene.Child<UISprite>(lPanel, "Icon");
+            var lIcon = MenuSceneParts.Child<UISprite>(lPanel, "Icon");
             lIcon.spriteName = "empty";
             var lIconView = lIcon.gameObject.AddComponent<UISpriteView>();
             lIconView.PropertyName = "SpriteName";
@@ -160,7 +160,7 @@ namespace DraviDex.Tests
             var lBroadcast = lIcon.gameObject.AddComponent<BroadcastView>();
             lBroadcast.PropertyName = "IsLocked";
             lBroadcast.onViewDecreased.Add(new UniBinding.Message { enabled = true, enableReceiver = true, receiver = lShown });
-            var lRate = MenuScene.Child<UISlider>(lPanel, "AttackRate");
+            var lRate = MenuSceneParts.Child<UISlider>(lPanel, "AttackRate");
             lRate.gameObject.AddComponent<UISliderView>().PropertyName = "AttackRate";
             lPanel.SetActive(true);
             lReference.Remote = lModel;

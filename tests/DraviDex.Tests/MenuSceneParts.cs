@@ -7,7 +7,7 @@ using Xunit;
 namespace DraviDex.Tests
 {
     /// <summary>The few objects of the menu scene that the menu jobs of these tests reach.</summary>
-    internal static class MenuScene
+    internal static class MenuSceneParts
     {
         /// <summary>The notification window with the widgets its layout held, closed by its Start.</summary>
         public static NotifyWindow Notify()
