@@ -80,6 +80,9 @@ namespace DraviDex.Tests
                 for (var i = 0; i < 5; i++)
                     lPerks.Add(new PerkInfo("Support Fire", PerkEffectType.SupportFire, 0f, 1f, 10));
                 lPerks.Add(new PerkInfo("Skull", PerkEffectType.Skull, 0f, 20f, 10));
+                // Nothing counts in the tutorial.
+                LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(new PersistentLevelInfo { LevelName = "Tutorial" });
+                lPlayer.CommitKill(lPumpkin);
             }
             finally
             {
