@@ -167,7 +167,8 @@ namespace UnityEngine
             foreach (Collider c in Live(layerMask))
             {
                 float d;
-                if (c.bounds.IntersectRay(ray, out d) && d <= distance) hits.Add(MakeHit(c, ray, d));
+                // As in Unity, a collider the ray starts inside is not hit.
+                if (c.bounds.IntersectRay(ray, out d) && d <= distance && !c.bounds.Contains(ray.origin)) hits.Add(MakeHit(c, ray, d));
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();

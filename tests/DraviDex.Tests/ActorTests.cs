@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using DraviDex.Controls;
+using DraviDex.Data;
+using DraviDex.Host;
+using UnityEngine;
+using Xunit;
+using CharacterInfo = DraviDex.CharacterInfo;
+
+namespace DraviDex.Tests
+{
+    /// <summary>
+    /// Player and NPC jobs: characters are built with the components their prefab held and spawned
+    /// as the pool spawns them (first run when made, second run when taken out of the pool).
+    /// </summary>
+    public class ActorTests : World, IDisposable
+    {
+        public ActorTests()
+        {
+            // No random spread, so a hit's damage can be told exactly.
+            StaticLifeInteraction.Fork = 0;
+        }
+
+        void IDisposable.Dispose()
+        {
+            StaticLifeInteraction.Fork = 5;
+            LevelOperations.CurrentLevelInfo = null;
+            Dispose();
+        }
+
+        private static readonly Type[] PlayerParts =
+        {
+            typeof(BaseStats), typeof(CharacterStatInteraction), typeof(AttributeHolder), typeof(CharacterWeaponHolder),
+            typeof(PlayerActionScript), typeof(AnimationEventManager), typeof(PlayerInput), typeof(PlayerMovement),
+            typeof(PlayerAimer), typeof(PlayerAnimation), typeof(CharacterPerkManager), typeof(NewPerkExecutor),
+            typeof(KillingInteractions),
+        };
+
+        private static readonly Type[] MobParts =
+        {
+            typeof(BaseStats), typeof(CharacterStatInteraction), typeof(AttributeHolder), typeof(CharacterWeaponHolder),
+            typeof(NPCActionScript), typeof(AnimationEventManager),
+        };
+
+        /// <summary>
+        /// A character as its prefab held it: a collider, a rigidbody, clips, the given parts and the
+        /// parsed stats; woken, then put through the pool's reuse so its second run follows.
+        /// </summary>
+        private static GameObject Character(string name, ModelType type, CreatureRole role, Vector3 position, Type[] parts,
+            float vitality = 100, float damage = 100, float critical = 0, float protection = 0, int score = 10, int perkChance = 0)
+        {
+            var lObject = new GameObject(name);
+            lObject.SetActive(false);
+            lObject.transform.position = position;
+            lObject.AddComponent<BoxCollider>().size = new Vector3(1, 4, 1);
+            lObject.AddComponent<Rigidbody>();
+            lObject.AddComponent<AudioSource>();
+            var lAnimation = lObject.AddComponent<Animation>();
+            foreach (var lClip in new[] { "run forward", "run backward", "run left", "run right", "idle chainsaw", "death", "attack katana", "attack revolver", "attack shotgun", "attack crossbow", "attack bare", "idle katana", "run katana", "idle revolver", "run revolver", "idle shotgun", "run shotgun", "idle crossbow", "run crossbow" })
+            {
+                // Each clip lasts a second.
+                var lAnimationClip = new AnimationClip { name = lClip };
+                lAnimationClip.SetCurve("", typeof(Transform), "localPosition.x", new AnimationCurve(new Keyframe(0, 0), new Keyframe(1, 0)));
+                lAnimation.AddClip(lAnimationClip, lClip);
+            }
+            foreach (var lPart in parts)
+                lObject.AddComponent(lPart);
+            lObject.GetComponent<CharacterStatInteraction>().characterInfo = new CharacterInfo(name, type, score, perkChance, 100, role, "", 3, 1);
+            var lStats = lObject.GetComponent<BaseStats>();
+            Set(lStats, "mParsedVitality", vitality);
+            Set(lStats, "mParsedSpeed", 5f);
+            Set(lStats, "mParsedAgility", 100f);
+            Set(lStats, "mParsedCritical", critical);
+            Set(lStats, "mParsedProtection", protection);
+            Set(lStats, "mParsedDamage", damage);
+            lObject.SetActive(true);
+            lObject.AddComponent<DynamicResource>().Reused = true;
+            lObject.SetActive(false);
+            lObject.SetActive(true);
+            return lObject;
+        }
+
+        /// <summary>Boots to the menu, then stands in the named level as its load leaves it.</summary>
+        private static void InLevel(string name)
+        {
+            Startup.Boot();
+            Assert.True(Startup.RunUntilMenu());
+            LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(LevelInfoHolder.Instance.LevelInfos.Find(item => item.LevelName == name));
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        /// <summary>
+        /// The weapon model as its prefab held it: an attribute holder naming the point where shots
+        /// leave the barrel.
+        /// </summary>
+        private static void GiveParticleSource(string weapon)
+        {
+            var lModel = StaticResourceManager.ResourceManager.GetWeaponModel(weapon);
+            if (lModel.GetComponent<AttributeHolder>() != null)
+                return;
+            var lSource = new GameObject("ParticleSource");
+            lSource.transform.parent = lModel.transform;
+            lSource.transform.localPosition = new Vector3(0, 1, 0.5f);
+            var lAttribute = lSource.AddComponent<ModelAttribute>();
+            lAttribute.modelAttributeTypes.Add(ModelAttributeType.ParticleSource);
+            lModel.AddComponent<AttributeHolder>().ModelAttributes.Add(lAttribute);
+        }
+
+        /// <summary>The animation event a clip sends at its hit frame.</summary>
+        private static void HitFrame(GameObject character)
+        {
+            character.SendMessage("Execute", "Damage_hit", SendMessageOptions.RequireReceiver);
+        }
+
+        [Fact]
+        public void TheSticksMoveAndTurnThePlayerAndDriveItsAnimation()
+        {
+            BootToMenu();
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
+            var lKernel = Startup.Kernel.GetComponent<DraviDex.Modules.JoystickModule>();
+
+            lKernel.Left.offset = new Vector2(0, 0.5f);
+            Engine.Run(10);
+
+            Assert.True(lPlayer.transform.position.z > 1f);
+            Assert.Equal(0f, lPlayer.transform.position.x, 3);
+            Assert.False(lPlayer.GetComponent<PlayerInput>().Attacking);
+            Assert.Equal(1f, lPlayer.GetComponent<PlayerAnimation>().movementDirections.Forward);
+            var lWeapon = lPlayer.GetComponent<CharacterWeaponHolder>().WeaponName;
+            Assert.True(lPlayer.GetComponent<Animation>().IsPlaying("run " + lWeapon));
+
+            // The right stick aims and attacks: the player turns toward it.
+            lKernel.Left.offset = Vector2.zero;
+            lKernel.Right.offset = new Vector2(1, 0);
+            Engine.Run(60);
+            Assert.True(lPlayer.GetComponent<PlayerInput>().Attacking);
+            Assert.True(lPlayer.transform.forward.x > 0.9f);
+            Assert.True(lPlayer.GetComponent<Animation>().IsPlaying("attack " + lWeapon));
+        }
+
+        [Fact]
+        public void ThePlayerShootsAMobDeadAndTheMobHitsBack()
+        {
+            InLevel("Pumpkin Field");
+            GiveParticleSource("revolver");
+            var lFeed = new List<DamageDealPortion>();
+            using (StaticLifeInteraction.GlobalDamageFeed.Subscribe(lFeed.Add))
+            {
+                var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts, critical: -1);
+                var lMob = Character("Zombie", ModelType.Mob, CreatureRole.Mob, new Vector3(0.5f, 0, 6), MobParts, vitality: 30, critical: -1);
+                var lKernel = Startup.Kernel.GetComponent<DraviDex.Modules.JoystickModule>();
+                Assert.Equal("revolver", lPlayer.GetComponent<CharacterWeaponHolder>().WeaponName);
+                Assert.Equal("bare", lMob.GetComponent<CharacterWeaponHolder>().WeaponName);
+
+                // The mob's claw at its hit frame: 15 of the player's 100.
+                lMob.transform.forward = Vector3.back;
+                lMob.transform.position = new Vector3(0, 0, 1);
+                HitFrame(lMob);
+                Assert.Equal(85f, lPlayer.GetComponent<BaseStats>().Health);
+                lMob.transform.position = new Vector3(0.5f, 0, 6);
+
+                // The right stick fires: the aimer turns the player onto the mob, the shot's frame
+                // puts 20 into it.
+                lKernel.Right.offset = new Vector2(0, 1);
+                Engine.Run(2);
+                Assert.True(lPlayer.transform.forward.x > 0.05f);
+                HitFrame(lPlayer);
+                Assert.Equal(10f, lMob.GetComponent<BaseStats>().Health);
+
+                var lStreak = KillingInteractions.KillStreak;
+                var lDeaths = new List<DeathCause>();
+                lMob.GetComponent<CharacterStatInteraction>().OnDeath += (s, c) => lDeaths.Add(c);
+                HitFrame(lPlayer);
+                Assert.True(lMob.GetComponent<BaseStats>().IsDead);
+                Assert.Equal(new[] { DeathCause.KilledByCreature }, lDeaths);
+                Assert.Null(CreatureRegistry.FindByStats(lMob.GetComponent<CharacterStatInteraction>()));
+                Assert.Equal(lStreak + 1, KillingInteractions.KillStreak);
+
+                Assert.Equal(3, lFeed.Count);
+                Assert.Same(lPlayer.GetComponent<CharacterStatInteraction>(), lFeed[2].SourceStats);
+                Assert.Equal(20f, lFeed[2].DamageDealt);
+            }
+        }
+    }
+}
