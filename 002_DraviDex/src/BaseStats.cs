@@ -334,9 +334,9 @@ public class BaseStats : BaseComponent, IBaseStats, ILifeStats
                 Debug.LogError("Did not find a local stat for " + stat.StatType);
                 continue;
             }
-            // Every repository bonus shares the mPlayerRepo key, so ChangeValueBack with that key
-            // would remove them as one group.
-            localStat.ChangeValue(mPlayerRepo,  stat.Value);
+            // Upgrade bonuses go under the mStatRepository key that OnChanged removes, apart from
+            // the skin bonuses under mPlayerRepo.
+            localStat.ChangeValue(mStatRepository,  stat.Value);
 
             // Reapplies the bonus when the upgrade level of this stat changes.
             playerStat.OnPropertyChanged(x => x.Level, OnChanged);

@@ -66,6 +66,12 @@ namespace DraviDex.Tests
             }
             foreach (var lPart in parts)
                 lObject.AddComponent(lPart);
+            var lHand = new GameObject("Hand");
+            lHand.transform.parent = lObject.transform;
+            lHand.transform.localPosition = new Vector3(0.4f, 1, 0);
+            var lHandAttribute = lHand.AddComponent<ModelAttribute>();
+            lHandAttribute.modelAttributeTypes.Add(ModelAttributeType.WeaponHolder);
+            lObject.GetComponent<AttributeHolder>().ModelAttributes.Add(lHandAttribute);
             lObject.GetComponent<CharacterStatInteraction>().characterInfo = new CharacterInfo(name, type, score, perkChance, 100, role, "", 3, 1);
             var lStats = lObject.GetComponent<BaseStats>();
             Set(lStats, "mParsedVitality", vitality);
@@ -185,6 +191,63 @@ namespace DraviDex.Tests
                 Assert.Same(lPlayer.GetComponent<CharacterStatInteraction>(), lFeed[2].SourceStats);
                 Assert.Equal(20f, lFeed[2].DamageDealt);
             }
+        }
+
+        [Fact]
+        public void AutoAimTurnsThePlayerOntoAMobItMayHitOnlyWhileTheSettingIsOn()
+        {
+            InLevel("Pumpkin Field");
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
+            Character("Zombie", ModelType.Mob, CreatureRole.Mob, new Vector3(0.6f, 0, 8), MobParts);
+            var lKernel = Startup.Kernel.GetComponent<DraviDex.Modules.JoystickModule>();
+            var lSettings = Get<IGameSettings>();
+
+            lSettings.AutoAim = false;
+            lKernel.Right.offset = new Vector2(0, 1);
+            Assert.False(Engine.RunUntil(() => lPlayer.transform.forward.x > 0.05f, 40));
+
+            // Switched on in play: the next shot after the fire delay snaps onto the mob.
+            lSettings.AutoAim = true;
+            Assert.True(Engine.RunUntil(() => lPlayer.transform.forward.x > 0.05f, 40));
+        }
+
+        [Fact]
+        public void TheHeldWeaponFollowsTheEquippedPrimaryWeapon()
+        {
+            InLevel("Pumpkin Field");
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
+            var lHolder = lPlayer.GetComponent<CharacterWeaponHolder>();
+            var lHand = lHolder.WeaponHolderTransform;
+            Assert.Equal("revolver", lHolder.WeaponName);
+
+            Get<DraviDex.Player.IPlayerStuff>().Equipment.EquipWeapon(Get<IHunterDb>().Weapons["Katana"]);
+            Engine.Run(5);
+
+            Assert.Equal("katana", lHolder.WeaponName);
+            Assert.IsType<MeleeWeaponComponent>(lHolder.UsableWeapon);
+            Assert.Same(lHolder, lHolder.UsableWeapon.Root);
+            Assert.Equal(1, lHand.GetChildCount());
+            Assert.Equal(lHand, lHolder.WeaponGameObject.transform.parent);
+        }
+
+        [Fact]
+        public void StatsTakeTheUpgradesAndTheSkinAndAnUpgradeInPlayReplacesItsBonus()
+        {
+            InLevel("Pumpkin Field");
+            var lDb = Get<IHunterDb>();
+            lDb.PlayerStats["Vitality"].Level = 1;
+            Get<DraviDex.Player.IPlayerStuff>().Equipment.Skin = lDb.Skins["Vampire"];
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
+            var lStats = lPlayer.GetComponent<BaseStats>();
+
+            // 100 parsed, +20 for the first upgrade, +20 and +10% damage for the vampire skin.
+            Assert.Equal(140f, lStats.Vitality);
+            Assert.Equal(140f, lStats.Health);
+            Assert.Equal(110f, lStats.Damage);
+
+            lDb.PlayerStats["Vitality"].Level = 2;
+            Assert.Equal(160f, lStats.Vitality);
+            Assert.Equal(160, Get<HudData>().PlayerMaxHealth);
         }
     }
 }
