@@ -4,9 +4,11 @@ using System.Reflection;
 using DraviDex.Controls;
 using DraviDex.Data;
 using DraviDex.Host;
+using DraviDex.UI;
 using UnityEngine;
 using Xunit;
 using CharacterInfo = DraviDex.CharacterInfo;
+using Object = UnityEngine.Object;
 
 namespace DraviDex.Tests
 {
@@ -48,7 +50,8 @@ namespace DraviDex.Tests
         /// parsed stats; woken, then put through the pool's reuse so its second run follows.
         /// </summary>
         private static GameObject Character(string name, ModelType type, CreatureRole role, Vector3 position, Type[] parts,
-            float vitality = 100, float damage = 100, float critical = 0, float protection = 0, int score = 10, int perkChance = 0)
+            float vitality = 100, float damage = 100, float critical = 0, float protection = 0, int score = 10, int perkChance = 0,
+            Action<GameObject> outfit = null)
         {
             var lObject = new GameObject(name);
             lObject.SetActive(false);
@@ -72,7 +75,7 @@ namespace DraviDex.Tests
             var lHandAttribute = lHand.AddComponent<ModelAttribute>();
             lHandAttribute.modelAttributeTypes.Add(ModelAttributeType.WeaponHolder);
             lObject.GetComponent<AttributeHolder>().ModelAttributes.Add(lHandAttribute);
-            lObject.GetComponent<CharacterStatInteraction>().characterInfo = new CharacterInfo(name, type, score, perkChance, 100, role, "", 3, 1);
+            lObject.GetComponent<CharacterStatInteraction>().characterInfo = new CharacterInfo(name, type, score, perkChance, 100, role, "", 2, 2);
             var lStats = lObject.GetComponent<BaseStats>();
             Set(lStats, "mParsedVitality", vitality);
             Set(lStats, "mParsedSpeed", 5f);
@@ -80,6 +83,8 @@ namespace DraviDex.Tests
             Set(lStats, "mParsedCritical", critical);
             Set(lStats, "mParsedProtection", protection);
             Set(lStats, "mParsedDamage", damage);
+            if (outfit != null)
+                outfit(lObject);
             lObject.SetActive(true);
             lObject.AddComponent<DynamicResource>().Reused = true;
             lObject.SetActive(false);
@@ -93,6 +98,7 @@ namespace DraviDex.Tests
             Startup.Boot();
             Assert.True(Startup.RunUntilMenu());
             LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(LevelInfoHolder.Instance.LevelInfos.Find(item => item.LevelName == name));
+            GiveParticleSource("revolver");
         }
 
         private static void Set(object target, string field, object value)
@@ -115,6 +121,47 @@ namespace DraviDex.Tests
             var lAttribute = lSource.AddComponent<ModelAttribute>();
             lAttribute.modelAttributeTypes.Add(ModelAttributeType.ParticleSource);
             lModel.AddComponent<AttributeHolder>().ModelAttributes.Add(lAttribute);
+        }
+
+        /// <summary>
+        /// The level scene's parts for pickups and the HUD: the pooled-destroy host, the score
+        /// board, the HUD root with its floating-text prefab, and the perk icon grid.
+        /// </summary>
+        private static HUDPerksViewModel LevelHud()
+        {
+            var lLevel = new GameObject("Level");
+            lLevel.SetActive(false);
+            lLevel.AddComponent<DynamicObject>();
+            lLevel.AddComponent<Scoreboard>();
+            lLevel.AddComponent<HUDRoot>();
+            var lText = new GameObject("Player Text");
+            lText.AddComponent<HUDText>();
+            lLevel.AddComponent<HUDTextSetup>().playerText = lText;
+            var lIcon = new GameObject("Perk Icon");
+            lIcon.AddComponent<UIPerk>();
+            var lPerks = new GameObject("Perks");
+            lPerks.transform.parent = lLevel.transform;
+            var lHudPerks = lPerks.AddComponent<HUDPerksViewModel>();
+            lHudPerks.PerkRepository = Get<IPerkRepository>();
+            lHudPerks.prefab = lIcon;
+            lHudPerks.perkGrid = new GameObject("Grid").AddComponent<UIGrid>();
+            lHudPerks.perkText = lPerks.AddComponent<HUDText>();
+            lLevel.SetActive(true);
+            return lHudPerks;
+        }
+
+        /// <summary>The pickup prefab as it was held: tagged "Perk", a trigger, and its perk.</summary>
+        private static GameObject PerkPrefab(string key, PerkInfo info)
+        {
+            var lManager = (NewResourceManager)StaticResourceManager.ResourceManager;
+            var lPrefab = (GameObject)lManager.Nodes.Find(item => item.resourceType == ResourceType.Perks).resourceLoaderBase.GetResource(key);
+            if (lPrefab.GetComponent<PerkHolder>() == null)
+            {
+                lPrefab.tag = "Perk";
+                lPrefab.AddComponent<BoxCollider>().isTrigger = true;
+                lPrefab.AddComponent<PerkHolder>().perkInfo = info;
+            }
+            return lPrefab;
         }
 
         /// <summary>The animation event a clip sends at its hit frame.</summary>
@@ -153,7 +200,6 @@ namespace DraviDex.Tests
         public void ThePlayerShootsAMobDeadAndTheMobHitsBack()
         {
             InLevel("Pumpkin Field");
-            GiveParticleSource("revolver");
             var lFeed = new List<DamageDealPortion>();
             using (StaticLifeInteraction.GlobalDamageFeed.Subscribe(lFeed.Add))
             {
@@ -248,6 +294,47 @@ namespace DraviDex.Tests
             lDb.PlayerStats["Vitality"].Level = 2;
             Assert.Equal(160f, lStats.Vitality);
             Assert.Equal(160, Get<HudData>().PlayerMaxHealth);
+        }
+
+        [Fact]
+        public void PerksAndSkullsDropOnAKillAndArePickedUpIntoStatsHudAndText()
+        {
+            InLevel("Pumpkin Field");
+            var lHudPerks = LevelHud();
+            var lSkull = PerkPrefab("skull", new PerkInfo("Skull", PerkEffectType.Skull, 0, 1, 0));
+            var lHaste = PerkPrefab("haste", PerkInfoHolder.Instance.perkInfos.Find(item => item.PerkName == "Haste"));
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts,
+                outfit: o => new GameObject("Text") { transform = { parent = o.transform } }.AddComponent<UICreatureText>());
+            var lMob = Character("Zombie", ModelType.Mob, CreatureRole.Mob, new Vector3(0, 0, 1), MobParts, vitality: 1, perkChance: 100);
+
+            // The kill drops a skull worth 2 and a perk where the mob stood.
+            HitFrame(lPlayer);
+            var lDrops = Object.FindObjectsOfType<PerkHolder>();
+            Assert.Contains(lDrops, item => item.perkInfo.PerkEffectType == PerkEffectType.Skull && item.perkInfo.PerkEffectValue == 2 && item.transform.position == lMob.transform.position);
+            Assert.Equal(2, Array.FindAll(Object.FindObjectsOfType<DynamicResource>(), item => item.gameObject != lMob && item.transform.position == lMob.transform.position).Length);
+
+            // Walking into the skull: two skulls on the HUD and over the player, and the pickup goes.
+            var lDroppedSkull = Array.Find(lDrops, item => item.perkInfo.PerkEffectType == PerkEffectType.Skull);
+            lPlayer.SendMessage("OnTriggerEnter", lDroppedSkull.collider, SendMessageOptions.RequireReceiver);
+            Engine.Run(1);
+            Assert.Equal(2, Get<HudData>().Skull);
+            Assert.False(lDroppedSkull.gameObject.activeSelf);
+            Assert.Contains(Object.FindObjectsOfType<HUDText>(), item => item.history.Exists(e => e.text == "+2 skulls"));
+
+            // Haste: 30% faster for 10 seconds, with its icon counting down and its text.
+            var lPickup = (GameObject)Object.Instantiate(lHaste, new Vector3(0, 0, 0.5f), Quaternion.identity);
+            lPlayer.SendMessage("OnTriggerEnter", lPickup.GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
+            Assert.Equal(6.5f, lPlayer.GetComponent<BaseStats>().Speed, 3);
+            Assert.Contains(lHudPerks.perkText.history, item => item.text == "Haste +10 sec");
+            var lIcon = lHudPerks.perkGrid.GetComponentInChildren<UIPerk>();
+            Assert.NotNull(lIcon);
+            Engine.Run(30);
+            Assert.True(lIcon.TimeLeft > 0 && lIcon.TimeLeft <= 10);
+
+            Engine.Run(30 * 12);
+            Assert.Equal(5f, lPlayer.GetComponent<BaseStats>().Speed, 3);
+            Assert.Empty(CharacterPerkManager.PerkEntries);
+            Assert.False(lIcon.gameObject.activeSelf);
         }
     }
 }
