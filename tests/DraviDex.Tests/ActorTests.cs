@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Reactive.Linq;
 using DraviDex.Controls;
 using DraviDex.Data;
 using DraviDex.Host;
@@ -335,6 +336,184 @@ namespace DraviDex.Tests
             Assert.Equal(5f, lPlayer.GetComponent<BaseStats>().Speed, 3);
             Assert.Empty(CharacterPerkManager.PerkEntries);
             Assert.False(lIcon.gameObject.activeSelf);
+        }
+
+        /// <summary>A player facing a fresh mob (one hit point, worth 10) two steps ahead.</summary>
+        private static GameObject MobAhead(CreatureRole role = CreatureRole.Mob)
+        {
+            return Character("Zombie", ModelType.Mob, role, new Vector3(0, 0, 2), MobParts, vitality: 1);
+        }
+
+        [Fact]
+        public void KillsInAStreakMultiplyTheirScoreOntoTheBoardWhenTheStreakRunsOut()
+        {
+            InLevel("Pumpkin Field");
+            LevelHud();
+            Engine.Run(1);
+            KillingInteractions.ClaimStreakScore();
+            var lBoard = Scoreboard.Score;
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
+
+            MobAhead();
+            HitFrame(lPlayer);
+            MobAhead();
+            HitFrame(lPlayer);
+            Assert.Equal(2, KillingInteractions.KillStreak);
+            Assert.Equal(20, KillingInteractions.Score);
+            Assert.Equal(2, KillingInteractions.ScoreMultiply);
+            Assert.Equal(lBoard, Scoreboard.Score);
+
+            // Four seconds without a kill bank 20 x 2.
+            Engine.Run(30 * 4 + 2);
+            Assert.Equal(0, KillingInteractions.KillStreak);
+            Assert.Equal(lBoard + 40, Scoreboard.Score);
+            Assert.Equal(Scoreboard.Score, Get<HudData>().Score);
+        }
+
+        [Fact]
+        public void OnlyMobAndCrateKillsFeedTheStreakAndTheMultiplierStopsAtFive()
+        {
+            InLevel("Pumpkin Field");
+            LevelHud();
+            Engine.Run(1);
+            KillingInteractions.ClaimStreakScore();
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
+
+            MobAhead(CreatureRole.Crate);
+            HitFrame(lPlayer);
+            for (var i = 0; i < 5; i++)
+            {
+                MobAhead();
+                HitFrame(lPlayer);
+            }
+            Assert.Equal(6, KillingInteractions.KillStreak);
+            Assert.Equal(5, KillingInteractions.ScoreMultiply);
+
+            var lBoss = MobAhead(CreatureRole.Boss);
+            HitFrame(lPlayer);
+            Assert.True(lBoss.GetComponent<BaseStats>().IsDead);
+            Assert.Equal(6, KillingInteractions.KillStreak);
+        }
+
+        [Theory]
+        [InlineData(CreatureRole.Mob, CreatureRole.Player, true)]
+        [InlineData(CreatureRole.Mob, CreatureRole.Tower, true)]
+        [InlineData(CreatureRole.Mob, CreatureRole.Mob, false)]
+        [InlineData(CreatureRole.Player, CreatureRole.Mob, true)]
+        [InlineData(CreatureRole.Player, CreatureRole.Boss, true)]
+        [InlineData(CreatureRole.Player, CreatureRole.Door, true)]
+        [InlineData(CreatureRole.Player, CreatureRole.Crate, true)]
+        [InlineData(CreatureRole.Player, CreatureRole.Player, false)]
+        [InlineData(CreatureRole.Player, CreatureRole.Tower, false)]
+        [InlineData(CreatureRole.Boss, CreatureRole.Player, true)]
+        [InlineData(CreatureRole.Crate, CreatureRole.Player, false)]
+        [InlineData((CreatureRole)7, CreatureRole.Player, false)]
+        public void TheDamageMasksSayWhoMayAttackWhom(CreatureRole source, CreatureRole target, bool allowed)
+        {
+            Assert.Equal(allowed, StaticLifeInteraction.CanAttack((int)source, (int)target));
+        }
+
+        [Fact]
+        public void ATowerInTheLineOfFireTakesNothingAndShieldsTheMobBehindIt()
+        {
+            InLevel("Pumpkin Field");
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
+            var lTower = Character("Tower", ModelType.Tower, CreatureRole.Tower, new Vector3(0, 0, 2), MobParts);
+            var lMob = Character("Zombie", ModelType.Mob, CreatureRole.Mob, new Vector3(0, 0, 4), MobParts);
+
+            HitFrame(lPlayer);
+            Assert.Equal(100f, lTower.GetComponent<BaseStats>().Health);
+            Assert.Equal(100f, lMob.GetComponent<BaseStats>().Health);
+        }
+
+        [Fact]
+        public void ACriticalHitDealsHalfAgainAndProtectionTakesItsShare()
+        {
+            InLevel("Pumpkin Field");
+            var lFeed = new List<DamageDealPortion>();
+            using (StaticLifeInteraction.GlobalDamageFeed.Subscribe(lFeed.Add))
+            {
+                var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts, critical: 100);
+                var lMob = Character("Zombie", ModelType.Mob, CreatureRole.Mob, new Vector3(0, 0, 2), MobParts, protection: 20);
+                var lHits = new List<bool>();
+                lMob.GetComponent<CharacterStatInteraction>().OnDamageReceived += (s, d, w, critical) => lHits.Add(critical);
+
+                // Revolver 20 x 1.5 x (1 - 0.2).
+                HitFrame(lPlayer);
+                Assert.Equal(76f, lMob.GetComponent<BaseStats>().Health, 3);
+                Assert.True(lFeed[0].IsCritical);
+                Assert.Equal(new[] { true }, lHits);
+            }
+        }
+
+        private static void Take(GameObject player, string perk)
+        {
+            var lPickup = (GameObject)Object.Instantiate(PerkPrefab(perk.ToLower(), PerkInfoHolder.Instance.perkInfos.Find(item => item.PerkName == perk)));
+            player.SendMessage("OnTriggerEnter", lPickup.GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
+        }
+
+        [Fact]
+        public void APerkTakenTwiceAppliesOnceRunsLongerAndIsTakenBackAtItsEnd()
+        {
+            InLevel("Pumpkin Field");
+            LevelHud();
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
+            var lStats = lPlayer.GetComponent<BaseStats>();
+
+            Take(lPlayer, "Power");
+            Take(lPlayer, "Power");
+            Assert.Equal(150f, lStats.Damage, 3);
+            Assert.Single(CharacterPerkManager.PerkEntries);
+
+            Engine.Run(30 * 15);
+            Assert.Equal(150f, lStats.Damage, 3);
+            Engine.Run(30 * 7);
+            Assert.Equal(100f, lStats.Damage, 3);
+        }
+
+        [Fact]
+        public void InvulnerabilityBlocksHitsUntilItsFiveSecondsAndOneTickRunOut()
+        {
+            InLevel("Pumpkin Field");
+            LevelHud();
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
+            var lMob = Character("Zombie", ModelType.Mob, CreatureRole.Mob, new Vector3(0, 0, 1), MobParts);
+            lMob.transform.forward = Vector3.back;
+            var lHits = 0;
+            lPlayer.GetComponent<CharacterStatInteraction>().OnDamageReceived += (s, d, w, c) => lHits++;
+
+            Take(lPlayer, "Invulnerability");
+            Engine.Run((int)(30 * 5.5f));
+            HitFrame(lMob);
+            Assert.Equal(100f, lPlayer.GetComponent<BaseStats>().Health);
+            Assert.Equal(0, lHits);
+
+            Engine.Run(30);
+            HitFrame(lMob);
+            Assert.Equal(85f, lPlayer.GetComponent<BaseStats>().Health);
+            Assert.Equal(1, lHits);
+        }
+
+        [Fact]
+        public void DropsComeOnlyAtTheMobsChanceAndOnlyFromTheLevelsPerksByWeight()
+        {
+            InLevel("Secret Level");
+            var lOperations = Get<IPerkOperations>();
+            var lShy = Character("Zombie", ModelType.Mob, CreatureRole.Mob, Vector3.zero, MobParts).GetComponent<CharacterStatInteraction>();
+            var lGenerous = Character("Zombie", ModelType.Mob, CreatureRole.Mob, Vector3.zero, MobParts, perkChance: 100).GetComponent<CharacterStatInteraction>();
+
+            var lCounts = new Dictionary<string, int>();
+            for (var i = 0; i < 600; i++)
+            {
+                Assert.Null(lOperations.PerkName(lShy));
+                var lName = lOperations.PerkName(lGenerous);
+                lCounts[lName] = lCounts.TryGetValue(lName, out var lCount) ? lCount + 1 : 1;
+            }
+
+            // Health, Power and Invulnerability weigh 30, 10 and 5 here; the respawn one weighs 0.
+            Assert.Equal(new[] { "Health", "Invulnerability", "Power" }, new SortedSet<string>(lCounts.Keys));
+            Assert.InRange(lCounts["Health"], 340, 460);
+            Assert.InRange(lCounts["Power"], 90, 180);
         }
     }
 }
