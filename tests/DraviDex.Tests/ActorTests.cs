@@ -515,5 +515,64 @@ namespace DraviDex.Tests
             Assert.InRange(lCounts["Health"], 340, 460);
             Assert.InRange(lCounts["Power"], 90, 180);
         }
+
+        [Fact]
+        public void ACrossbowBoltDealsItsDamageWhereItsParticlesStrike()
+        {
+            InLevel("Pumpkin Field");
+            GiveParticleSource("crossbow");
+            var lManager = (NewResourceManager)StaticResourceManager.ResourceManager;
+            var lBolt = (GameObject)lManager.GetWeaponDamagingElement("Crossbow");
+            if (lBolt.GetComponent<ParticleDamagingElement>() == null)
+                lBolt.AddComponent<ParticleDamagingElement>();
+            Get<DraviDex.Player.IPlayerStuff>().Equipment.EquipWeapon(Get<IHunterDb>().Weapons["Crossbow"]);
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts, critical: -1);
+            var lMob = Character("Zombie", ModelType.Mob, CreatureRole.Mob, new Vector3(0, 0, 6), MobParts);
+            Engine.Run(2);
+            Assert.Equal("crossbow", lPlayer.GetComponent<CharacterWeaponHolder>().WeaponName);
+
+            HitFrame(lPlayer);
+            var lShot = Array.Find(Object.FindObjectsOfType<ParticleDamagingElement>(), item => item.StatInteraction != null);
+            Assert.Same(lPlayer.GetComponent<CharacterStatInteraction>(), lShot.StatInteraction);
+
+            // The engine tells the bolt which object its particles struck.
+            lShot.SendMessage("OnParticleCollision", lMob, SendMessageOptions.RequireReceiver);
+            Assert.Equal(70f, lMob.GetComponent<BaseStats>().Health, 3);
+        }
+
+        [Fact]
+        public void HealthTowerRepairAndVampirismHealByTheirShares()
+        {
+            InLevel("Pumpkin Field");
+            LevelHud();
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts, critical: -1);
+            var lTower = Character("Tower", ModelType.Tower, CreatureRole.Tower, new Vector3(5, 0, 0), MobParts);
+            var lMob = Character("Zombie", ModelType.Mob, CreatureRole.Mob, new Vector3(0, 0, 1), MobParts, critical: -1);
+            var lHealth = lPlayer.GetComponent<BaseStats>();
+
+            // Clawed for 15 twice, then 30% of 100 back, capped at full health.
+            lMob.transform.forward = Vector3.back;
+            HitFrame(lMob);
+            HitFrame(lMob);
+            Take(lPlayer, "Health");
+            Assert.Equal(100f, lHealth.Health);
+
+            lMob.transform.position = new Vector3(4, 0, 0);
+            lMob.transform.forward = Vector3.right;
+            HitFrame(lMob);
+            HitFrame(lMob);
+            Take(lPlayer, "Tower Repair");
+            Assert.Equal(95f, lTower.GetComponent<BaseStats>().Health);
+
+            // Vampirism: a fifth of the 20 a shot deals comes back.
+            lMob.transform.position = new Vector3(0, 0, 1);
+            lMob.transform.forward = Vector3.back;
+            HitFrame(lMob);
+            Take(lPlayer, "Vampirism");
+            lMob.transform.position = new Vector3(0, 0, 3);
+            HitFrame(lPlayer);
+            Assert.Equal(89f, lHealth.Health);
+            Engine.Run(30 * 12);
+        }
     }
 }
