@@ -43,7 +43,7 @@ namespace DraviDex.Tests
         private static readonly Type[] MobParts =
         {
             typeof(BaseStats), typeof(CharacterStatInteraction), typeof(AttributeHolder), typeof(CharacterWeaponHolder),
-            typeof(NPCActionScript), typeof(AnimationEventManager),
+            typeof(NPCActionScript), typeof(AnimationEventManager), typeof(NPCAnimation),
         };
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace DraviDex.Tests
             lObject.AddComponent<Rigidbody>();
             lObject.AddComponent<AudioSource>();
             var lAnimation = lObject.AddComponent<Animation>();
-            foreach (var lClip in new[] { "run forward", "run backward", "run left", "run right", "idle chainsaw", "death", "attack katana", "attack revolver", "attack shotgun", "attack crossbow", "attack bare", "idle katana", "run katana", "idle revolver", "run revolver", "idle shotgun", "run shotgun", "idle crossbow", "run crossbow" })
+            foreach (var lClip in new[] { "run forward", "run backward", "run left", "run right", "idle chainsaw", "death", "attack katana", "attack revolver", "attack shotgun", "attack crossbow", "attack bare", "idle katana", "run katana", "idle revolver", "run revolver", "idle shotgun", "run shotgun", "idle crossbow", "run crossbow", "walk", "idle" })
             {
                 // Each clip lasts a second.
                 var lAnimationClip = new AnimationClip { name = lClip };
@@ -213,6 +213,9 @@ namespace DraviDex.Tests
                 // The mob's claw at its hit frame: 15 of the player's 100.
                 lMob.transform.forward = Vector3.back;
                 lMob.transform.position = new Vector3(0, 0, 1);
+                lMob.GetComponent<NPCActionScript>().SetAttack();
+                Engine.Run(2);
+                Assert.True(lMob.GetComponent<Animation>().IsPlaying("attack bare"));
                 HitFrame(lMob);
                 Assert.Equal(85f, lPlayer.GetComponent<BaseStats>().Health);
                 lMob.transform.position = new Vector3(0.5f, 0, 6);
