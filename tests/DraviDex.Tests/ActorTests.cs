@@ -61,7 +61,7 @@ namespace DraviDex.Tests
             lObject.AddComponent<Rigidbody>();
             lObject.AddComponent<AudioSource>();
             var lAnimation = lObject.AddComponent<Animation>();
-            foreach (var lClip in new[] { "run forward", "run backward", "run left", "run right", "idle chainsaw", "death", "attack katana", "attack revolver", "attack shotgun", "attack crossbow", "attack bare", "idle katana", "run katana", "idle revolver", "run revolver", "idle shotgun", "run shotgun", "idle crossbow", "run crossbow", "walk", "idle" })
+            foreach (var lClip in new[] { "run forward", "run backward", "run left", "run right", "idle chainsaw", "death", "attack katana", "attack revolver", "attack shotgun", "attack crossbow", "attack bare", "idle katana", "run katana", "idle revolver", "run revolver", "idle shotgun", "run shotgun", "idle crossbow", "run crossbow", "walk", "idle", "defeat" })
             {
                 // Each clip lasts a second.
                 var lAnimationClip = new AnimationClip { name = lClip };
@@ -576,6 +576,36 @@ namespace DraviDex.Tests
             HitFrame(lPlayer);
             Assert.Equal(89f, lHealth.Health);
             Engine.Run(30 * 12);
+        }
+
+        [Fact]
+        public void APlayerClawedToNothingIsDefeatedAndStaysRegistered()
+        {
+            InLevel("Pumpkin Field");
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts, vitality: 20);
+            var lMob = Character("Zombie", ModelType.Mob, CreatureRole.Mob, new Vector3(0, 0, 1), MobParts, critical: -1);
+            lMob.transform.forward = Vector3.back;
+            var lStats = lPlayer.GetComponent<CharacterStatInteraction>();
+            var lDeaths = 0;
+            lStats.OnDeath += (s, c) => lDeaths++;
+            CharacterStatInteraction lDefeated = null;
+            PlayerDeath lOnDefeat = item => lDefeated = item;
+            GameEvents.OnPlayerDefeat += lOnDefeat;
+            try
+            {
+                HitFrame(lMob);
+                HitFrame(lMob);
+            }
+            finally
+            {
+                GameEvents.OnPlayerDefeat -= lOnDefeat;
+            }
+
+            Assert.True(lPlayer.GetComponent<BaseStats>().IsDead);
+            Assert.Same(lStats, lDefeated);
+            Assert.Equal(0, lDeaths);
+            Assert.NotNull(CreatureRegistry.FindByStats(lStats));
+            Assert.True(lPlayer.GetComponent<Animation>().IsPlaying("defeat"));
         }
     }
 }
