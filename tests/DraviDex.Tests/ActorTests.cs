@@ -99,6 +99,8 @@ namespace DraviDex.Tests
             Startup.Boot();
             Assert.True(Startup.RunUntilMenu());
             LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(LevelInfoHolder.Instance.LevelInfos.Find(item => item.LevelName == name));
+            // The player fights with the revolver in hand.
+            Get<DraviDex.Player.IPlayerStuff>().Equipment.EquipWeapon(Get<IHunterDb>().Weapons["Revolver"]);
             GiveParticleSource("revolver");
         }
 
