@@ -25,7 +25,7 @@ namespace DraviDex.UI
 		
 		private readonly PropertyBind<int> mPlayerHealth;
 
-		private readonly PropertyBind<int> mPlayerRelatvieHealth;
+		private readonly PropertyBind<float> mPlayerRelatvieHealth;
 
 		private readonly PropertyBind<int> mPlayerCredits;
 
@@ -35,7 +35,7 @@ namespace DraviDex.UI
 
 		private readonly PropertyBind<int> mTowerHealth;
 
-		private readonly PropertyBind<int> mTowerRelativeHealth;
+		private readonly PropertyBind<float> mTowerRelativeHealth;
 
 		private readonly PropertyBind<int> mRevivePrice;
 
