@@ -53,9 +53,14 @@ namespace UnityEngine
             return condition();
         }
 
-        // Forgets every object without messages and restarts the clock, the level state and the input.
+        // Destroys the scene's roots (inactive ones too, which a search by type misses), forgets every
+        // object and restarts the clock, the level state and the input.
         public static void Reset()
         {
+            foreach (GameObject go in Object.sLive.OfType<GameObject>().Where(g => (object)g.transform.parent == null && !g.mIsAsset && !g.mDestroyed).ToList())
+            {
+                go.DestroyNow();
+            }
             foreach (Object o in Object.sLive.ToList())
             {
                 o.mDestroyed = true;

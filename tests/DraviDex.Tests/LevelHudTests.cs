@@ -7,8 +7,10 @@ using DraviDex.Data;
 using DraviDex.Finances;
 using DraviDex.Host;
 using DraviDex.Player;
+using DraviDex.Save;
 using DraviDex.UI;
 using UNinja;
+using VALTANIX;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -60,6 +62,48 @@ namespace DraviDex.Tests
             lInjector.properties.AddRange(new[] { "HUD", "Database", "PlayerStuff" });
             lObject.SetActive(true);
             return lHud;
+        }
+
+        /// <summary>
+        /// A window as the UI scene held it, awake and started (so closed), with the labels its
+        /// layout names.
+        /// </summary>
+        protected static T Window<T>(string name) where T : UIWindow
+        {
+            var lObject = new GameObject(name);
+            lObject.SetActive(false);
+            var lWindow = lObject.AddComponent<T>();
+            if (lWindow is UIDialogWindow lDialog)
+            {
+                lDialog.layout.header = Child<UILabel>(lObject, "Header");
+                lDialog.layout.message = Child<UILabel>(lObject, "Message");
+            }
+            lObject.SetActive(true);
+            return lWindow;
+        }
+
+        /// <summary>What the game logs (Debug.Log prints to the console) while the action runs.</summary>
+        protected static string Logged(Action action)
+        {
+            var lOut = Console.Out;
+            var lLog = new System.IO.StringWriter();
+            Console.SetOut(lLog);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(lOut);
+            }
+            return lLog.ToString();
+        }
+
+        protected static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var lObject = new GameObject(name);
+            lObject.transform.parent = parent.transform;
+            return lObject.AddComponent<T>();
         }
 
         /// <summary>
@@ -127,6 +171,95 @@ namespace DraviDex.Tests
             var lRemaining = GameTimers.GameTimer.RemainingTime;
             Assert.InRange(lRemaining, TimeSpan.FromSeconds(1), TimeSpan.FromMinutes(3) - TimeSpan.FromTicks(1));
             Assert.Equal(string.Format("{0:00}:{1:00}", lRemaining.Minutes, lRemaining.Seconds), lHud.Time);
+        }
+    
+        /// <summary>The windows a win or a loss opens, as the UI scene held them.</summary>
+        private static MissionCompleteWindow ResultWindows()
+        {
+            var lComplete = Window<MissionCompleteWindow>("Mission Complete");
+            for (var i = 0; i < 3; i++)
+                lComplete.checkboxes.Add(Child<UICheckbox>(lComplete.gameObject, "Star " + i));
+            Window<MissionFailedWindow>("Mission Failed");
+            Window<UIDialogWindow>("Dialog");
+            Window<NotifyWindow>("Notify");
+            return lComplete;
+        }
+
+        [Fact]
+        public void WonLevelPaysBonusesRaisesHighscoreUnlocksNextLevelAndSaves()
+        {
+            BootToMenu();
+            var lStuff = Get<IPlayerStuff>();
+            lStuff.HasBoostPack = true;
+            var lHud = BuildHud();
+            var lComplete = ResultWindows();
+            StartLevel("Graveyard");
+            Get<HudData>().Skull = 7;
+            Scoreboard.IncrementScore(450);
+            KillingInteractions.Score += 25;
+            KillingInteractions.KillStreak++;
+            KillingInteractions.KillStreak++;
+            Engine.Run(1);
+
+            var lLog = Logged(LevelEvents.WinCurrentLevel);
+
+            // Skulls 7 with the health and perk bonus (4 + 4), doubled by the Boost Pack.
+            Assert.Equal(8, lHud.BonusGold);
+            Assert.Equal(30, lHud.TotalGold);
+            Assert.Equal(500, lHud.LevelScore);
+            Assert.Equal(1000, lHud.TotalScore);
+            Assert.True(lComplete.IsActive);
+            Assert.Equal(1, lComplete.Stars);
+            var lLevels = Get<IHunterDb>().Levels;
+            var lLevel = lLevels.First(x => x.Name == "Haunted Graveyard");
+            Assert.Equal(1000, lLevel.Highscore);
+            Assert.Equal(3, lLevel.Stars);
+            Assert.True(lLevel.HealthAwarded && lLevel.PerkAwarded);
+            Assert.False(lLevels.First(x => x.Name == "Pumpkin Field").IsLocked);
+            Assert.Equal(2, Object.FindObjectsOfType<UIDialogWindow>().Count(x => x.IsActive && x.HeaderText == "Level Bonus"));
+            Assert.DoesNotContain("Failed to submit score", lLog);
+            // Level coins 20 + 20, then the win's 30.
+            Assert.Equal(70m, lStuff.Account.Balance);
+            Assert.Equal(1000, lStuff.Scores);
+            var lSaved = PlayerSaveFile.LoadFile();
+            Assert.Equal(70, lSaved.Coins);
+            Assert.Equal(1000, lSaved.Scores);
+            Assert.Equal(1000, lSaved.Levels.First(x => x.Name == "Haunted Graveyard").Highscore);
+        }
+
+        [Fact]
+        public void LostLevelOpensTheFailedWindowWithItsMissionMessage()
+        {
+            BootToMenu();
+            BuildHud();
+            ResultWindows();
+            StartLevel("Graveyard");
+
+            LevelEvents.LoseCurrentLevel();
+
+            var lFailed = UIWindow.GetWindow<MissionFailedWindow>();
+            Assert.True(lFailed.IsActive);
+            Assert.StartsWith("Mission objective has been destroyed!", lFailed.MessageText);
+            Assert.False(UIWindow.GetWindow<MissionCompleteWindow>().IsActive);
+        }
+
+        [Fact]
+        public void LevelCoinsArePaidOnceAndTheHealthCoinsOnlyWithoutHpLoss()
+        {
+            BootToMenu();
+            var lAccount = Get<IPlayerStuff>().Account;
+            var lHud = BuildHud();
+            ResultWindows();
+            StartLevel("Graveyard");
+            AwardInfoGatherer.Instance.PlayerLostHp();
+            LevelEvents.WinCurrentLevel();
+            Assert.False(lHud.HasHealthBonus);
+            Assert.Equal(20m, lAccount.Balance);
+
+            StartLevel("Graveyard");
+            LevelEvents.WinCurrentLevel();
+            Assert.True(lHud.HasHealthBonus && lHud.HasPerkBonus);
+            Assert.Equal(40m, lAccount.Balance);
         }
     }
 }

@@ -576,8 +576,8 @@ namespace DraviDex.UI
 			var window = UIWindow.GetWindow<MissionCompleteWindow>();
 
 			BonusGold = GetBonusGold();
-			// TotalGold is the skulls plus the bonus gold. It is only paid into the account after
-			// the window is shown and the game is saved.
+			// TotalGold is the skulls plus the bonus gold. It is paid into the account after
+			// the window is shown, and the game is saved after it.
 			TotalGold = BonusGold + PlayerSkull;
 			TotalScore = HUD.Score;
 			LevelScore = HUD.Score;
@@ -672,7 +672,6 @@ namespace DraviDex.UI
 			window.OpenWindow();
 			window.SetDirty();
 
-			SaveUtils.Save<PlayerSave>();
 			UIWindow.GetWindow<NotifyWindow>().Enqueue(contexts.ToArray());
 
 			if(Account != null)
@@ -680,6 +679,8 @@ namespace DraviDex.UI
 
 			if(PlayerStuff != null)
 				PlayerStuff.Scores += TotalScore;
+
+			SaveUtils.Save<PlayerSave>();
 		}
 
 		private void MissionCompleteOnExecuted(UIWindow window, WindowAction action)
