@@ -8,6 +8,7 @@ using DraviDex.Finances;
 using DraviDex.Host;
 using DraviDex.Player;
 using DraviDex.Save;
+using DraviDex.Spawners;
 using DraviDex.UI;
 using UNinja;
 using VALTANIX;
@@ -110,7 +111,7 @@ namespace DraviDex.Tests
         /// Enters a level as ChangeLevel leaves it (its info current), with the level scene's
         /// LevelEvents, TimerSetup and Scoreboard, then starts it as the comix window's close does.
         /// </summary>
-        protected static void StartLevel(string levelName, int minutes = 3)
+        protected static void StartLevel(string levelName, int minutes = 3, params Type[] sceneParts)
         {
             LevelOperations.CurrentLevelInfo = new global::Property<PersistentLevelInfo>(
                 LevelInfoHolder.Instance.LevelInfos.First(x => x.LevelName == levelName));
@@ -122,6 +123,8 @@ namespace DraviDex.Tests
             lTimer.gameTimer.interval = new TimerSetup.TimeSpanSerialized { minutes = minutes };
             lTimer.gameTimer.direction = TimerDirection.Down;
             lObject.AddComponent<Scoreboard>();
+            foreach (var lPart in sceneParts)
+                lObject.AddComponent(lPart);
             lObject.SetActive(true);
             Engine.Run(2);
             // A streak left by an earlier world is banked before this level's score is zeroed.
@@ -260,6 +263,123 @@ namespace DraviDex.Tests
             LevelEvents.WinCurrentLevel();
             Assert.True(lHud.HasHealthBonus && lHud.HasPerkBonus);
             Assert.Equal(40m, lAccount.Balance);
+        }
+    
+        /// <summary>The player prefab's parts a defeat needs: its info, its collider and its stats.</summary>
+        private static void PlayerPrefab(float vitality)
+        {
+            var lPrefab = StaticResourceManager.ResourceManager.GetCharacterModel("DraviDex");
+            lPrefab.AddComponent<CharacterStatInteraction>().characterInfo =
+                new DraviDex.CharacterInfo("DraviDex", ModelType.Player, 0, 0, 0, CreatureRole.Player, "DraviDex", 0, 0);
+            lPrefab.AddComponent<CapsuleCollider>();
+            var lStats = lPrefab.AddComponent<BaseStats>();
+            typeof(BaseStats).GetField("mParsedVitality", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lStats, vitality);
+        }
+
+        /// <summary>
+        /// The resurrect window with its tap area (UIResurrect, whose messages close the window),
+        /// the revive window whose button sends "Revive" to the HUD, and the no-funds window.
+        /// </summary>
+        private static UIResurrect DefeatWindows(HUDViewModel hud, float seconds = 5f)
+        {
+            var lObject = new GameObject("Resurrect");
+            lObject.SetActive(false);
+            var lTap = Child<UIResurrect>(lObject, "Tap");
+            lTap.seconds = seconds;
+            lTap.slider = Child<UISlider>(lObject, "Slider");
+            lTap.background = Child<UISprite>(lObject, "Background");
+            lTap.onSuccess = new Message { enabled = true, receiver = lObject, function = "CloseWindow" };
+            lTap.onFail = new Message { enabled = true, receiver = lObject, function = "CloseWindow" };
+            lObject.AddComponent<ResurrectWindow>().resurrect = lTap;
+            lObject.SetActive(true);
+
+            var lRevive = Window<ReviveWindow>("Revive");
+            lRevive.gameObject.SetActive(false);
+            Child<UIWindowEntry>(lRevive.gameObject, "Revive Button").onSelected =
+                new Message { enabled = true, receiver = hud.gameObject, function = "Revive" };
+            lRevive.gameObject.SetActive(true);
+            Window<NoFundsWindow>("No Funds");
+            return lTap;
+        }
+
+        private static readonly Type[] PlayerScene = { typeof(DynamicObject), typeof(PlayerSpawner), typeof(Camera), typeof(PlayerDeathCamera) };
+
+        private static CharacterStatInteraction Player()
+        {
+            return CreatureRegistry.FindByRole(CreatureRole.Player).Single().Stats;
+        }
+
+        private static void Defeat(CharacterStatInteraction player)
+        {
+            var lZombie = new GameObject("Zombie");
+            lZombie.SetActive(false);
+            player.ReceiveDamage(1000f, lZombie.AddComponent<CharacterStatInteraction>(), null, false);
+        }
+
+        [Fact]
+        public void DefeatGivesATapRaceThenAPaidRevive()
+        {
+            BootToMenu();
+            PlayerPrefab(100f);
+            var lAccount = Get<IPlayerStuff>().Account;
+            lAccount.ExecutePayment(new Payment(new Gold(150), PaymentOperation.Deposit));
+            var lHud = BuildHud();
+            var lTap = DefeatWindows(lHud);
+            StartLevel("Graveyard", 3, PlayerScene);
+            var lPlayer = Player();
+
+            // First defeat: the resurrect window's race; the first tap starts it, taps fill it.
+            Defeat(lPlayer);
+            var lResurrect = UIWindow.GetWindow<ResurrectWindow>();
+            Assert.True(lResurrect.IsActive);
+            Assert.True(lPlayer.mLifeStats.IsDead);
+            for (var i = 0; i < 20 && lResurrect.IsActive; i++)
+                lTap.SendMessage("OnClick", SendMessageOptions.RequireReceiver);
+            Assert.False(lResurrect.IsActive);
+            Assert.False(lPlayer.mLifeStats.IsDead);
+            Assert.Equal(100f, lPlayer.mLifeStats.Health);
+            Assert.False(lHud.HasSecondChance);
+
+            // Second defeat in the level: no race; the death camera's end opens the revive window.
+            Defeat(lPlayer);
+            Assert.False(lResurrect.IsActive);
+            var lRevive = UIWindow.GetWindow<ReviveWindow>();
+            Assert.True(Engine.RunUntil(() => lRevive.IsActive, 100));
+            lRevive.GetComponentInChildren<UIWindowEntry>().SendMessage("OnClick", SendMessageOptions.RequireReceiver);
+            Engine.Run(1);
+
+            Assert.Equal(50m, lAccount.Balance);
+            // The pool hands the same player back, respawned.
+            Assert.False(lRevive.IsActive);
+            Assert.False(Player().mLifeStats.IsDead);
+        }
+    
+        [Fact]
+        public void ALostTapRaceEndsInDeathAndTheReviveIsRefusedWhenShortOfGold()
+        {
+            BootToMenu();
+            PlayerPrefab(100f);
+            var lHud = BuildHud();
+            var lTap = DefeatWindows(lHud, 0.2f);
+            StartLevel("Graveyard", 3, PlayerScene);
+            var lPlayer = Player();
+
+            Defeat(lPlayer);
+            var lResurrect = UIWindow.GetWindow<ResurrectWindow>();
+            lTap.SendMessage("OnClick", SendMessageOptions.RequireReceiver);
+            // The race runs on real time.
+            Assert.True(Engine.RunUntil(() => { System.Threading.Thread.Sleep(5); return !lResurrect.IsActive; }, 200));
+            Assert.True(lHud.HasSecondChance);
+            var lRevive = UIWindow.GetWindow<ReviveWindow>();
+            Assert.True(Engine.RunUntil(() => lRevive.IsActive, 100));
+
+            lRevive.GetComponentInChildren<UIWindowEntry>().SendMessage("OnClick", SendMessageOptions.RequireReceiver);
+            Engine.Run(1);
+
+            Assert.True(UIWindow.GetWindow<NoFundsWindow>().IsActive);
+            Assert.True(lRevive.IsActive);
+            Assert.True(lPlayer.mLifeStats.IsDead);
+            Assert.Equal(0m, Get<IPlayerStuff>().Account.Balance);
         }
     }
 }
