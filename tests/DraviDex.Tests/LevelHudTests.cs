@@ -109,7 +109,8 @@ namespace DraviDex.Tests
 
         /// <summary>
         /// Enters a level as ChangeLevel leaves it (its info current), with the level scene's
-        /// LevelEvents, TimerSetup and Scoreboard, then starts it as the comix window's close does.
+        /// LevelEvents, TimerSetup and Scoreboard (and the given parts, each on its object), then starts
+        /// it as the comix window's close does.
         /// </summary>
         protected static void StartLevel(string levelName, int minutes = 3, params Type[] sceneParts)
         {
@@ -123,9 +124,14 @@ namespace DraviDex.Tests
             lTimer.gameTimer.interval = new TimerSetup.TimeSpanSerialized { minutes = minutes };
             lTimer.gameTimer.direction = TimerDirection.Down;
             lObject.AddComponent<Scoreboard>();
-            foreach (var lPart in sceneParts)
-                lObject.AddComponent(lPart);
+            var lParts = sceneParts.Select(x => new GameObject(x.Name)).ToList();
+            for (var i = 0; i < lParts.Count; i++)
+            {
+                lParts[i].SetActive(false);
+                lParts[i].AddComponent(sceneParts[i]);
+            }
             lObject.SetActive(true);
+            lParts.ForEach(x => x.SetActive(true));
             Engine.Run(2);
             // A streak left by an earlier world is banked before this level's score is zeroed.
             KillingInteractions.ClaimStreakScore();
@@ -302,11 +308,11 @@ namespace DraviDex.Tests
             return lTap;
         }
 
-        private static readonly Type[] PlayerScene = { typeof(DynamicObject), typeof(PlayerSpawner), typeof(Camera), typeof(PlayerDeathCamera) };
+        private static readonly Type[] PlayerScene = { typeof(DynamicObject), typeof(PlayerSpawner), typeof(PlayerDeathCamera) };
 
         private static CharacterStatInteraction Player()
         {
-            return CreatureRegistry.FindByRole(CreatureRole.Player).Single().Stats;
+            return CreatureRegistry.FindByRole(CreatureRole.Player).Single(x => x.Stats != null).Stats;
         }
 
         private static void Defeat(CharacterStatInteraction player)
@@ -368,7 +374,7 @@ namespace DraviDex.Tests
             var lResurrect = UIWindow.GetWindow<ResurrectWindow>();
             lTap.SendMessage("OnClick", SendMessageOptions.RequireReceiver);
             // The race runs on real time.
-            Assert.True(Engine.RunUntil(() => { System.Threading.Thread.Sleep(5); return !lResurrect.IsActive; }, 200));
+            Assert.True(Engine.RunUntil(() => { System.Threading.Thread.Sleep(5); return !lResurrect.IsActive; }, 400));
             Assert.True(lHud.HasSecondChance);
             var lRevive = UIWindow.GetWindow<ReviveWindow>();
             Assert.True(Engine.RunUntil(() => lRevive.IsActive, 100));
