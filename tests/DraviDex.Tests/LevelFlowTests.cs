@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BRARIMEX.Payments;
 using DraviDex.Data;
 using DraviDex.Finances;
@@ -18,6 +19,20 @@ namespace DraviDex.Tests
         private static GameViewModel GameMenu()
         {
             return new GameObject("Game").AddComponent<GameViewModel>();
+        }
+
+        /// <summary>The level scene's hint events for one target role, with the arrow controller.</summary>
+        private static HintEvents Hints(CreatureRole role, HintTargetType type, BaseHintArrow arrow)
+        {
+            var lObject = new GameObject("Hints");
+            lObject.SetActive(false);
+            var lEvents = lObject.AddComponent<HintEvents>();
+            lEvents.hintTargetRole = role;
+            lEvents.hintTargetType = type;
+            lEvents.hintObjectTracers = new List<BaseHintObjectTracer>();
+            lObject.AddComponent<ArrowController>().arrowSetup.hintArrow = arrow;
+            lObject.SetActive(true);
+            return lEvents;
         }
 
         private static void Deposit(int amount)
@@ -71,6 +86,70 @@ namespace DraviDex.Tests
             lGame.SaveAndQuit();
             Assert.Equal(55, PlayerSaveFile.LoadFile().Coins);
             Assert.True(Engine.QuitRequested);
+        }
+    
+        [Fact]
+        public void TheBossHintShowsItsMessageAndPointsTheArrowUntilTheBossIsHit()
+        {
+            BootToMenu();
+            CharacterPrefab("DraviDex", ModelType.Player, CreatureRole.Player, 100f);
+            CharacterPrefab("Reaper", ModelType.Mob, CreatureRole.Boss, 500f);
+            var lHud = BuildHud();
+            var lArrow = new GameObject("Arrow").AddComponent<DirectHintArrow>();
+            Hints(CreatureRole.Boss, HintTargetType.AttackBoss, lArrow);
+            StartLevel("Secret Level", 3, PlayerScene);
+            var lPlayer = Player();
+
+            var lBoss = StaticResourceManager.ResourceManager.SpawnCharacter("reaper", new Vector3(0, 0, 30), Quaternion.identity);
+            Engine.Run(1);
+
+            Assert.Equal("Defeat the Reaper!", lHud.GuideMessage);
+            Assert.True(lArrow.gameObject.activeSelf);
+            Assert.Same(lPlayer.transform, lArrow.transform.parent);
+
+            var lZombie = new GameObject("Zombie");
+            lZombie.SetActive(false);
+            lBoss.GetComponent<CharacterStatInteraction>().ReceiveDamage(10f, lZombie.AddComponent<CharacterStatInteraction>(), null, false);
+            Engine.Run(1);
+
+            Assert.Equal(string.Empty, lHud.GuideMessage);
+            Assert.False(lArrow.gameObject.activeSelf);
+        }
+    
+        [Fact]
+        public void TheTowerHintShowsWhenTheFarTowerIsHitAndHidesWhenThePlayerComesNear()
+        {
+            BootToMenu();
+            CharacterPrefab("DraviDex", ModelType.Player, CreatureRole.Player, 100f);
+            var lHud = BuildHud();
+            var lArrowObject = new GameObject("Arrow");
+            lArrowObject.SetActive(false);
+            Child<MeshRenderer>(lArrowObject, "Mesh");
+            var lArrow = lArrowObject.AddComponent<NavMeshHintArrow>();
+            lArrowObject.SetActive(true);
+            var lEvents = Hints(CreatureRole.Tower, HintTargetType.DefendTower, lArrow);
+            var lTowerPrefab = new GameObject("Crypt");
+            lTowerPrefab.SetActive(false);
+            lTowerPrefab.AddComponent<CharacterStatInteraction>().characterInfo =
+                new DraviDex.CharacterInfo("Crypt", ModelType.Tower, 0, 0, 0, CreatureRole.Tower, "Crypt", 0, 0);
+            lTowerPrefab.AddComponent<CapsuleCollider>();
+            lTowerPrefab.AddComponent<BaseStats>();
+            StartLevel("Graveyard", 3, PlayerScene);
+            var lPlayer = Player();
+            var lTower = StaticResourceManager.ResourceManager.SpawnCharacter(lTowerPrefab, new Vector3(0, 0, 40), Quaternion.identity);
+            Engine.Run(1);
+            Assert.Single(lEvents.hintObjectTracers);
+
+            StaticLifeInteraction.GlobalDamageFeed.OnNext(new DamageDealPortion { TargetStats = lTower.GetComponent<CharacterStatInteraction>() });
+            Engine.Run(2);
+            Assert.Equal("Defend the Crypt!", lHud.GuideMessage);
+            Assert.True(lArrowObject.activeSelf);
+            Assert.Same(lPlayer.transform, lArrowObject.transform.parent);
+
+            lPlayer.transform.position = new Vector3(0, 0, 30);
+            Engine.Run(20);
+            Assert.Equal(string.Empty, lHud.GuideMessage);
+            Assert.False(lArrowObject.activeSelf);
         }
     }
 }

@@ -83,6 +83,28 @@ namespace DraviDex.Tests
             return lWindow;
         }
 
+        /// <summary>
+        /// A character prefab of the models bundle filled with the parts these jobs need: its
+        /// info, its collider and its stats.
+        /// </summary>
+        protected static void CharacterPrefab(string model, ModelType type, CreatureRole role, float vitality)
+        {
+            var lPrefab = StaticResourceManager.ResourceManager.GetCharacterModel(model);
+            lPrefab.AddComponent<CharacterStatInteraction>().characterInfo =
+                new DraviDex.CharacterInfo(model, type, 0, 0, 0, role, model, 0, 0);
+            lPrefab.AddComponent<CapsuleCollider>();
+            var lStats = lPrefab.AddComponent<BaseStats>();
+            typeof(BaseStats).GetField("mParsedVitality", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lStats, vitality);
+        }
+
+        /// <summary>The level scene's parts that spawn the player and show its death.</summary>
+        protected static readonly Type[] PlayerScene = { typeof(DynamicObject), typeof(PlayerSpawner), typeof(PlayerDeathCamera) };
+
+        protected static CharacterStatInteraction Player()
+        {
+            return CreatureRegistry.FindByRole(CreatureRole.Player).Single(x => x.Stats != null).Stats;
+        }
+
         /// <summary>What the game logs (Debug.Log prints to the console) while the action runs.</summary>
         protected static string Logged(Action action)
         {
@@ -271,17 +293,6 @@ namespace DraviDex.Tests
             Assert.Equal(40m, lAccount.Balance);
         }
     
-        /// <summary>The player prefab's parts a defeat needs: its info, its collider and its stats.</summary>
-        private static void PlayerPrefab(float vitality)
-        {
-            var lPrefab = StaticResourceManager.ResourceManager.GetCharacterModel("DraviDex");
-            lPrefab.AddComponent<CharacterStatInteraction>().characterInfo =
-                new DraviDex.CharacterInfo("DraviDex", ModelType.Player, 0, 0, 0, CreatureRole.Player, "DraviDex", 0, 0);
-            lPrefab.AddComponent<CapsuleCollider>();
-            var lStats = lPrefab.AddComponent<BaseStats>();
-            typeof(BaseStats).GetField("mParsedVitality", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lStats, vitality);
-        }
-
         /// <summary>
         /// The resurrect window with its tap area (UIResurrect, whose messages close the window),
         /// the revive window whose button sends "Revive" to the HUD, and the no-funds window.
@@ -308,13 +319,6 @@ namespace DraviDex.Tests
             return lTap;
         }
 
-        private static readonly Type[] PlayerScene = { typeof(DynamicObject), typeof(PlayerSpawner), typeof(PlayerDeathCamera) };
-
-        private static CharacterStatInteraction Player()
-        {
-            return CreatureRegistry.FindByRole(CreatureRole.Player).Single(x => x.Stats != null).Stats;
-        }
-
         private static void Defeat(CharacterStatInteraction player)
         {
             var lZombie = new GameObject("Zombie");
@@ -326,7 +330,7 @@ namespace DraviDex.Tests
         public void DefeatGivesATapRaceThenAPaidRevive()
         {
             BootToMenu();
-            PlayerPrefab(100f);
+            CharacterPrefab("DraviDex", ModelType.Player, CreatureRole.Player, 100f);
             var lAccount = Get<IPlayerStuff>().Account;
             lAccount.ExecutePayment(new Payment(new Gold(150), PaymentOperation.Deposit));
             var lHud = BuildHud();
@@ -364,7 +368,7 @@ namespace DraviDex.Tests
         public void ALostTapRaceEndsInDeathAndTheReviveIsRefusedWhenShortOfGold()
         {
             BootToMenu();
-            PlayerPrefab(100f);
+            CharacterPrefab("DraviDex", ModelType.Player, CreatureRole.Player, 100f);
             var lHud = BuildHud();
             var lTap = DefeatWindows(lHud, 0.2f);
             StartLevel("Graveyard", 3, PlayerScene);
