@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using BRARIMEX.Payments;
 using DraviDex.Data;
 using DraviDex.Finances;
@@ -6,6 +8,7 @@ using DraviDex.Player;
 using DraviDex.Save;
 using DraviDex.UI;
 using UnityEngine;
+using VALTANIX;
 using Xunit;
 
 namespace DraviDex.Tests
@@ -150,6 +153,57 @@ namespace DraviDex.Tests
             Engine.Run(20);
             Assert.Equal(string.Empty, lHud.GuideMessage);
             Assert.False(lArrowObject.activeSelf);
+        }
+    
+        [Fact]
+        public void TutorialPromptsFollowTheComixKillsOfPumpkinsAndPerks()
+        {
+            BootToMenu();
+            CharacterPrefab("DraviDex", ModelType.Player, CreatureRole.Player, 100f, typeof(NewPerkExecutor), typeof(CharacterPerkManager));
+            CharacterPrefab("Pumpkin", ModelType.Mob, CreatureRole.Mob, 10f);
+            var lComix = Window<UIWindow>("Comix");
+            var lTutorial = new GameObject("Tutorial");
+            lTutorial.SetActive(false);
+            // The prompts start (and close) before the tutorial window closes them all away.
+            foreach (var lName in new[] { "Controls", "Scores", "Destroy Other", "Skulls", "Perks" })
+                Child<UIWindow>(lTutorial, lName);
+            lTutorial.AddComponent<UIWindow>();
+            lTutorial.SetActive(true);
+            // The tutorial's Start, which listens to the comix window, runs before the level's pre-start.
+            new GameObject("Tutorial Setup").AddComponent<TutorialSetup>();
+            Engine.Run(1);
+            StartLevel("Graveyard", 3, PlayerScene);
+            Func<string, bool> lOpen = x => UIWindow.GetWindow(x).IsActive;
+            Assert.False(lOpen("Tutorial"));
+
+            lComix.OpenWindow();
+            lComix.CloseWindow();
+            Assert.True(lOpen("Tutorial"));
+            Assert.False(lOpen("Controls"));
+            Engine.Run(20);
+            Assert.True(lOpen("Controls"));
+
+            var lPlayer = Player();
+            for (var i = 0; i < 2; i++)
+            {
+                var lPumpkin = StaticResourceManager.ResourceManager.SpawnCharacter("pumpkin", new Vector3(i, 0, 5), Quaternion.identity);
+                lPumpkin.GetComponent<CharacterStatInteraction>().ReceiveDamage(100f, lPlayer, null, false);
+                Assert.True(lOpen("Scores"));
+                Assert.Equal(i == 1, lOpen("Destroy Other"));
+            }
+
+            var lPerks = lPlayer.GetComponent<CharacterPerkManager>();
+            lPerks.Add(new PerkInfo("Skull", PerkEffectType.Skull, 0, 3, 0));
+            Assert.True(lOpen("Skulls"));
+            var lHealth = PerkInfoHolder.Instance.perkInfos.First(x => x.PerkName == "Health");
+            lPerks.Add(lHealth);
+            Assert.False(lOpen("Perks"));
+            lPerks.Add(lHealth);
+            Assert.True(lOpen("Perks"));
+
+            // The next level's pre-start puts the prompts away.
+            LevelEvents.PreStartCurrentLevel();
+            Assert.False(lOpen("Tutorial") || lOpen("Controls") || lOpen("Perks"));
         }
     }
 }

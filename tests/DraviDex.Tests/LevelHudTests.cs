@@ -85,11 +85,13 @@ namespace DraviDex.Tests
 
         /// <summary>
         /// A character prefab of the models bundle filled with the parts these jobs need: its
-        /// info, its collider and its stats.
+        /// info, its collider, its stats and the given parts.
         /// </summary>
-        protected static void CharacterPrefab(string model, ModelType type, CreatureRole role, float vitality)
+        protected static void CharacterPrefab(string model, ModelType type, CreatureRole role, float vitality, params Type[] parts)
         {
             var lPrefab = StaticResourceManager.ResourceManager.GetCharacterModel(model);
+            foreach (var lPart in parts)
+                lPrefab.AddComponent(lPart);
             lPrefab.AddComponent<CharacterStatInteraction>().characterInfo =
                 new DraviDex.CharacterInfo(model, type, 0, 0, 0, role, model, 0, 0);
             lPrefab.AddComponent<CapsuleCollider>();
