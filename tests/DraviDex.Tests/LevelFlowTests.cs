@@ -205,5 +205,27 @@ namespace DraviDex.Tests
             LevelEvents.PreStartCurrentLevel();
             Assert.False(lOpen("Tutorial") || lOpen("Controls") || lOpen("Perks"));
         }
+    
+        [Fact]
+        public void LevelMusicPlaysAtTheSettingsVolumeAndChangesOnTheWin()
+        {
+            BootToMenu();
+            Get<IAudioSettings>().MusicVolume = 0.4f;
+            BuildHud();
+            ResultWindows();
+            var lMusic = UnityEngine.Object.FindObjectsOfType<SpecialAudioSource>()
+                .Single(x => x.globalSoundType == GlobalSoundType.BackgroundMusic).audioSource;
+
+            Assert.Null(lMusic.clip);
+
+            // The clips are blanks: one sounds for no time, so what was played is its clip.
+            StartLevel("Graveyard");
+            Assert.Equal("Graveyard Theme", lMusic.clip.name);
+            Assert.Equal(0.4f, lMusic.volume);
+
+            LevelEvents.WinCurrentLevel();
+            Assert.True(lMusic.isPlaying);
+            Assert.Equal("Endgame_Endlevel_One_more_Resident", lMusic.clip.name);
+        }
     }
 }

@@ -107,6 +107,18 @@ namespace DraviDex.Tests
             return CreatureRegistry.FindByRole(CreatureRole.Player).Single(x => x.Stats != null).Stats;
         }
 
+        /// <summary>The windows a win or a loss opens, as the UI scene held them.</summary>
+        protected static MissionCompleteWindow ResultWindows()
+        {
+            var lComplete = Window<MissionCompleteWindow>("Mission Complete");
+            for (var i = 0; i < 3; i++)
+                lComplete.checkboxes.Add(Child<UICheckbox>(lComplete.gameObject, "Star " + i));
+            Window<MissionFailedWindow>("Mission Failed");
+            Window<UIDialogWindow>("Dialog");
+            Window<NotifyWindow>("Notify");
+            return lComplete;
+        }
+
         /// <summary>What the game logs (Debug.Log prints to the console) while the action runs.</summary>
         protected static string Logged(Action action)
         {
@@ -206,16 +218,27 @@ namespace DraviDex.Tests
             Assert.Equal(string.Format("{0:00}:{1:00}", lRemaining.Minutes, lRemaining.Seconds), lHud.Time);
         }
     
-        /// <summary>The windows a win or a loss opens, as the UI scene held them.</summary>
-        private static MissionCompleteWindow ResultWindows()
+        [Fact]
+        public void AClaimedStreakIsBankedTimesItsMultiplierAndLeavesTheHud()
         {
-            var lComplete = Window<MissionCompleteWindow>("Mission Complete");
-            for (var i = 0; i < 3; i++)
-                lComplete.checkboxes.Add(Child<UICheckbox>(lComplete.gameObject, "Star " + i));
-            Window<MissionFailedWindow>("Mission Failed");
-            Window<UIDialogWindow>("Dialog");
-            Window<NotifyWindow>("Notify");
-            return lComplete;
+            BootToMenu();
+            var lHud = BuildHud();
+            StartLevel("Graveyard");
+            for (var i = 0; i < 7; i++)
+            {
+                KillingInteractions.Score += 10;
+                KillingInteractions.KillStreak++;
+            }
+            Engine.Run(1);
+            Assert.Equal(5, lHud.ScoreMultiply);
+
+            KillingInteractions.ClaimStreakScore();
+            Engine.Run(1);
+
+            Assert.Equal(350, lHud.LevelScore);
+            Assert.Equal(1, lHud.ScoreMultiply);
+            Assert.Null(lHud.ScoreStreak);
+            Assert.False(lHud.DisplayStreak);
         }
 
         [Fact]
