@@ -355,13 +355,15 @@ namespace DraviDex.Tests
         public void DefeatGivesATapRaceThenAPaidRevive()
         {
             BootToMenu();
-            CharacterPrefab("DraviDex", ModelType.Player, CreatureRole.Player, 100f);
+            CharacterPrefab("DraviDex", ModelType.Player, CreatureRole.Player, 100f, typeof(NewPerkExecutor), typeof(CharacterPerkManager));
             var lAccount = Get<IPlayerStuff>().Account;
             lAccount.ExecutePayment(new Payment(new Gold(150), PaymentOperation.Deposit));
             var lHud = BuildHud();
             var lTap = DefeatWindows(lHud);
             StartLevel("Graveyard", 3, PlayerScene);
             var lPlayer = Player();
+            // The spawn's respawn invulnerability (3 s) wears off.
+            Engine.Run(130);
 
             // First defeat: the resurrect window's race; the first tap starts it, taps fill it.
             Defeat(lPlayer);
@@ -374,6 +376,10 @@ namespace DraviDex.Tests
             Assert.False(lPlayer.mLifeStats.IsDead);
             Assert.Equal(100f, lPlayer.mLifeStats.Health);
             Assert.False(lHud.HasSecondChance);
+            // Resurrected with respawn invulnerability: a blow right away does nothing.
+            Defeat(lPlayer);
+            Assert.False(lPlayer.mLifeStats.IsDead);
+            Engine.Run(130);
 
             // Second defeat in the level: no race; the death camera's end opens the revive window.
             Defeat(lPlayer);
