@@ -216,6 +216,7 @@ namespace DraviDex.Tests
             var lRemaining = GameTimers.GameTimer.RemainingTime;
             Assert.InRange(lRemaining, TimeSpan.FromSeconds(1), TimeSpan.FromMinutes(3) - TimeSpan.FromTicks(1));
             Assert.Equal(string.Format("{0:00}:{1:00}", lRemaining.Minutes, lRemaining.Seconds), lHud.Time);
+            Assert.False(lHud.IsLittleTimeLeft);
         }
     
         [Fact]
