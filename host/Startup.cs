@@ -145,6 +145,7 @@ namespace DraviDex.Host
             lSave.encryption = true;
             lSave.gameObject.AddComponent<PlayerDataSave>().kernelObject = Kernel;
             lSave.gameObject.AddComponent<PlayerStuffSave>().kernelObject = Kernel;
+            lSave.gameObject.AddComponent<DontDestroyOnLoad>();
             lObjects.Add(lSave.gameObject);
 
             // A loader per resource type; the scene's UInjector hands each its Queue.

@@ -1,0 +1,203 @@
+using System;
+using System.IO;
+using System.Linq;
+using DraviDex.Data;
+using DraviDex.Host;
+using DraviDex.Player;
+using DraviDex.Save;
+using DraviDex.UI;
+using UnityEngine;
+using VALTANIX;
+using Xunit;
+
+namespace DraviDex.Tests
+{
+    /// <summary>
+    /// The outside services: expansion download, purchases, rewarded video, ads, leaderboards.
+    /// </summary>
+    public class ServicesTests : World, IDisposable
+    {
+        private readonly StringWriter mLog = new StringWriter();
+        private readonly TextWriter mConsole = Console.Out;
+
+        public ServicesTests()
+        {
+            Console.SetOut(mLog);
+        }
+
+        public new void Dispose()
+        {
+            Console.SetOut(mConsole);
+            base.Dispose();
+        }
+
+        private string Log
+        {
+            get { return mLog.ToString(); }
+        }
+
+        [Fact]
+        public void BootWithDownloadIsRefusedAndLoadsNoLevel()
+        {
+            Startup.Boot();
+            var lSetup = UnityEngine.Object.FindObjectsOfType<MainSetup>().Single();
+            lSetup.skipDownload = false;
+
+            Engine.Run(60);
+
+            Assert.Equal(string.Empty, Application.loadedLevelName);
+            Assert.Contains("expansion download refused by the licence server", Log);
+            Assert.False(UIWindow.GetWindow<LoadingWindow>().IsActive);
+        }
+
+        [Fact]
+        public void CompletedGoldPackPurchaseDepositsUnlocksThanksAndSaves()
+        {
+            BootToMenu();
+            var lMarket = MarketWindow("Gold Pack", "Boost Pack");
+            var lGold = lMarket.root.GetComponentsInChildren<MarketItemViewModel>(true).First(x => x.ID == "Gold Pack");
+            var lStuff = Get<IPlayerStuff>();
+
+            // The billing service answers unpaid: nothing is paid for.
+            lGold.Buy();
+            Assert.Contains("purchase of 'Gold Pack' was not paid", Log);
+            Assert.Equal(0m, lStuff.Account.Balance);
+
+            Unibiller.CompletePurchase(Unibiller.AllPurchasableItems.First(x => x.name == "Gold Pack"));
+
+            Assert.Equal(500m, lStuff.Account.Balance);
+            Assert.True(lStuff.Adblock);
+            Assert.False(lStuff.HasBoostPack);
+            Assert.True(Get<ILevelRepository>()["Secret Level"].Unlocked);
+            var lThanks = UnityEngine.Object.FindObjectsOfType<DescriptionWindow>().Where(x => x.IsActive).Single();
+            Assert.Equal("AdBlock", lThanks.HeaderText);
+            Assert.Equal(500, PlayerSaveFile.LoadFile().Coins);
+            Assert.True(PlayerStuffSave.AdBlockPrefs);
+        }
+
+        [Fact]
+        public void BoostPackSetsTheFlagOnceAndOnlyTheFirstPurchaseThanks()
+        {
+            BootToMenu();
+            var lMarket = MarketWindow("Boost Pack");
+            var lBoost = lMarket.root.GetComponentsInChildren<MarketItemViewModel>(true).Single();
+            var lStuff = Get<IPlayerStuff>();
+            lStuff.Adblock = true;
+            Assert.True(lBoost.CanBuy);
+
+            Unibiller.CompletePurchase(Unibiller.AllPurchasableItems.First(x => x.name == "Boost Pack"));
+
+            Assert.True(lStuff.HasBoostPack);
+            Assert.Equal(0m, lStuff.Account.Balance);
+            Assert.False(lBoost.CanBuy);
+            Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<DescriptionWindow>(), x => x.IsActive);
+            // A bought boost pack cannot be bought again: no purchase starts.
+            lBoost.Buy();
+            Assert.DoesNotContain("purchase of 'Boost Pack'", Log);
+        }
+
+        [Fact]
+        public void RewardedVideoPaysOnlyWhenOffered()
+        {
+            BootToMenu();
+            var lAds = Create<AdColonyViewModel>("AdColony");
+            lAds.gameObject.SetActive(true);
+            Engine.Run(2);
+            var lAccount = Get<IPlayerStuff>().Account;
+
+            lAds.Offer();
+            Engine.Run(1);
+            Assert.Contains("Video Not Available", Log);
+            Assert.Equal(0m, lAccount.Balance);
+            Assert.False(lAds.IsAvailable);
+
+            AdColony.OfferV4VC("YOUR_ADCOLONY_ZONE_ID", "Gold", 50);
+            lAds.SetDirty();
+            Engine.Run(1);
+            Assert.True(lAds.IsAvailable);
+            lAds.Offer();
+            Engine.Run(1);
+
+            Assert.Equal(50m, lAccount.Balance);
+            Assert.False(lAds.IsAvailable);
+        }
+
+        [Fact]
+        public void AdsGoThroughTheDeviceSdkAndTheMockWhereTheCodeFallsBack()
+        {
+            BootToMenu();
+
+            // HeyzapSetup put the device SDK in place; with no device nothing is ever available.
+            Assert.IsType<Heyzap.Android.HeyzapAndroidSdk>(Heyzap.Heyzap.SDK);
+            Heyzap.Heyzap.Fetch();
+            Heyzap.Heyzap.ShowBanner(Heyzap.HeyzapPosition.Bottom);
+            Assert.False(Heyzap.Heyzap.IsAvailable);
+            Assert.DoesNotContain("Heyzap:", Log);
+
+            Heyzap.Heyzap.SDK = null;
+            Heyzap.Heyzap.Fetch();
+            Heyzap.Heyzap.Show();
+            Heyzap.Heyzap.Hide();
+            Heyzap.Heyzap.ShowBanner(Heyzap.HeyzapPosition.Top);
+            Assert.False(Heyzap.Heyzap.IsAvailable);
+            Assert.Contains("Heyzap: Fetch Interstitial", Log);
+            Assert.Contains("Heyzap: Show Interstitial", Log);
+            Assert.Contains("Heyzap: Hide Interstitial", Log);
+            Assert.Contains("Heyzap: Show Banner -> Position = Top", Log);
+        }
+
+        [Fact]
+        public void LeaderboardsSubmitByKeyAndCheckinGoesThroughTheViewModel()
+        {
+            BootToMenu();
+            Heyzap.Heyzap.SDK = null;
+
+            Assert.True(Heyzap.HzLeaderboards<string>.TrySubmitScore("Pumpkin Field", 1500));
+            Assert.Contains("Submit Score -> PlayerScore = 1500 DispalyScore = 1500 Level = 2", Log);
+            Assert.False(Heyzap.HzLeaderboards<string>.TrySubmitScore("No Such Level", 10));
+            Assert.DoesNotContain("PlayerScore = 10 ", Log);
+            Heyzap.HzLeaderboards<string>.ShowLeaderboards("Secret Level");
+            Assert.Contains("Show Leaderboards -> Level = 3", Log);
+
+            var lView = Create<HeyzapViewModel>("Heyzap");
+            lView.gameObject.SetActive(true);
+            lView.Checkin();
+            lView.ShowLeaderboards();
+            Assert.Contains("Heyzap: Checkin -> Message = " + Environment.NewLine, Log);
+            Assert.Contains("Show Leaderboards -> Level = " + Environment.NewLine, Log);
+        }
+
+        private static T Create<T>(string name) where T : Component
+        {
+            var lObject = new GameObject(name);
+            lObject.SetActive(false);
+            return lObject.AddComponent<T>();
+        }
+
+        private static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var lObject = new GameObject(name);
+            lObject.transform.parent = parent.transform;
+            return lObject.AddComponent<T>();
+        }
+
+        /// <summary>The store window with an item view per ID, and the dialog the thanks copy.</summary>
+        private static MarketWindowViewModel MarketWindow(params string[] ids)
+        {
+            var lDialog = Create<DescriptionWindow>("Description");
+            lDialog.layout.header = Child<UILabel>(lDialog.gameObject, "Header");
+            lDialog.layout.message = Child<UILabel>(lDialog.gameObject, "Message");
+            lDialog.layout.confirmText = Child<UILabel>(lDialog.gameObject, "Confirm");
+            lDialog.gameObject.SetActive(true);
+
+            var lMarket = Create<MarketWindowViewModel>("Market");
+            lMarket.root = lMarket.gameObject;
+            lMarket.Database = Get<IHunterDb>();
+            foreach (var lId in ids)
+                Child<MarketItemViewModel>(lMarket.gameObject, lId).ID = lId;
+            lMarket.gameObject.SetActive(true);
+            Engine.Run(2);
+            return lMarket;
+        }
+    }
+}
