@@ -28,6 +28,10 @@ namespace DraviDex.Tests
         public new void Dispose()
         {
             Console.SetOut(mConsole);
+            // Closed windows are asleep, so the world's clearing misses them: they would stay in
+            // the window registry.
+            for (var lWindow = UIWindow.GetWindow<UIWindow>(); lWindow; lWindow = UIWindow.GetWindow<UIWindow>())
+                UnityEngine.Object.DestroyImmediate(lWindow.gameObject);
             base.Dispose();
         }
 
