@@ -40,6 +40,7 @@ namespace UNinja.ServiceLactor
         static NinjaLocator()
         {
             History = new List<IServiceLocator>();
+            ServiceLocator.SetLocatorProvider(GetActiveServiceLocator);
         }
 
         #endregion
@@ -141,6 +142,11 @@ namespace UNinja.ServiceLactor
                     return mProvider != null ? mProvider.Kernel : base.KernelInstance;
                 }
             }
+
+            public override IEnumerable<object> Resolve(Ninject.Activation.IRequest request)
+            {
+                return KernelInstance.Resolve(request);
+            }
         }
 
         private class StaticKernel : StandardKernel
@@ -159,6 +165,11 @@ namespace UNinja.ServiceLactor
                 {
                     return UKernel.Locator;
                 }
+            }
+
+            public override IEnumerable<object> Resolve(Ninject.Activation.IRequest request)
+            {
+                return KernelInstance.Resolve(request);
             }
         }
 
