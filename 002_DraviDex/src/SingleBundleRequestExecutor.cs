@@ -189,7 +189,7 @@ public class SingleBundleRequestExecutor
         {
             Debug.Log("You want to load all from assetbundle for " + Config.ResourceType + " but assetbundle is not available at the moment. Im just gonna say that its loded for now");
             pLoadedAll();
-            yield return null;
+            yield break;
         }
         
         var mAsync = assetBundle.LoadAllAsync(Config.StorageType, pLoadedResourceAction);
@@ -233,14 +233,14 @@ public class SingleBundleRequestExecutor
             yield break;
         }
 
+        yield return mRequest;
+
         if (!String.IsNullOrEmpty(mRequest.error))
         {
             Debug.Log("Unable to load " + mPathData.ResourceBundleName + ". Error : " + mRequest.error);
             bundleState = BundleState.FailedToLoad;
             yield break;
         }
-
-        yield return mRequest;
 
         try
         {
@@ -250,10 +250,9 @@ public class SingleBundleRequestExecutor
         {
             Debug.Log("Unable to load return asset bundle from request ");
             bundleState = BundleState.FailedToLoad;
+            yield break;
         }
 
-        // Reached after the catch too, so a failed assetBundle read still ends in the Loaded
-        // state.
         bundleState = BundleState.Loaded;
         yield return null;
     }

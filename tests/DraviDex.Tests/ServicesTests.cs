@@ -13,14 +13,14 @@ using Xunit;
 namespace DraviDex.Tests
 {
     /// <summary>
-    /// The outside services: expansion download, purchases, rewarded video, ads, leaderboards.
+    /// A world whose log is read by the test, and which destroys the windows it leaves asleep.
     /// </summary>
-    public class ServicesTests : World, IDisposable
+    public abstract class ServicesWorld : World, IDisposable
     {
         private readonly StringWriter mLog = new StringWriter();
         private readonly TextWriter mConsole = Console.Out;
 
-        public ServicesTests()
+        protected ServicesWorld()
         {
             Console.SetOut(mLog);
         }
@@ -35,10 +35,31 @@ namespace DraviDex.Tests
             base.Dispose();
         }
 
-        private string Log
+        protected string Log
         {
             get { return mLog.ToString(); }
         }
+
+        protected static T Create<T>(string name) where T : Component
+        {
+            var lObject = new GameObject(name);
+            lObject.SetActive(false);
+            return lObject.AddComponent<T>();
+        }
+
+        protected static T Child<T>(GameObject parent, string name) where T : Component
+        {
+            var lObject = new GameObject(name);
+            lObject.transform.parent = parent.transform;
+            return lObject.AddComponent<T>();
+        }
+    }
+
+    /// <summary>
+    /// The outside services: expansion download, purchases, rewarded video, ads, leaderboards.
+    /// </summary>
+    public class ServicesTests : ServicesWorld
+    {
 
         [Fact]
         public void BootWithDownloadIsRefusedAndLoadsNoLevel()
@@ -169,20 +190,6 @@ namespace DraviDex.Tests
             lView.ShowLeaderboards();
             Assert.Contains("Heyzap: Checkin -> Message = " + Environment.NewLine, Log);
             Assert.Contains("Show Leaderboards -> Level = " + Environment.NewLine, Log);
-        }
-
-        private static T Create<T>(string name) where T : Component
-        {
-            var lObject = new GameObject(name);
-            lObject.SetActive(false);
-            return lObject.AddComponent<T>();
-        }
-
-        private static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var lObject = new GameObject(name);
-            lObject.transform.parent = parent.transform;
-            return lObject.AddComponent<T>();
         }
 
         /// <summary>The store window with an item view per ID, and the dialog the thanks copy.</summary>

@@ -173,21 +173,19 @@ namespace UnityEngine
 				}
 
 
-				// Example: with 4 assets, finishing the request at index 1 reports 0.5.
-				request.Progress = (i + 1) / (float)mAssetCount;
-
 				if (mBundleRequest == null)
 				{
 					continue;
 				}
 				while (!mBundleRequest.isDone)
 				{
-					// This adds the in-flight fraction on top of a step already counted, so
-					// mid-load values can go above 1 and then drop back.
-					request.Progress = (i + 1 + mBundleRequest.progress) / mAssetCount;
+					request.Progress = (i + mBundleRequest.progress) / mAssetCount;
 
 					yield return new WaitForEndOfFrame();
 				}
+
+				// Example: with 4 assets, finishing the request at index 1 reports 0.5.
+				request.Progress = (i + 1) / (float)mAssetCount;
 
 				UnityEngine.Object mAsset = mBundleRequest.asset;
 

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DraviDex.Host;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace DraviDex.Tests
+{
+    /// <summary>
+    /// Assets loaded by type from their bundles, with the readiness layers.
+    /// </summary>
+    public class ServicesBundleTests : ServicesWorld
+    {
+        private static ResourceLoaderBase Loader(ResourceType type)
+        {
+            return Object.FindObjectsOfType<ResourceLoaderBase>().Single(x => x.Config.ResourceType == type);
+        }
+
+        [Fact]
+        public void BootLoadsEachTypeFromItsBundleLayerByLayer()
+        {
+            Startup.Boot();
+            var lProgress = new List<ResourceLayerProgressTuple>();
+            Object.FindObjectsOfType<ResourcesReadiness>().Single().LoadingProgress.Subscribe(x => lProgress.Add(x));
+
+            // The menu waits for its own layer only; the level's layer goes on loading.
+            Assert.True(Startup.RunUntilMenu());
+            var lReadiness = Get<IResourcesReadiness>();
+            Assert.True(lReadiness.Ready((int)ResourceLoadImportance.LoadBeforeMenu));
+            Assert.True(Engine.RunUntil(() => lReadiness.Ready((int)ResourceLoadImportance.LoadBeforeLevel), 100));
+
+            Assert.NotNull(Loader(ResourceType.WeaponModels).GetResource("Katana"));
+            Assert.NotNull(Loader(ResourceType.Perks).ObjectStorage.FirstOrDefault());
+            Assert.All(lProgress, x => Assert.InRange(x.Progress, 0f, 1f));
+            Assert.Equal(1f, lProgress.Last(x => x.Layer == (int)ResourceLoadImportance.LoadBeforeMenu).Progress);
+            Assert.Equal(1f, lProgress.Last(x => x.Layer == (int)ResourceLoadImportance.LoadBeforeLevel).Progress);
+        }
+
+        [Fact]
+        public void KeysAtStartLoadOneByOneAndAMissingKeyStillEndsItsLayer()
+        {
+            BootToMenu();
+            var lLoader = Create<PrefabManager>("Weapons By Key");
+            lLoader.Config = new ResourceLoaderConfig { ResourceType = ResourceType.WeaponModels, StorageTypeString = "GameObject" };
+            lLoader.Init = new InitialLoadConfig();
+            lLoader.Init.LoadKeysAtStart.Add(new InitialLoadConfig.InitialLoadEntry { ResourceName = "Shotgun", resourceLoadImportance = ResourceLoadImportance.LoadBeforeLevel });
+            lLoader.Init.LoadKeysAtStart.Add(new InitialLoadConfig.InitialLoadEntry { ResourceName = "Bazooka", resourceLoadImportance = ResourceLoadImportance.LoadBeforeLevel });
+            lLoader.Queue = Get<IResourceSource>();
+            var lReady = new List<int>();
+            lLoader.OnResourceLayerReady += lReady.Add;
+            lLoader.gameObject.SetActive(true);
+
+            Engine.Run(10);
+
+            Assert.NotNull(lLoader.GetResource("Shotgun"));
+            Assert.Null(lLoader.GetResource("Bazooka"));
+            Assert.Contains("Bundle contains no needed asset Bazooka", Log);
+            Assert.True(lLoader.Init.LoadKeysAtStart.All(x => x.Proceeded));
+            Assert.Equal(new[] { (int)ResourceLoadImportance.LoadBeforeLevel }, lReady.Distinct());
+        }
+
+        [Fact]
+        public void ABundleThatCannotBeReadStaysFailedAndNothingLoadsFromIt()
+        {
+            // The bundles are copied beside the test's saves: one unreadable, one missing.
+            var lStreaming = Path.Combine(Folder, "StreamingAssets");
+            Directory.CreateDirectory(lStreaming);
+            foreach (var lFile in Directory.GetFiles(Engine.StreamingAssetsPath))
+                File.Copy(lFile, Path.Combine(lStreaming, Path.GetFileName(lFile)));
+            File.WriteAllText(Path.Combine(lStreaming, "weaponmodels.unity3d"), "PK not a bundle");
+            File.Delete(Path.Combine(lStreaming, "longaudioclips.unity3d"));
+            Engine.StreamingAssetsPath = lStreaming;
+
+            Startup.Boot();
+            Engine.Run(30);
+
+            // The failed bundle stays failed; its loader says it is done rather than hold the game,
+            // and loads nothing from the bundle it does not have.
+            Assert.Contains("Unable to load return asset bundle from request", Log);
+            Assert.Contains("Failed to load bundle for WeaponModels", Log);
+            Assert.DoesNotContain("ArgumentNullException", Log);
+            Assert.Empty(Loader(ResourceType.WeaponModels).ObjectStorage);
+            Assert.Empty(Loader(ResourceType.LongAudioClips).ObjectStorage);
+            Assert.NotEmpty(Loader(ResourceType.CharacterModels).ObjectStorage);
+            Assert.True(Get<IResourcesReadiness>().Ready((int)ResourceLoadImportance.LoadBeforeMenu));
+        }
+    }
+}
