@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): the Java bridge to an Android device; there is no device, so calls do nothing and return the default.
+// Stand-in for the Unity engine (UnityEngine): the Java bridge to an Android device; there is no device, so calls do nothing and return the default (an object result is an empty handle, whose calls do the same).
 using System;
 
 namespace UnityEngine
@@ -13,11 +13,16 @@ namespace UnityEngine
         internal string ClassName { get; }
 
         public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public T Call<T>(string methodName, params object[] args) { return Nothing<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-        public T Get<T>(string fieldName) { return default(T); }
-        public T GetStatic<T>(string fieldName) { return default(T); }
+        public T CallStatic<T>(string methodName, params object[] args) { return Nothing<T>(methodName); }
+        public T Get<T>(string fieldName) { return Nothing<T>(fieldName); }
+        public T GetStatic<T>(string fieldName) { return Nothing<T>(fieldName); }
+
+        static T Nothing<T>(string member)
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(member) : default(T);
+        }
 
         public void Dispose()
         {

@@ -95,7 +95,7 @@ namespace UnityEngine
                 if (file != null)
                 {
                     byte[] bytes = Read(file);
-                    return () => OneFile(entry, bytes);
+                    return () => bytes.Length > 1 && bytes[0] == 'P' && bytes[1] == 'K' ? FromZip(entry, bytes) : OneFile(entry, bytes);
                 }
                 string prefix = entry + "/";
                 List<string> names = zip.Entries.Where(e => e.FullName.StartsWith(prefix, StringComparison.Ordinal) && e.Name.Length > 0).Select(e => e.FullName).ToList();

@@ -124,9 +124,10 @@ namespace DraviDex.Android
 					invalidUrls += string.Format("File Not Exist! Filename = {0} URL = {1}\n", file, location);
 					continue;
 				}
-				// Only archive URLs are checked further; an existing plain file falls through
-				// without being returned, so the loop moves on.
-				if (IsJavaArchive(location))
+				// An existing plain file is returned; archive URLs must also hold the entry.
+				if (!IsJavaArchive(location))
+					return location;
+				else
 				{
 					var javaDirectories = Regex.Split(location, "!/");
 						var zipEntry = javaDirectories.LastOrDefault();
