@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEditor;
 using UnityEngine;
 
 [ExecuteInEditMode]
@@ -20,6 +23,8 @@ public class AllResources : MonoBehaviour
 
     public static void BuildBundleFromFolder(string mPath, string mName)
     {
+        Object[] mAssets = Directory.GetFiles(mPath).Where(item => !item.EndsWith(".meta")).Select(item => AssetDatabase.LoadMainAssetAtPath(item)).ToArray();
+        BuildPipeline.BuildAssetBundle(null, mAssets, Path.Combine(Application.streamingAssetsPath, mName + ".unity3d"));
     }
 
     /// <summary>

@@ -86,7 +86,20 @@ namespace DraviDex.Modules {
             }
         }
 
+        /// <summary>
+        /// The inspector toggles flip the purchase flags once, then clear themselves.
+        /// </summary>
         public void Update() {
+            if(toggleBoostPack) {
+                toggleBoostPack = false;
+                var playerStuff = Kernel.Get<IPlayerStuff>();
+                playerStuff.HasBoostPack = !playerStuff.HasBoostPack;
+            }
+            if(toggleAdblock) {
+                toggleAdblock = false;
+                var playerStuff = Kernel.Get<IPlayerStuff>();
+                playerStuff.Adblock = !playerStuff.Adblock;
+            }
         }
 
         /// <summary>
