@@ -22,16 +22,29 @@ namespace DraviDex.Tests
 
         protected ServicesWorld()
         {
+            ForgetWindows();
             Console.SetOut(mLog);
+        }
+
+        /// <summary>
+        /// Closed windows are asleep, so clearing a world misses them and they stay in the window
+        /// registry: they are destroyed here, and those already gone are taken out.
+        /// </summary>
+        private static void ForgetWindows()
+        {
+            for (var lWindow = UIWindow.GetWindow<UIWindow>(); (object)lWindow != null; lWindow = UIWindow.GetWindow<UIWindow>())
+            {
+                if (lWindow)
+                    UnityEngine.Object.DestroyImmediate(lWindow.gameObject);
+                if (ReferenceEquals(UIWindow.GetWindow<UIWindow>(), lWindow))
+                    lWindow.OnDestroy();
+            }
         }
 
         public new void Dispose()
         {
             Console.SetOut(mConsole);
-            // Closed windows are asleep, so the world's clearing misses them: they would stay in
-            // the window registry.
-            for (var lWindow = UIWindow.GetWindow<UIWindow>(); lWindow; lWindow = UIWindow.GetWindow<UIWindow>())
-                UnityEngine.Object.DestroyImmediate(lWindow.gameObject);
+            ForgetWindows();
             base.Dispose();
         }
 
@@ -169,6 +182,56 @@ namespace DraviDex.Tests
             Assert.Contains("Heyzap: Show Interstitial", Log);
             Assert.Contains("Heyzap: Hide Interstitial", Log);
             Assert.Contains("Heyzap: Show Banner -> Position = Top", Log);
+        }
+
+        [Fact]
+        public void MissionCompleteShowsNoAdWhenNoneIsLoadedAndFetchesUnlessAdsAreRemoved()
+        {
+            BootToMenu();
+            Create<NotifyWindow>("Notify").gameObject.SetActive(true);
+            var lComplete = Create<MissionCompleteWindow>("Mission Complete");
+            lComplete.gameObject.SetActive(true);
+            var lHud = Create<HUDViewModel>("HUD");
+            lHud.PlayerStuff = Get<IPlayerStuff>();
+            lHud.Database = Get<IHunterDb>();
+            lHud.HUD = Get<HudData>();
+            lHud.gameObject.AddComponent<Scoreboard>();
+            lHud.gameObject.SetActive(true);
+            Engine.Run(2);
+            Heyzap.Heyzap.SDK = null;
+
+            LevelEvents.WinCurrentLevel();
+            Assert.True(lComplete.IsActive);
+            lComplete.CloseWindow();
+
+            Assert.DoesNotContain("Heyzap: Show Interstitial", Log);
+            Assert.Contains("Heyzap: Fetch Interstitial", Log);
+
+            // Bought ad removal: no ad is asked for.
+            lHud.PlayerStuff.Adblock = true;
+            LevelEvents.WinCurrentLevel();
+            lComplete.CloseWindow();
+            Assert.Single(Log.Split('\n'), x => x.Contains("Heyzap: Fetch Interstitial"));
+        }
+
+        [Fact]
+        public void BackToMenuAsksForAnInterstitial()
+        {
+            BootToMenu();
+            var lLoading = Create<LoadingWindow>("LoadingWindow");
+            lLoading.slider = Child<UISlider>(lLoading.gameObject, "Slider");
+            lLoading.background = Child<UISprite>(lLoading.gameObject, "Background");
+            lLoading.gameObject.AddComponent<DontDestroyOnLoad>();
+            lLoading.gameObject.SetActive(true);
+            var lGame = Create<GameViewModel>("Game");
+            lGame.gameObject.SetActive(true);
+            Engine.Run(2);
+            Heyzap.Heyzap.SDK = null;
+
+            lGame.BackToMenu();
+
+            Assert.Contains("Heyzap: Show Interstitial", Log);
+            Assert.True(lLoading.IsActive);
         }
 
         [Fact]
