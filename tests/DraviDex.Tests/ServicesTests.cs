@@ -185,10 +185,11 @@ namespace DraviDex.Tests
         }
 
         [Fact]
-        public void MissionCompleteShowsNoAdWhenNoneIsLoadedAndFetchesUnlessAdsAreRemoved()
+        public void LevelStartAndMissionCompleteFetchAnAdUnlessAdsAreRemovedAndShowNoneWhenNoneIsLoaded()
         {
             BootToMenu();
             Create<NotifyWindow>("Notify").gameObject.SetActive(true);
+            Create<UIDialogWindow>("Dialog").gameObject.SetActive(true);
             var lComplete = Create<MissionCompleteWindow>("Mission Complete");
             lComplete.gameObject.SetActive(true);
             var lHud = Create<HUDViewModel>("HUD");
@@ -197,21 +198,34 @@ namespace DraviDex.Tests
             lHud.HUD = Get<HudData>();
             lHud.gameObject.AddComponent<Scoreboard>();
             lHud.gameObject.SetActive(true);
+            // The level's timer and events.
+            var lLevel = Create<TimerSetup>("Level");
+            lLevel.gameTimer.initialTime = new TimerSetup.TimeSpanSerialized { minutes = 3 };
+            lLevel.gameTimer.interval = new TimerSetup.TimeSpanSerialized { seconds = 1 };
+            lLevel.gameObject.AddComponent<LevelEvents>();
+            lLevel.gameObject.SetActive(true);
+            LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(LevelInfoHolder.Instance.LevelInfos.First(x => x.LevelMissionType != LevelMissionType.MainMenu));
             Engine.Run(2);
             Heyzap.Heyzap.SDK = null;
+
+            // The level starts: an interstitial is fetched for its end.
+            LevelEvents.StartLevel();
+            Assert.Contains("Heyzap: Fetch Interstitial", Log);
 
             LevelEvents.WinCurrentLevel();
             Assert.True(lComplete.IsActive);
             lComplete.CloseWindow();
 
             Assert.DoesNotContain("Heyzap: Show Interstitial", Log);
-            Assert.Contains("Heyzap: Fetch Interstitial", Log);
+            Assert.Equal(2, Log.Split('\n').Count(x => x.Contains("Heyzap: Fetch Interstitial")));
 
             // Bought ad removal: no ad is asked for.
             lHud.PlayerStuff.Adblock = true;
             LevelEvents.WinCurrentLevel();
             lComplete.CloseWindow();
-            Assert.Single(Log.Split('\n'), x => x.Contains("Heyzap: Fetch Interstitial"));
+            LevelEvents.StartLevel();
+            Assert.Contains("ADBLOCK = TRUE", Log);
+            Assert.Equal(2, Log.Split('\n').Count(x => x.Contains("Heyzap: Fetch Interstitial")));
         }
 
         [Fact]
