@@ -229,6 +229,33 @@ namespace DraviDex.Tests
         }
 
         [Fact]
+        public void StartingALevelHidesTheInterstitialOnceTheComicCloses()
+        {
+            BootToMenu();
+            var lComix = Create<ComixWindow>("Comix");
+            lComix.sprite = Child<UISprite>(lComix.gameObject, "Sprite");
+            lComix.gameObject.AddComponent<DontDestroyOnLoad>();
+            lComix.gameObject.SetActive(true);
+            var lTile = Create<LevelViewModel>("Level Tile");
+            lTile.gameObject.AddComponent<DontDestroyOnLoad>();
+            lTile.gameObject.SetActive(true);
+            var lLevel = Get<ILevelRepository>().First(x => !x.IsLocked && x.SceneName != "Main Menu");
+            lTile.LevelData = lLevel;
+            Engine.Run(2);
+            Heyzap.Heyzap.SDK = null;
+
+            lTile.StartLevel();
+            Assert.True(Engine.RunUntil(() => Application.loadedLevelName == lLevel.SceneName, 300));
+            // The level scene's events.
+            Create<LevelEvents>("Level Events").gameObject.SetActive(true);
+            Assert.True(Engine.RunUntil(() => lComix.IsActive, 30));
+            Assert.DoesNotContain("Heyzap: Hide Interstitial", Log);
+
+            lComix.CloseWindow();
+            Assert.Contains("Heyzap: Hide Interstitial", Log);
+        }
+
+        [Fact]
         public void BackToMenuAsksForAnInterstitial()
         {
             BootToMenu();
