@@ -76,11 +76,15 @@ namespace DraviDex.Tests
 
             Startup.Boot();
             Engine.Run(30);
+            var lKatana = new List<bool>();
+            Loader(ResourceType.WeaponModels).LoadResource(new ResourceLoadRequest { Key = "Katana", OnDone = (k, b) => lKatana.Add(b), resourceType = ResourceType.WeaponModels });
+            Engine.Run(2);
 
             // The failed bundle stays failed; its loader says it is done rather than hold the game,
             // and loads nothing from the bundle it does not have.
             Assert.Contains("Unable to load return asset bundle from request", Log);
             Assert.Contains("Failed to load bundle for WeaponModels", Log);
+            Assert.Empty(lKatana);
             Assert.DoesNotContain("ArgumentNullException", Log);
             Assert.Empty(Loader(ResourceType.WeaponModels).ObjectStorage);
             Assert.Empty(Loader(ResourceType.LongAudioClips).ObjectStorage);
