@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using DraviDex.Data;
+using DraviDex.Spawners;
+using UnityEngine;
+using Xunit;
+using CharacterInfo = DraviDex.CharacterInfo;
+
+namespace DraviDex.Tests
+{
+    /// <summary>
+    /// Player and NPC jobs (spawn, AI, hazards, pools, sounds, effects). Character prefabs are
+    /// engine content: the character models bundle holds blank prefabs, which a test fills with the
+    /// components the prefab held before the game spawns it through its pool.
+    /// </summary>
+    public class ActorsTests : World
+    {
+        /// <summary>Boots to the menu and makes the named level current, as its load did.</summary>
+        private void EnterLevel(string level)
+        {
+            BootToMenu();
+            LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(LevelInfoHolder.Instance.LevelInfos.First(l => l.LevelName == level));
+            new GameObject("DynamicObject").AddComponent<DynamicObject>();
+        }
+
+        private static void SetField(object target, string field, object value)
+        {
+            for (var lType = target.GetType(); lType != null; lType = lType.BaseType)
+            {
+                var lField = lType.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (lField != null)
+                {
+                    lField.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        private static T Add<T>(GameObject prefab) where T : Component
+        {
+            return prefab.AddComponent<T>();
+        }
+
+        /// <summary>
+        /// The parts every character prefab held: info, stats, a head, a collider, a rigidbody,
+        /// an Animation with its clips, the weapon holder and the animation events.
+        /// </summary>
+        private static GameObject Character(string model, ModelType type, CreatureRole role, float vitality, params string[] clips)
+        {
+            var lPrefab = StaticResourceManager.ResourceManager.GetCharacterModel(model);
+            Assert.NotNull(lPrefab);
+            Add<CharacterStatInteraction>(lPrefab).characterInfo = new CharacterInfo(model, type, 10, 0, 0, role, model, 0, 0);
+            var lStats = Add<BaseStats>(lPrefab);
+            SetField(lStats, "mParsedVitality", vitality);
+            SetField(lStats, "mParsedSpeed", 3f);
+            SetField(lStats, "mParsedAgility", 100f);
+            SetField(lStats, "mParsedDamage", 100f);
+            var lHead = new GameObject("Head");
+            lHead.transform.parent = lPrefab.transform;
+            lHead.transform.localPosition = new Vector3(0, 1.7f, 0);
+            lHead.AddComponent<ModelAttribute>().modelAttributeTypes.Add(ModelAttributeType.Head);
+            Add<AttributeHolder>(lPrefab).ModelAttributes.Add(lHead.GetComponent<ModelAttribute>());
+            var lCollider = Add<CapsuleCollider>(lPrefab);
+            lCollider.center = new Vector3(0, 1, 0);
+            Add<Rigidbody>(lPrefab);
+            var lAnimation = Add<Animation>(lPrefab);
+            foreach (var lClip in clips)
+                lAnimation.AddClip(new AnimationClip(), lClip, 0, 15);
+            Add<CharacterWeaponHolder>(lPrefab);
+            Add<AnimationEventManager>(lPrefab);
+            return lPrefab;
+        }
+
+        private static GameObject Mob(string model, float vitality)
+        {
+            var lPrefab = Character(model, ModelType.Mob, CreatureRole.Mob, vitality, "idle", "walk", "attack bare", "death");
+            Add<NPCActionScript>(lPrefab);
+            Add<NPCAnimation>(lPrefab);
+            Add<NavMeshAgent>(lPrefab);
+            Add<NPCNavigator>(lPrefab);
+            Add<NPCTargeting>(lPrefab);
+            Add<NPCBehavior>(lPrefab);
+            return lPrefab;
+        }
+
+        private static GameObject Player(string model, float vitality)
+        {
+            var lClips = new[] { "katana", "revolver", "shotgun", "crossbow" }
+                .SelectMany(w => new[] { "idle " + w, "run " + w, "attack " + w })
+                .Concat(new[] { "run forward", "run backward", "run left", "run right", "idle chainsaw", "death" });
+            var lPrefab = Character(model, ModelType.Player, CreatureRole.Player, vitality, lClips.ToArray());
+            Add<PlayerActionScript>(lPrefab);
+            Add<PlayerInput>(lPrefab);
+            Add<PlayerAimer>(lPrefab);
+            Add<PlayerMovement>(lPrefab);
+            Add<PlayerAnimation>(lPrefab);
+            Add<CharacterPerkManager>(lPrefab);
+            return lPrefab;
+        }
+
+        [Fact]
+        public void AMobTickedByItsTreeWalksToThePlayerAndHitsIt()
+        {
+            EnterLevel("Secret Level");
+            Player("DraviDex", 100);
+            Mob("Zombie", 50);
+            var lPlayer = StaticResourceManager.ResourceManager.SpawnCharacter("dravidex", Vector3.zero, Quaternion.identity);
+            var lMob = StaticResourceManager.ResourceManager.SpawnCharacter("zombie", new Vector3(0, 0, 8), Quaternion.identity);
+            var lPlayerStats = lPlayer.GetComponent<BaseStats>();
+            Assert.Equal(100, lPlayerStats.Health);
+
+            // The tree walks the mob to the player and starts the bare-handed attack clip.
+            var lAnimation = lMob.GetComponent<Animation>();
+            Assert.True(Engine.RunUntil(() => lAnimation.IsPlaying("attack bare"), 300));
+            Assert.True(Vector3.Distance(lMob.transform.position, lPlayer.transform.position) < 1.5f);
+            Assert.Same(lPlayer.transform, lMob.GetComponent<NPCTargeting>().TargetTransform);
+
+            // The clip's damage event, as the engine sends it at its frame.
+            lMob.SendMessage("Execute", "Damage_bare", SendMessageOptions.RequireReceiver);
+            Assert.InRange(lPlayerStats.Health, 100 - 15 * 1.5f * 1.05f, 100 - 15 * 0.95f);
+            Assert.Equal((int)lPlayerStats.Health, Get<HudData>().PlayerHealth);
+        }
+    }
+}
