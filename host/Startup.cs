@@ -109,6 +109,7 @@ namespace DraviDex.Host
             var lResources = Create<NewResourceManager>("Resources");
             var lReadiness = lResources.gameObject.AddComponent<ResourcesReadiness>();
             lResources.gameObject.AddComponent<PreInstantiator>();
+            lResources.gameObject.AddComponent<DontDestroyOnLoad>();
 
             var lKernelObject = new GameObject("Kernel");
             lKernelObject.SetActive(false);

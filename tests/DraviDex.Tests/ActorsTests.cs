@@ -98,6 +98,7 @@ namespace DraviDex.Tests
             Add<PlayerMovement>(lPrefab);
             Add<PlayerAnimation>(lPrefab);
             Add<CharacterPerkManager>(lPrefab);
+            Add<NewPerkExecutor>(lPrefab);
             return lPrefab;
         }
 
@@ -122,6 +123,45 @@ namespace DraviDex.Tests
             lMob.SendMessage("Execute", "Damage_bare", SendMessageOptions.RequireReceiver);
             Assert.InRange(lPlayerStats.Health, 100 - 15 * 1.5f * 1.05f, 100 - 15 * 0.95f);
             Assert.Equal((int)lPlayerStats.Health, Get<HudData>().PlayerHealth);
+        }
+    
+        [Fact]
+        public void ThePlayerSpawnsOnPreStartWithRespawnInvulnerabilityAndIsRebuiltOnASkinChange()
+        {
+            EnterLevel("Secret Level");
+            Player("DraviDex", 100);
+            Player("DraviDexNinja", 100);
+            var lSpawner = new GameObject("PlayerSpawner");
+            lSpawner.SetActive(false);
+            lSpawner.transform.position = new Vector3(5, 0, 5);
+            lSpawner.AddComponent<PlayerSpawner>();
+            lSpawner.SetActive(true);
+
+            LevelEvents.PreStartCurrentLevel();
+            var lPlayer = CreatureRegistry.FindByRole(CreatureRole.Player).Single().Stats;
+            Assert.Equal("DraviDex(Clone)", lPlayer.name);
+            Assert.Equal(new Vector3(5, 0, 5), lPlayer.transform.position);
+            var lStats = lPlayer.GetComponent<BaseStats>();
+            Assert.True(lStats.Invulnreability);
+            Assert.Equal(Get<IEquipmentProxy>().PrimaryWeapon.ToLower(), lPlayer.characterWeaponHolder.WeaponName);
+            Engine.Run(5 * 30);
+            Assert.False(lStats.Invulnreability);
+
+            // The player walks off and is hurt, then puts on the Ninja skin: the new model takes
+            // its place, health and no respawn invulnerability, with the skin's speed bonus.
+            lPlayer.transform.position = new Vector3(1, 0, 2);
+            lStats.ReceiveDamage(30, true);
+            Get<DraviDex.Player.IPlayerStuff>().Equipment.Skin = Get<IHunterDb>().Skins["Ninja"];
+            Engine.Run(2);
+            var lNinja = CreatureRegistry.FindByRole(CreatureRole.Player).Single().Stats;
+            Assert.Equal("DraviDexNinja(Clone)", lNinja.name);
+            Assert.False(lPlayer.gameObject.activeSelf);
+            Assert.Equal(new Vector3(1, 0, 2), lNinja.transform.position);
+            var lNinjaStats = lNinja.GetComponent<BaseStats>();
+            Assert.Equal(70, lNinjaStats.Health);
+            Assert.False(lNinjaStats.Invulnreability);
+            Assert.Equal(3.3f, lNinjaStats.Speed, 3);
+            Assert.Equal("DraviDexNinja", Get<IEquipmentProxy>().Skin);
         }
     }
 }
