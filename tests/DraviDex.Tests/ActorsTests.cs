@@ -163,5 +163,37 @@ namespace DraviDex.Tests
             Assert.Equal(3.3f, lNinjaStats.Speed, 3);
             Assert.Equal("DraviDexNinja", Get<IEquipmentProxy>().Skin);
         }
+    
+        [Fact]
+        public void TheEquippedModelsArePreloadedAndOnlyTheNewestSkinRequestRuns()
+        {
+            BootToMenu();
+            var lProxy = Get<IEquipmentProxy>();
+            var lResources = StaticResourceManager.ResourceManager;
+            Assert.Equal("DraviDex", lProxy.Skin);
+            Assert.Equal("Revolver", lProxy.PrimaryWeapon);
+            Assert.NotNull(lResources.GetWeaponModel("revolver"));
+
+            // The skin is put on at once and the replaced model leaves the storage.
+            var lEquipment = Get<DraviDex.Player.IPlayerStuff>().Equipment;
+            var lSkins = Get<IHunterDb>().Skins;
+            lEquipment.Skin = lSkins["Ninja"];
+            Assert.Equal("DraviDexNinja", lProxy.Skin);
+            Assert.Null(lResources.GetCharacterModel("DraviDex"));
+
+            // Hunter's model is loaded again from its bundle; of the two skins chosen meanwhile
+            // only the newest follows it.
+            var lSeen = new List<string>();
+            ((System.ComponentModel.INotifyPropertyChanged)lProxy).PropertyChanged += (s, e) => { if (e.PropertyName == "Skin") lSeen.Add(lProxy.Skin); };
+            lEquipment.Skin = lSkins["Hunter"];
+            lEquipment.Skin = lSkins["Ninja"];
+            lEquipment.Skin = lSkins["Vampire"];
+            Assert.Empty(lSeen);
+            Assert.True(Engine.RunUntil(() => lProxy.Skin == "DraviDexVampire", 100));
+            Assert.Equal(new[] { "DraviDex", "DraviDexVampire" }, lSeen);
+            Assert.NotNull(lResources.GetCharacterModel("DraviDexVampire"));
+            Assert.Null(lResources.GetCharacterModel("DraviDexNinja"));
+            Assert.Null(lResources.GetCharacterModel("DraviDex"));
+        }
     }
 }
