@@ -195,5 +195,41 @@ namespace DraviDex.Tests
             Assert.Null(lResources.GetCharacterModel("DraviDexNinja"));
             Assert.Null(lResources.GetCharacterModel("DraviDex"));
         }
+    
+        [Fact]
+        public void ThePlayersDeathDivesTheDeathCameraInSlowMotionThenReportsTheDeath()
+        {
+            EnterLevel("Secret Level");
+            Player("DraviDex", 100);
+            var lFollow = new GameObject("Main Camera").AddComponent<FollowCamera>();
+            var lDeathCamera = new GameObject("Death Camera").AddComponent<PlayerDeathCamera>();
+            CharacterStatInteraction lDead = null;
+            DraviDex.GameEvents.OnPlayerDeath += s => lDead = s;
+
+            // The follow camera takes the spawned player and keeps to it.
+            var lPlayer = StaticResourceManager.ResourceManager.SpawnCharacter("dravidex", Vector3.zero, Quaternion.identity).GetComponent<CharacterStatInteraction>();
+            Assert.Same(lPlayer.transform, lFollow.targetTransform);
+            Assert.False(lDeathCamera.camera.enabled);
+            lPlayer.transform.position = new Vector3(3, 0, 4);
+            Engine.Run(1);
+            Assert.Equal(lPlayer.transform.position, lFollow.transform.position);
+
+            // Killed by the level: the death camera dives in slow motion with the level's events
+            // held, then the death is reported and time runs again.
+            lPlayer.ReceiveDamageFromScene(SceneDamagerType.InstaDeath, 1000);
+            Assert.Null(lFollow.targetTransform);
+            Engine.Run(2);
+            Assert.Equal(0.3f, Time.timeScale);
+            Assert.True(LevelEvents.LevelEventsBlocked);
+            Assert.True(lDeathCamera.camera.enabled);
+            Assert.InRange(lDeathCamera.transform.position.y, 6, 16);
+            Assert.Null(lDead);
+            Assert.True(Engine.RunUntil(() => lDead != null, 300));
+            Assert.Same(lPlayer, lDead);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(LevelEvents.LevelEventsBlocked);
+            Assert.False(lDeathCamera.camera.enabled);
+            Assert.Equal(6f, lDeathCamera.transform.position.y, 3);
+        }
     }
 }
