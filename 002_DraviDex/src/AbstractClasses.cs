@@ -47,7 +47,7 @@ public abstract class AbstractTrapSlave : MonoBehaviour
 {
     public int TrapSlaveId = -1;
     
-	private void Start ()
+	protected virtual void Start ()
 	{
 	    // A slave left at id -1 is linked to no master.
 	    if (TrapSlaveId == -1)

@@ -8,7 +8,13 @@ public class GameObjectEnablerSlave : AbstractTrapSlave
     private void Awake()
     {
         LevelEvents.LevelStarting += LevelEventsOnLevelStarting;
-        // The object hides itself at load and is then set by mode when the level starts.
+    }
+
+    protected override void Start()
+    {
+        base.Start();
+        // The object hides itself once linked to its master and is then set by mode when the
+        // level starts.
         gameObject.SetActive(false);
     }
 

@@ -25,6 +25,23 @@ namespace DraviDex.Tests
             new GameObject("DynamicObject").AddComponent<DynamicObject>();
         }
 
+        /// <summary>
+        /// The level scene's LevelEvents and TimerSetup; the level's timer starts on the next
+        /// frame and with it LevelStarting.
+        /// </summary>
+        private static void StartLevel()
+        {
+            var lLevel = new GameObject("Level");
+            lLevel.SetActive(false);
+            lLevel.AddComponent<LevelEvents>();
+            var lTimer = lLevel.AddComponent<TimerSetup>();
+            lTimer.gameTimer.initialTime = new TimerSetup.TimeSpanSerialized();
+            lTimer.gameTimer.interval = new TimerSetup.TimeSpanSerialized { minutes = 5 };
+            lLevel.SetActive(true);
+            Engine.Run(1);
+            LevelEvents.StartLevel();
+        }
+
         private static void SetField(object target, string field, object value)
         {
             for (var lType = target.GetType(); lType != null; lType = lType.BaseType)
@@ -230,6 +247,91 @@ namespace DraviDex.Tests
             Assert.False(LevelEvents.LevelEventsBlocked);
             Assert.False(lDeathCamera.camera.enabled);
             Assert.Equal(6f, lDeathCamera.transform.position.y, 3);
+        }
+    
+        private static T Hazard<T>(string name, int trapId = -1) where T : Component
+        {
+            var lObject = new GameObject(name);
+            lObject.SetActive(false);
+            var lComponent = lObject.AddComponent<T>();
+            if (lComponent is AbstractTrapSlave)
+                ((AbstractTrapSlave)(object)lComponent).TrapSlaveId = trapId;
+            if (lComponent is AbstractTrapMaster)
+                ((AbstractTrapMaster)(object)lComponent).TrapMasterId = trapId;
+            return lComponent;
+        }
+
+        [Fact]
+        public void APressurePlateRaisesSpikesAndFlamesThatHurtOnlyThePlayerAndATimerOpensAGate()
+        {
+            EnterLevel("Secret Level");
+            Player("DraviDex", 100);
+            Mob("Zombie", 50);
+            var lPlayer = StaticResourceManager.ResourceManager.SpawnCharacter("dravidex", Vector3.zero, Quaternion.identity);
+            var lMob = StaticResourceManager.ResourceManager.SpawnCharacter("zombie", new Vector3(0, 0, 20), Quaternion.identity);
+
+            // The plate, the spikes it raises (animated, with a sound and a collider it enables),
+            // the flames it shows, a gate on a timer and a patch where bots lose their agent.
+            var lPlate = Hazard<ColliderTrapMaster>("Plate", 41);
+            lPlate.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            lPlate.TriggeredBy.Add(ModelType.Player);
+            lPlate.TriggerDelayTime = 0.5f;
+            var lSpikes = Hazard<SceneCollisionDamagingElement>("Spikes");
+            lSpikes.sceneDamagerType = SceneDamagerType.Spikes;
+            lSpikes.Damage = 20;
+            lSpikes.DamagedTypes.Add(ModelType.Player);
+            var lSpikesCollider = lSpikes.gameObject.AddComponent<BoxCollider>();
+            lSpikesCollider.enabled = false;
+            lSpikes.gameObject.AddComponent<ColliderEnabler>().TrapSlaveId = 41;
+            var lSpikesTrap = lSpikes.gameObject.AddComponent<TrapSlave>();
+            lSpikesTrap.TrapSlaveId = 41;
+            var lAnimation = lSpikes.gameObject.AddComponent<Animation>();
+            lAnimation.AddClip(new AnimationClip(), "spikes up", 0, 30);
+            lAnimation.clip = lSpikesTrap.AnimationClip = lAnimation.GetClip("spikes up");
+            lSpikesTrap.Sound = AudioClip.Create("spikes", 44100, 1, 44100, false, false);
+            var lFlames = Hazard<GameObjectEnablerSlave>("Flames", 41);
+            var lFire = lFlames.gameObject.AddComponent<SceneParticleDamagingElement>();
+            lFire.sceneDamagerType = SceneDamagerType.Fire;
+            lFire.Damage = 5;
+            lFire.DamagedTypes.Add(ModelType.Player);
+            var lTimer = Hazard<TimerTrapMaster>("Gate Timer", 42);
+            lTimer.FirstPeriod = 1;
+            lTimer.SecondPeriod = 2;
+            var lGate = Hazard<ColliderDisabler>("Gate", 42);
+            var lGateCollider = lGate.gameObject.AddComponent<BoxCollider>();
+            var lMud = Hazard<NavMeshDisabler>("Mud");
+            lMud.gameObject.AddComponent<BoxCollider>().isTrigger = true;
+            foreach (var lHazard in new Component[] { lPlate, lSpikes, lFlames, lTimer, lGate, lMud })
+                lHazard.gameObject.SetActive(true);
+            StartLevel();
+            Assert.False(lFlames.gameObject.activeSelf);
+
+            // A mob on the plate does nothing; the player sets it off after its delay.
+            var lPlayerCollider = lPlayer.GetComponent<Collider>();
+            lPlate.SendMessage("OnTriggerEnter", lMob.GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
+            lPlate.SendMessage("OnTriggerEnter", lPlayerCollider, SendMessageOptions.RequireReceiver);
+            Engine.Run(10);
+            Assert.False(lSpikesCollider.enabled);
+            Engine.Run(6);
+            Assert.True(lSpikesCollider.enabled);
+            Assert.True(lAnimation.IsPlaying("spikes up"));
+            Assert.True(lSpikes.audio.isPlaying);
+            Assert.Equal(Get<IAudioSettings>().EffectVolume, lSpikes.audio.volume);
+            Assert.True(lFlames.gameObject.activeSelf);
+
+            // Spikes and flames hurt the player, not the mob.
+            lSpikes.SendMessage("OnTriggerEnter", lPlayerCollider, SendMessageOptions.RequireReceiver);
+            lSpikes.SendMessage("OnTriggerEnter", lMob.GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
+            lFire.SendMessage("OnParticleCollision", lPlayer, SendMessageOptions.RequireReceiver);
+            Assert.Equal(75, lPlayer.GetComponent<BaseStats>().Health);
+            Assert.Equal(50, lMob.GetComponent<BaseStats>().Health);
+
+            // The timer opens the gate a second after the level started; the mud takes the mob's
+            // agent away.
+            Assert.True(Engine.RunUntil(() => !lGateCollider.enabled, 30));
+            lMud.SendMessage("OnTriggerEnter", lMob.GetComponent<Collider>(), SendMessageOptions.RequireReceiver);
+            Assert.False(lMob.GetComponent<NavMeshAgent>().enabled);
+            Assert.False(lMob.GetComponent<Rigidbody>().isKinematic);
         }
     }
 }
