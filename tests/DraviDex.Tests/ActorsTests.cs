@@ -333,5 +333,65 @@ namespace DraviDex.Tests
             Assert.False(lMob.GetComponent<NavMeshAgent>().enabled);
             Assert.False(lMob.GetComponent<Rigidbody>().isKinematic);
         }
+    
+        /// <summary>The instances waiting in a loader's pool.</summary>
+        private static GameObject[] Pooled(ResourceType type, string key)
+        {
+            var lManager = ((NewResourceManager)StaticResourceManager.ResourceManager).Nodes.First(n => n.resourceType == type).resourceLoaderBase.dynamicResourceLoadingManager;
+            var lLoaders = (List<DynamicResourceLoader>)typeof(DynamicResourceLoadingManager).GetField("DynamicResources", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lManager);
+            var lLoader = lLoaders.FirstOrDefault(l => l.Identifier == key);
+            return lLoader == null ? new GameObject[0] : ((Stack<GameObject>)typeof(DynamicResourceLoader).GetField("GameObjects", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lLoader)).ToArray();
+        }
+
+        [Fact]
+        public void PreInstantiatedMobsAreReusedAndGoBackToThePoolWhenTheLevelIsAborted()
+        {
+            EnterLevel("Secret Level");
+            Mob("Zombie", 50);
+            var lLevel = new GameObject("Level Pool");
+            lLevel.SetActive(false);
+            var lPre = lLevel.AddComponent<PreInstantiator>();
+            lPre.Instantiаbles.Add(new PreInstantiator.InstantiateEntry { resourceType = ResourceType.CharacterModels, resourceName = "zombie", amount = 2 });
+            lPre.Instantiаbles.Add(new PreInstantiator.InstantiateEntry { resourceType = ResourceType.Perks, instantiateAllOfType = true, amount = 1 });
+            lLevel.SetActive(true);
+            Engine.Run(3);
+
+            // Pre-instantiated mobs wait asleep, armed by their first run and not yet registered.
+            var lPool = Pooled(ResourceType.CharacterModels, "zombie");
+            Assert.Equal(2, lPool.Length);
+            Assert.All(lPool, z => Assert.False(z.activeSelf));
+            Assert.All(lPool, z => Assert.True(z.GetComponent<CharacterWeaponHolder>().weaponEquipped));
+            Assert.Empty(CreatureRegistry.FindByRole(CreatureRole.Mob));
+            Assert.Single(Pooled(ResourceType.Perks, "health"));
+            Assert.Single(Pooled(ResourceType.Perks, "skull"));
+
+            // A spawn takes one from the pool and its second run registers it.
+            var lZombie = StaticResourceManager.ResourceManager.SpawnCharacter("zombie", new Vector3(1, 0, 1), Quaternion.identity);
+            Assert.Contains(lZombie, lPool);
+            Assert.Single(Pooled(ResourceType.CharacterModels, "zombie"));
+            Assert.Equal(new Vector3(1, 0, 1), lZombie.transform.position);
+            Assert.Same(lZombie, CreatureRegistry.FindByRole(CreatureRole.Mob).Single().GameObject);
+            lZombie.GetComponent<BaseStats>().ReceiveDamage(20, true);
+
+            // Aborting the level sends it back; the next spawn reuses it fresh.
+            LevelEvents.FinishCurrentLevel();
+            Assert.False(lZombie.activeSelf);
+            Assert.Equal(2, Pooled(ResourceType.CharacterModels, "zombie").Length);
+            Assert.Empty(CreatureRegistry.FindByRole(CreatureRole.Mob));
+            Assert.Same(lZombie, StaticResourceManager.ResourceManager.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity));
+            Assert.Equal(50, lZombie.GetComponent<BaseStats>().Health);
+
+            // A timed destroy returns a pooled object after its time and destroys anything else.
+            var lDebris = new GameObject("Debris");
+            DynamicObject.Destroy(lZombie, 1f);
+            DynamicObject.Destroy(lDebris, 1f);
+            Engine.Run(15);
+            Assert.True(lZombie.activeSelf);
+            Assert.True(lDebris);
+            Engine.Run(16);
+            Assert.False(lZombie.activeSelf);
+            Assert.Equal(2, Pooled(ResourceType.CharacterModels, "zombie").Length);
+            Assert.False(lDebris);
+        }
     }
 }
