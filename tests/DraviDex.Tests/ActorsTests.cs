@@ -393,5 +393,88 @@ namespace DraviDex.Tests
             Assert.Equal(2, Pooled(ResourceType.CharacterModels, "zombie").Length);
             Assert.False(lDebris);
         }
+    
+        private static CharacterSpecialEffects Effects(string model, params CharacterEffects.CharacterEffectEntry[] entries)
+        {
+            var lEffects = StaticResourceManager.ResourceManager.GetCharacterModel(model).AddComponent<CharacterSpecialEffects>();
+            lEffects.characterEffects = new CharacterEffects();
+            lEffects.characterEffects.characterEffectEntries.AddRange(entries);
+            return lEffects;
+        }
+
+        private static CharacterEffects.CharacterEffectEntry Effect(CharacterEffectType type, string name, float duration)
+        {
+            return new CharacterEffects.CharacterEffectEntry { CharacterEffectType = type, EffectName = name, EffectDuration = duration, EffectProbability = 1 };
+        }
+
+        private static int Shown(string name)
+        {
+            return UnityEngine.Object.FindObjectsOfType<GameObject>().Count(g => g.name == name + "(Clone)");
+        }
+
+        [Fact]
+        public void EffectsShowOnRespawnHitAndDeathAndTheMuzzleFlashBurstsThenReturnsToItsPool()
+        {
+            EnterLevel("Secret Level");
+            var lResources = StaticResourceManager.ResourceManager;
+            // The revolver's model marks its muzzle; its damaging element is a flash that bursts
+            // and lives half a second.
+            var lModel = lResources.GetWeaponModel("revolver");
+            var lMuzzle = new GameObject("Muzzle");
+            lMuzzle.transform.parent = lModel.transform;
+            lMuzzle.transform.localPosition = new Vector3(0, 0, 0.5f);
+            lMuzzle.AddComponent<ModelAttribute>().modelAttributeTypes.Add(ModelAttributeType.ParticleSource);
+            lModel.AddComponent<AttributeHolder>().ModelAttributes.Add(lMuzzle.GetComponent<ModelAttribute>());
+            var lElement = lResources.GetWeaponDamagingElement("revolver");
+            var lMaster = lElement.AddComponent<WeaponParticleOpertorMaster>();
+            lMaster.TimeToLife = 0.5f;
+            var lFlashObject = new GameObject("Flash");
+            lFlashObject.transform.parent = lElement.transform;
+            lFlashObject.AddComponent<ParticleEmitter>().minEmission = 5;
+            var lOperator = lFlashObject.AddComponent<WeaponParticleEffectOperator>();
+            lOperator.Root = lMaster;
+            lOperator.particleEffectType = WeaponParticleEffectOperator.ParticleEffectType.Flash;
+            Effects("DraviDex", Effect(CharacterEffectType.Respawn, "Respawn", 1), Effect(CharacterEffectType.DamageReceive, "Blood", 1));
+            Player("DraviDex", 100);
+            Effects("Zombie", Effect(CharacterEffectType.Death, "Blood", 2));
+            Mob("Zombie", 50);
+
+            // The respawn effect shows behind the new player for its second.
+            var lPlayer = lResources.SpawnCharacter("dravidex", Vector3.zero, Quaternion.identity);
+            Assert.Equal(1, Shown("Respawn"));
+            Assert.Equal(Vector3.back, UnityEngine.Object.FindObjectsOfType<GameObject>().First(g => g.name == "Respawn(Clone)").transform.position);
+            Engine.Run(31);
+            Assert.Equal(0, Shown("Respawn"));
+
+            // A shot bursts the flash at the muzzle; it goes back to its pool after its life.
+            lPlayer.SendMessage("Execute", "Damage_revolver", SendMessageOptions.RequireReceiver);
+            var lFlash = UnityEngine.Object.FindObjectsOfType<WeaponParticleEffectOperator>().Single();
+            var lParticles = lFlash.particleEmitter.particleCount;
+            var lPlayerMuzzle = lPlayer.GetComponentsInChildren<ModelAttribute>().Single(a => a.modelAttributeTypes.Contains(ModelAttributeType.ParticleSource));
+            Assert.Equal(lPlayerMuzzle.transform.position, lFlash.transform.root.position);
+            Engine.Run(16);
+            Assert.False(lFlash.gameObject.activeInHierarchy);
+            Assert.Single(Pooled(ResourceType.WeaponDamagingElements, "revolver"));
+            lPlayer.SendMessage("Execute", "Damage_revolver", SendMessageOptions.RequireReceiver);
+            Assert.True(lFlash.gameObject.activeInHierarchy);
+            Assert.Equal(lParticles + 5, lFlash.particleEmitter.particleCount);
+            Engine.Run(16);
+
+            // A claw shows blood on the player for 0.3 s; the mob's death shows its own blood and
+            // its body goes after five seconds.
+            var lMob = lResources.SpawnCharacter("zombie", new Vector3(0, 0, 1), Quaternion.Euler(0, 180, 0));
+            lMob.SendMessage("Execute", "Damage_bare", SendMessageOptions.RequireReceiver);
+            Assert.True(lPlayer.GetComponent<BaseStats>().Health < 100);
+            Assert.Equal(1, Shown("Blood"));
+            Engine.Run(10);
+            Assert.Equal(0, Shown("Blood"));
+            lMob.GetComponent<CharacterStatInteraction>().ReceiveDamageFromScene(SceneDamagerType.InstaDeath, 1000);
+            Assert.Equal(1, Shown("Blood"));
+            Engine.Run(61);
+            Assert.Equal(0, Shown("Blood"));
+            Assert.True(lMob.activeSelf);
+            Engine.Run(90);
+            Assert.False(lMob.activeSelf);
+        }
     }
 }
