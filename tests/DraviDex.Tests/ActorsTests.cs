@@ -79,7 +79,11 @@ namespace DraviDex.Tests
             lHead.transform.parent = lPrefab.transform;
             lHead.transform.localPosition = new Vector3(0, 1.7f, 0);
             lHead.AddComponent<ModelAttribute>().modelAttributeTypes.Add(ModelAttributeType.Head);
-            Add<AttributeHolder>(lPrefab).ModelAttributes.Add(lHead.GetComponent<ModelAttribute>());
+            var lHand = new GameObject("Hand");
+            lHand.transform.parent = lPrefab.transform;
+            lHand.transform.localPosition = new Vector3(0.4f, 1.2f, 0);
+            lHand.AddComponent<ModelAttribute>().modelAttributeTypes.Add(ModelAttributeType.WeaponHolder);
+            Add<AttributeHolder>(lPrefab).ModelAttributes.AddRange(new[] { lHead.GetComponent<ModelAttribute>(), lHand.GetComponent<ModelAttribute>() });
             var lCollider = Add<CapsuleCollider>(lPrefab);
             lCollider.center = new Vector3(0, 1, 0);
             Add<Rigidbody>(lPrefab);
@@ -475,6 +479,54 @@ namespace DraviDex.Tests
             Assert.True(lMob.activeSelf);
             Engine.Run(90);
             Assert.False(lMob.activeSelf);
+        }
+    
+        [Fact]
+        public void CharactersSoundTheirAttacksPerksAndDeathsAtTheEffectsVolume()
+        {
+            EnterLevel("Secret Level");
+            var lSettings = Get<IAudioSettings>();
+            lSettings.EffectVolume = 0.4f;
+            var lResources = StaticResourceManager.ResourceManager;
+            lResources.GetCharacterModel("DraviDex").AddComponent<CharacterSoundManager>();
+            Player("DraviDex", 100);
+            lResources.GetCharacterModel("Zombie").AddComponent<CharacterSoundManager>().characterDeathSound = "death zombie";
+            Mob("Zombie", 50);
+            var lPlayer = lResources.SpawnCharacter("dravidex", Vector3.zero, Quaternion.identity);
+            var lMob = lResources.SpawnCharacter("zombie", new Vector3(0, 0, 5), Quaternion.identity);
+            var lPlayerAudio = lPlayer.GetComponent<CharacterSoundManager>().audio;
+            var lMobAudio = lMob.GetComponent<CharacterSoundManager>().audio;
+            var lUi = new GameObject("Button Sound").AddComponent<SimpleSoundPlayer>();
+            Engine.Run(1);
+            Assert.Equal(0.4f, lPlayerAudio.volume);
+            Assert.Equal(0.4f, lUi.audio.volume);
+            lSettings.EffectVolume = 0.7f;
+            Assert.Equal(0.7f, lPlayerAudio.volume);
+            Assert.Equal(0.7f, lMobAudio.volume);
+            Assert.Equal(0.7f, lUi.audio.volume);
+
+            // Attack sound events sound the weapon's clip; steps have none.
+            Assert.NotNull(lResources.ShortSoundByName("attack revolver"));
+            lPlayer.SendMessage("Execute", "Sound_step", SendMessageOptions.RequireReceiver);
+            Assert.False(lPlayerAudio.isPlaying);
+            lPlayer.SendMessage("Execute", "Sound_attack", SendMessageOptions.RequireReceiver);
+            Assert.True(lPlayerAudio.isPlaying);
+            Engine.Run(1);
+            lMob.SendMessage("Execute", "Sound_attack bare", SendMessageOptions.RequireReceiver);
+            Assert.True(lMobAudio.isPlaying);
+            Engine.Run(1);
+
+            // A perk sounds its clip and a weapon change silences the player.
+            lPlayer.GetComponent<CharacterPerkManager>().Add(PerkInfoHolder.Instance.perkInfos.First(p => p.PerkName == "Invulnerability"));
+            Assert.True(lPlayerAudio.isPlaying);
+            lPlayer.GetComponent<CharacterWeaponHolder>().ChangeWeapon("Katana");
+            Assert.Equal("katana", lPlayer.GetComponent<CharacterWeaponHolder>().WeaponName);
+            Assert.False(lPlayerAudio.isPlaying);
+
+            // A dying mob sounds its death.
+            Assert.NotNull(lResources.ShortSoundByName("death zombie"));
+            lMob.GetComponent<CharacterStatInteraction>().ReceiveDamageFromScene(SceneDamagerType.InstaDeath, 1000);
+            Assert.True(lMobAudio.isPlaying);
         }
     }
 }
