@@ -528,5 +528,52 @@ namespace DraviDex.Tests
             lMob.GetComponent<CharacterStatInteraction>().ReceiveDamageFromScene(SceneDamagerType.InstaDeath, 1000);
             Assert.True(lMobAudio.isPlaying);
         }
+    
+        [Fact]
+        public void APlayerOnlyMobWaitsUntilThePlayerIsWithinTheLevelsViewRange()
+        {
+            EnterLevel("Secret Level");
+            Player("DraviDex", 100);
+            Mob("Zombie", 50);
+            var lPlayer = StaticResourceManager.ResourceManager.SpawnCharacter("dravidex", new Vector3(0, 0, 40), Quaternion.identity);
+            var lMob = StaticResourceManager.ResourceManager.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity);
+            Engine.Run(30);
+            Assert.Equal(25, lMob.GetComponent<NPCTargeting>().VisibilityRange);
+            Assert.Null(lMob.GetComponent<NPCNavigator>().Target);
+            Assert.Equal(Vector3.zero, lMob.transform.position);
+
+            lPlayer.transform.position = new Vector3(0, 0, 20);
+            Engine.Run(30);
+            Assert.Same(lPlayer.transform, lMob.GetComponent<NPCNavigator>().Target);
+            Assert.True(lMob.transform.position.z > 1);
+        }
+
+        [Fact]
+        public void ATowerOnlyMobTurnsOnThePlayerOnceThePlayerHitsIt()
+        {
+            BootToMenu();
+            var lLevel = LevelInfoHolder.Instance.LevelInfos.First(l => l.LevelName == "Graveyard");
+            LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(new PersistentLevelInfo
+            {
+                LevelName = lLevel.LevelName, LevelMissionType = lLevel.LevelMissionType, TargetLogic = new List<TargetLogic> { TargetLogic.TowerOnly }
+            });
+            new GameObject("DynamicObject").AddComponent<DynamicObject>();
+            Player("DraviDex", 100);
+            Mob("Zombie", 50);
+            // The bundle holds no tower model: a blank one stands for it.
+            Character("Reaper", ModelType.Tower, CreatureRole.Tower, 500);
+            var lResources = StaticResourceManager.ResourceManager;
+            var lTower = lResources.SpawnCharacter("reaper", new Vector3(0, 0, 20), Quaternion.identity);
+            var lPlayer = lResources.SpawnCharacter("dravidex", new Vector3(3, 0, 2), Quaternion.identity);
+            var lMob = lResources.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity);
+            Engine.Run(30);
+            Assert.Same(lTower.transform, lMob.GetComponent<NPCNavigator>().Target);
+
+            var lPlayerStats = lPlayer.GetComponent<CharacterStatInteraction>();
+            StaticLifeInteraction.DealDamage(lPlayerStats, lMob.GetComponent<Collider>(), lPlayerStats.characterWeaponHolder.UsableWeapon.WeaponInfo);
+            Assert.True(lMob.GetComponent<BaseStats>().Health < 50);
+            Engine.Run(30);
+            Assert.Same(lPlayer.transform, lMob.GetComponent<NPCNavigator>().Target);
+        }
     }
 }
