@@ -575,5 +575,41 @@ namespace DraviDex.Tests
             Engine.Run(30);
             Assert.Same(lPlayer.transform, lMob.GetComponent<NPCNavigator>().Target);
         }
+    
+        [Fact]
+        public void SpikesAndFireSpareAnInvulnerablePlayerButInstantDeathDoesNot()
+        {
+            EnterLevel("Secret Level");
+            Player("DraviDex", 100);
+            var lPlayer = StaticResourceManager.ResourceManager.SpawnCharacter("dravidex", Vector3.zero, Quaternion.identity);
+            var lStats = lPlayer.GetComponent<CharacterStatInteraction>();
+            lPlayer.GetComponent<CharacterPerkManager>().Add(PerkInfoHolder.Instance.perkInfos.First(p => p.PerkName == "Respawn Invulnerability"));
+            var lTypes = new List<ModelType> { ModelType.Player };
+            StaticLifeInteraction.SceneDealDamage(-1, SceneDamagerType.Spikes, lPlayer, lTypes, 30);
+            StaticLifeInteraction.SceneDealDamage(-1, SceneDamagerType.Fire, lPlayer.GetComponent<Collider>(), lTypes, 30);
+            Assert.Equal(100, lPlayer.GetComponent<BaseStats>().Health);
+            StaticLifeInteraction.SceneDealDamage(-1, SceneDamagerType.InstaDeath, lPlayer, lTypes, 1000);
+            Assert.True(lStats.mLifeStats.IsDead);
+        }
+
+        [Fact]
+        public void ALevelLoadEmptiesThePoolsAndFreesTheResourcesAddedForTheLevel()
+        {
+            EnterLevel("Secret Level");
+            Mob("Zombie", 50);
+            var lResources = StaticResourceManager.ResourceManager;
+            lResources.PreInstantiate(ResourceType.CharacterModels, "zombie", false, 2);
+            lResources.AddResource(ResourceType.CharacterEffects, "Sparks", lResources.GetCharacterModel("Pumpkin"));
+            var lPooled = Pooled(ResourceType.CharacterModels, "zombie");
+            Assert.Equal(2, lPooled.Length);
+            Assert.NotNull(lResources.SpawnCharacterEffect("sparks", Vector3.zero, Quaternion.identity));
+
+            Application.LoadLevel("Main Menu");
+            Engine.Run(2);
+            Assert.Empty(Pooled(ResourceType.CharacterModels, "zombie"));
+            Assert.All(lPooled, z => Assert.False(z));
+            Assert.Null(lResources.SpawnCharacterEffect("sparks", Vector3.zero, Quaternion.identity));
+            Assert.NotNull(lResources.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity));
+        }
     }
 }
