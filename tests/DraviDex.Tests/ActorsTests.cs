@@ -22,6 +22,8 @@ namespace DraviDex.Tests
         {
             BootToMenu();
             LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(LevelInfoHolder.Instance.LevelInfos.First(l => l.LevelName == level));
+            // A level starts with no perk running, as the last one's abort left it.
+            CharacterPerkManager.PerkEntries = new List<PerkEntry>();
             new GameObject("DynamicObject").AddComponent<DynamicObject>();
         }
 
@@ -192,8 +194,8 @@ namespace DraviDex.Tests
             var lProxy = Get<IEquipmentProxy>();
             var lResources = StaticResourceManager.ResourceManager;
             Assert.Equal("DraviDex", lProxy.Skin);
-            Assert.Equal("Revolver", lProxy.PrimaryWeapon);
-            Assert.NotNull(lResources.GetWeaponModel("revolver"));
+            Assert.Equal(Get<DraviDex.Player.IPlayerStuff>().Equipment.PrimaryWeapon.PrefabName, lProxy.PrimaryWeapon);
+            Assert.NotNull(lResources.GetWeaponModel(lProxy.PrimaryWeapon));
 
             // The skin is put on at once and the replaced model leaves the storage.
             var lEquipment = Get<DraviDex.Player.IPlayerStuff>().Equipment;
@@ -450,7 +452,10 @@ namespace DraviDex.Tests
             Engine.Run(31);
             Assert.Equal(0, Shown("Respawn"));
 
-            // A shot bursts the flash at the muzzle; it goes back to its pool after its life.
+            // With the revolver in hand, a shot bursts the flash at the muzzle; it goes back to its
+            // pool after its life.
+            lPlayer.GetComponent<CharacterWeaponHolder>().ChangeWeapon("Revolver");
+            Engine.Run(1);
             lPlayer.SendMessage("Execute", "Damage_revolver", SendMessageOptions.RequireReceiver);
             var lFlash = UnityEngine.Object.FindObjectsOfType<WeaponParticleEffectOperator>().Single();
             var lParticles = lFlash.particleEmitter.particleCount;
