@@ -99,7 +99,7 @@ namespace DraviDex.Tests
 
         private static GameObject Mob(string model, float vitality)
         {
-            var lPrefab = Character(model, ModelType.Mob, CreatureRole.Mob, vitality, "idle", "walk", "attack bare", "death");
+            var lPrefab = Character(model, ModelType.Mob, CreatureRole.Mob, vitality, "init", "idle", "walk", "attack bare", "death");
             Add<NPCActionScript>(lPrefab);
             Add<NPCAnimation>(lPrefab);
             Add<NavMeshAgent>(lPrefab);
@@ -136,8 +136,12 @@ namespace DraviDex.Tests
             var lPlayerStats = lPlayer.GetComponent<BaseStats>();
             Assert.Equal(100, lPlayerStats.Health);
 
-            // The tree walks the mob to the player and starts the bare-handed attack clip.
+            // The mob rises with its init clip, then the tree walks it to the player and starts
+            // the bare-handed attack clip.
             var lAnimation = lMob.GetComponent<Animation>();
+            Engine.Run(10);
+            Assert.True(lAnimation.IsPlaying("init"));
+            Assert.Equal(new Vector3(0, 0, 8), lMob.transform.position);
             Assert.True(Engine.RunUntil(() => lAnimation.IsPlaying("attack bare"), 300));
             Assert.True(Vector3.Distance(lMob.transform.position, lPlayer.transform.position) < 1.5f);
             Assert.Same(lPlayer.transform, lMob.GetComponent<NPCTargeting>().TargetTransform);
@@ -146,6 +150,11 @@ namespace DraviDex.Tests
             lMob.SendMessage("Execute", "Damage_bare", SendMessageOptions.RequireReceiver);
             Assert.InRange(lPlayerStats.Health, 100 - 15 * 1.5f * 1.05f, 100 - 15 * 0.95f);
             Assert.Equal((int)lPlayerStats.Health, Get<HudData>().PlayerHealth);
+
+            // After the attack the mob stands still for its delay.
+            var lNavigator = lMob.GetComponent<NPCNavigator>();
+            Assert.True(Engine.RunUntil(() => lNavigator.MovementPause, 10));
+            Assert.True(Engine.RunUntil(() => !lNavigator.MovementPause, 40));
         }
     
         [Fact]
