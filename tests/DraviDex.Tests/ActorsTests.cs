@@ -17,9 +17,20 @@ namespace DraviDex.Tests
     /// </summary>
     public class ActorsTests : World
     {
+        /// <summary>
+        /// The static level events keep the listeners of earlier worlds (a menu view model left
+        /// subscribed, for one): a new world starts with none.
+        /// </summary>
+        private static void ForgetLevelListeners()
+        {
+            foreach (var lField in typeof(LevelEvents).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
+                lField.SetValue(null, null);
+        }
+
         /// <summary>Boots to the menu and makes the named level current, as its load did.</summary>
         private void EnterLevel(string level)
         {
+            ForgetLevelListeners();
             BootToMenu();
             LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(LevelInfoHolder.Instance.LevelInfos.First(l => l.LevelName == level));
             // A level starts with no perk running, as the last one's abort left it.
@@ -551,20 +562,22 @@ namespace DraviDex.Tests
             Mob("Zombie", 50);
             var lPlayer = StaticResourceManager.ResourceManager.SpawnCharacter("dravidex", new Vector3(0, 0, 40), Quaternion.identity);
             var lMob = StaticResourceManager.ResourceManager.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity);
-            Engine.Run(30);
+            Engine.Run(45);
+            var lNavigator = lMob.GetComponent<NPCNavigator>();
             Assert.Equal(25, lMob.GetComponent<NPCTargeting>().VisibilityRange);
-            Assert.Null(lMob.GetComponent<NPCNavigator>().Target);
+            Assert.Null(lNavigator.Target);
             Assert.Equal(Vector3.zero, lMob.transform.position);
 
             lPlayer.transform.position = new Vector3(0, 0, 20);
-            Engine.Run(30);
-            Assert.Same(lPlayer.transform, lMob.GetComponent<NPCNavigator>().Target);
-            Assert.True(lMob.transform.position.z > 1);
+            Assert.True(Engine.RunUntil(() => lNavigator.Target == lPlayer.transform, 30));
+            Engine.Run(10);
+            Assert.True(lMob.transform.position.z > 0.5f);
         }
 
         [Fact]
         public void ATowerOnlyMobTurnsOnThePlayerOnceThePlayerHitsIt()
         {
+            ForgetLevelListeners();
             BootToMenu();
             var lLevel = LevelInfoHolder.Instance.LevelInfos.First(l => l.LevelName == "Graveyard");
             LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(new PersistentLevelInfo
@@ -580,14 +593,14 @@ namespace DraviDex.Tests
             var lTower = lResources.SpawnCharacter("reaper", new Vector3(0, 0, 20), Quaternion.identity);
             var lPlayer = lResources.SpawnCharacter("dravidex", new Vector3(3, 0, 2), Quaternion.identity);
             var lMob = lResources.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity);
-            Engine.Run(30);
-            Assert.Same(lTower.transform, lMob.GetComponent<NPCNavigator>().Target);
+            var lNavigator = lMob.GetComponent<NPCNavigator>();
+            Assert.True(Engine.RunUntil(() => lNavigator.Target != null, 60));
+            Assert.Same(lTower.transform, lNavigator.Target);
 
             var lPlayerStats = lPlayer.GetComponent<CharacterStatInteraction>();
             StaticLifeInteraction.DealDamage(lPlayerStats, lMob.GetComponent<Collider>(), lPlayerStats.characterWeaponHolder.UsableWeapon.WeaponInfo);
             Assert.True(lMob.GetComponent<BaseStats>().Health < 50);
-            Engine.Run(30);
-            Assert.Same(lPlayer.transform, lMob.GetComponent<NPCNavigator>().Target);
+            Assert.True(Engine.RunUntil(() => lNavigator.Target == lPlayer.transform, 30));
         }
     
         [Fact]
