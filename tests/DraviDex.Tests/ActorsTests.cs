@@ -18,13 +18,17 @@ namespace DraviDex.Tests
     public class ActorsTests : World
     {
         /// <summary>
-        /// The static level events keep the listeners of earlier worlds (a menu view model left
-        /// subscribed, for one): a new world starts with none.
+        /// The static level events keep listeners of earlier worlds' objects (a menu view model left
+        /// subscribed, for one): a new world drops those whose object is destroyed.
         /// </summary>
         private static void ForgetLevelListeners()
         {
             foreach (var lField in typeof(LevelEvents).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-                lField.SetValue(null, null);
+            {
+                var lEvent = (Delegate)lField.GetValue(null);
+                if (lEvent != null)
+                    lField.SetValue(null, Delegate.Combine(lEvent.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object) || (UnityEngine.Object)h.Target).ToArray()));
+            }
         }
 
         /// <summary>Boots to the menu and makes the named level current, as its load did.</summary>
