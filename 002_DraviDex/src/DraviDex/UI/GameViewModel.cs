@@ -60,8 +60,8 @@ namespace DraviDex.UI
             // Both are reset to zero so the loading bar does not start at the last level's value.
             LevelOperations.LevelLoadingProgress = 0f;
             loadingWindow.SpriteName = null;
-            loadingWindow.StartTrace(() => LevelOperations.LevelLoadingProgress);
             loadingWindow.OpenWindow();
+            loadingWindow.StartTrace(() => LevelOperations.LevelLoadingProgress);
 
             // Progress is saved while the level is being left.
             this.Save();
