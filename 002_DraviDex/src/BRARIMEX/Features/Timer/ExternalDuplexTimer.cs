@@ -27,12 +27,12 @@ namespace BRARIMEX.Features.Timer
 
         public ExternalDuplexTimer(TimerSettings settings)
         {
-            // The fields are copied in order; Direction is stored under the WrapMode that is in
-            // place when it is set.
+            // WrapMode comes first: Direction is stored under the WrapMode that is in place when
+            // it is set.
             InitialTime = settings.InitialTime;
             Interval = settings.Interval;
-            Direction = settings.Direction;
             WrapMode = settings.WrapMode;
+            Direction = settings.Direction;
         }
 
         #endregion
@@ -71,9 +71,9 @@ namespace BRARIMEX.Features.Timer
                 LastTick = currentTime;
             }
             
-            // Adds the time since the last tick, e.g. stamps 1000 then 1600 add 600; crossing the
+            // Adds the time since the last tick, stamps turned into time ticks; crossing the
             // interval raises elapsed inside this assignment.
-            ElapsedTicks += currentTime - LastTick;
+            ElapsedTicks += (currentTime - LastTick) * TimeSpan.TicksPerSecond / System.Diagnostics.Stopwatch.Frequency;
             LastTick = currentTime;
 
             // Ticked fires after any elapsed handling, so it sees the count after any reset.
