@@ -235,5 +235,6 @@ public static class CreatureRegistry
 
     public static void ClearRegistry()
     {
+        CreatureRegistryElements.Clear();
     }
 }

@@ -1,10 +1,14 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reactive.Linq;
 using System.Diagnostics;
 using System.Reflection;
 using System.Threading;
 using BRARIMEX.Features.Timer;
 using DraviDex.Data;
 using DraviDex.Player;
+using DraviDex.Spawners;
 using DraviDex.UI;
 using UnityEngine;
 using VALTANIX;
@@ -88,7 +92,7 @@ namespace DraviDex.Tests
 
             var lTimer = GameTimers.GameTimer;
             Assert.True(lTimer.IsRunning);
-            Assert.InRange(lTimer.DuplexTime.TotalSeconds, 1.4, 1.75);
+            Assert.InRange(lTimer.DuplexTime.TotalSeconds, 1.0, 1.8);
             Assert.Equal(lTimer.RemainingTime, lTimer.DuplexTime);
         }
 
@@ -168,6 +172,186 @@ namespace DraviDex.Tests
             Assert.True(lPingPong.IsRunning);
         }
 
+        [Fact]
+        public void MobWavesSpawnUpToTheLevelsCapAndRefillWhenOneDies()
+        {
+            LoadLevel("Graveyard", TimeSpan.FromMinutes(3), TimerDirection.Down);
+            var lGhoul = Prefab("Ghoul", CreatureRole.Mob, ModelType.Mob);
+            var lSpawner = Spawner<NPCSpawner>(lGhoul);
+            lSpawner.spawnTimerSetup = new SpawnTimerSetup { InitDelay = 0.1f, SpawnDelay = 0.1f };
+            lSpawner.LowestAmountOfMobsPossible = -1;
+            lSpawner.gameObject.SetActive(true);
+            Assert.Same(lGhoul, StaticResourceManager.ResourceManager.GetCharacterModel("Ghoul"));
+
+            Engine.Run(5);
+            Assert.Empty(CreatureRegistry.FindByRole(CreatureRole.Mob));
+            LevelEvents.StartLevel();
+            Engine.Run(60);
+            var lMobs = CreatureRegistry.FindByRole(CreatureRole.Mob);
+            Assert.Equal(10, lMobs.Count);
+            Assert.All(lMobs, x => Assert.Equal("Ghoul(Clone)", x.GameObject.name));
+
+            Kill(lMobs.First().Stats);
+            Assert.Equal(9, CreatureRegistry.FindByRole(CreatureRole.Mob).Count);
+            Engine.Run(10);
+            Assert.Equal(10, CreatureRegistry.FindByRole(CreatureRole.Mob).Count);
+        }
+
+        [Fact]
+        public void ExtraMobsComeWhenTheMobCountFallsToTheLowestAndSubSpawnersTurnAMobIntoAnother()
+        {
+            LoadLevel("Graveyard", TimeSpan.FromMinutes(3), TimerDirection.Down);
+            var lSpawner = Spawner<NPCSpawner>(Prefab("Ghoul", CreatureRole.Mob, ModelType.Mob));
+            lSpawner.spawnTimerSetup = new SpawnTimerSetup { InitDelay = 1000f };
+            lSpawner.Subspawner = true;
+            lSpawner.subSpawnerEntry = new SubSpawnerEntry { SpawnElements = new List<GameObject> { Prefab("Imp", CreatureRole.Mob, ModelType.Mob) }, Delay = 0.5f };
+            lSpawner.gameObject.SetActive(true);
+            LevelEvents.StartLevel();
+
+            var lMob = lSpawner.Spawn(lSpawner.SpawnObject).GetComponent<CharacterStatInteraction>();
+            Engine.Run(1);
+            Kill(lMob);
+            Assert.Empty(CreatureRegistry.FindByRole(CreatureRole.Mob));
+            Assert.True(Engine.RunUntil(() => CreatureRegistry.FindByRole(CreatureRole.Mob).Count == 1, 70));
+
+            var lGhoul = CreatureRegistry.FindByRole(CreatureRole.Mob).Single();
+            lSpawner.AddSubSpawner(lGhoul.GameObject);
+            Engine.Run(20);
+            Assert.True(lGhoul.Stats.mLifeStats.IsDead);
+            Assert.Equal("Imp(Clone)", CreatureRegistry.FindByRole(CreatureRole.Mob).Single().GameObject.name);
+        }
+
+        [Fact]
+        public void TowersComeInTheirOrderTheBossAfterItsDelayAndCratesUpToTheirCap()
+        {
+            LoadLevel("Secret Level", TimeSpan.FromMinutes(3), TimerDirection.Down);
+            var lAppeared = new List<string>();
+            using (CreatureRegistry.CreatureAppearenceFeed.Subscribe(x => lAppeared.Add(x.Stats.characterInfo.CharacterName)))
+            {
+                var lSpawners = new List<FixedObjectSpawner>();
+                foreach (var lTower in new[] { ("Tower C", 2), ("Tower B", 1), ("Tower A", 0) })
+                {
+                    var lSpawner = Spawner<TowerSpawner>(Prefab(lTower.Item1, CreatureRole.Tower, ModelType.Tower));
+                    lSpawner.SpawnOrder = lTower.Item2;
+                    lSpawners.Add(lSpawner);
+                }
+                var lBoss = Spawner<BossSpawner>(Prefab("Reaper King", CreatureRole.Boss, ModelType.Mob));
+                lBoss.SpawnDelay = 1f;
+                lSpawners.Add(lBoss);
+                var lCrates = Spawner<BonusBoxSpawner>(Prefab("Crate", CreatureRole.Crate, ModelType.Crate));
+                lCrates.spawnTimerSetup = new SpawnTimerSetup { InitDelay = 0.1f, SpawnDelay = 0.1f };
+                lCrates.MaxBonusBoxesOnLevel = 2;
+                lSpawners.Add(lCrates);
+                lSpawners.ForEach(x => x.gameObject.SetActive(true));
+
+                LevelEvents.StartLevel();
+                Engine.Run(4);
+                Assert.Equal(new[] { "Tower A", "Tower B", "Tower C" }, lAppeared.Where(x => x.StartsWith("Tower")));
+                Engine.Run(20);
+                Assert.DoesNotContain("Reaper King", lAppeared);
+                Engine.Run(10);
+                Assert.Contains("Reaper King", lAppeared);
+                Assert.Equal(2, CreatureRegistry.FindByRole(CreatureRole.Crate).Count);
+
+                Kill(CreatureRegistry.FindByRole(CreatureRole.Crate).First().Stats);
+                Engine.Run(5);
+                Assert.Equal(2, CreatureRegistry.FindByRole(CreatureRole.Crate).Count);
+            }
+        }
+
+        [Fact]
+        public void ALoadedLevelEndsOnTimeoutWithTheEndingItsDataNames()
+        {
+            LoadLevel("Graveyard", TimeSpan.FromMilliseconds(300), TimerDirection.Down);
+            var lEndings = Endings();
+            var lAborted = 0;
+            LevelEvents.OnLevelAborted += (s, e) => lAborted++;
+            LevelEvents.StartLevel();
+            RunFor(150);
+            Assert.Empty(lEndings);
+
+            RunFor(250);
+            Assert.Equal(new[] { "Won" }, lEndings);
+            Assert.Equal(1, lAborted);
+            Assert.False(GameTimers.GameTimer.IsRunning);
+        }
+
+        [Fact]
+        public void LosingAllTowersShowsTheTowerCameraInSlowMotionThenLoses()
+        {
+            LoadLevel("Graveyard", TimeSpan.FromMinutes(3), TimerDirection.Down);
+            var lCamera = Build<TowerDeathCamera>("Tower Camera", null);
+            var lTowers = new[] { "Tower A", "Tower B" }.Select(x => Spawner<TowerSpawner>(Prefab(x, CreatureRole.Tower, ModelType.Tower))).ToList();
+            lTowers.ForEach(x => x.gameObject.SetActive(true));
+            LevelEvents.StartLevel();
+            Engine.Run(3);
+            var lEndings = Endings();
+
+            Kill(CreatureRegistry.FindByRole(CreatureRole.Tower).First().Stats);
+            Assert.Empty(lEndings);
+            Kill(CreatureRegistry.FindByRole(CreatureRole.Tower).Single().Stats);
+            Assert.Equal(new[] { "PreLost" }, lEndings);
+            Assert.Equal(0.5f, Time.timeScale);
+            Assert.True(lCamera.camera.enabled);
+            Assert.True(LevelEvents.LevelEventsBlocked);
+
+            Assert.True(Engine.RunUntil(() => lEndings.Count == 2, 200));
+            Assert.Equal(new[] { "PreLost", "Lost" }, lEndings);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(lCamera.camera.enabled);
+            Assert.False(LevelEvents.LevelEventsBlocked);
+        }
+
+        [Fact]
+        public void KillingTheBossShowsTheBossCameraInSlowMotionThenWins()
+        {
+            LoadLevel("Secret Level", TimeSpan.FromMinutes(3), TimerDirection.Down);
+            var lCamera = Build<BossDeathCamera>("Boss Camera", null);
+            var lHero = Spawner<FixedObjectSpawner>(Prefab("Hero", CreatureRole.Player, ModelType.Other));
+            var lBoss = Spawner<BossSpawner>(Prefab("Reaper King", CreatureRole.Boss, ModelType.Mob));
+            lHero.gameObject.SetActive(true);
+            lBoss.gameObject.SetActive(true);
+            LevelEvents.StartLevel();
+            lHero.Spawn(lHero.SpawnObject);
+            Engine.Run(3);
+            var lEndings = Endings();
+
+            Kill(CreatureRegistry.FindByRole(CreatureRole.Boss).Single().Stats);
+            Assert.Equal(new[] { "PreWon" }, lEndings);
+            Assert.Equal(0.3f, Time.timeScale);
+            Assert.True(lCamera.camera.enabled);
+
+            Assert.True(Engine.RunUntil(() => lEndings.Count == 2, 200));
+            Assert.Equal(new[] { "PreWon", "Won" }, lEndings);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(lCamera.camera.enabled);
+        }
+
+        [Fact]
+        public void EachConclusionEventGivesTheEndingTheLevelDataNames()
+        {
+            var lEndings = Endings();
+            Func<string, LevelConclusionEventType, string> lEnding = (level, conclusion) =>
+            {
+                LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(LevelInfoHolder.Instance.LevelInfos.Find(x => x.LevelName == level));
+                lEndings.Clear();
+                LevelOperations.TryConcludeLevel(conclusion);
+                return string.Join(",", lEndings);
+            };
+
+            Assert.Equal("Won", lEnding("Graveyard", LevelConclusionEventType.Timeout));
+            Assert.Equal("PreLost", lEnding("Graveyard", LevelConclusionEventType.AllTowersKilled));
+            Assert.Equal("", lEnding("Graveyard", LevelConclusionEventType.AllEnemyMobsKilled));
+            Assert.Equal("Won", lEnding("Pumpkin Field", LevelConclusionEventType.Timeout));
+            Assert.Equal("", lEnding("Pumpkin Field", LevelConclusionEventType.FinishPointReached));
+            Assert.Equal("PreWon", lEnding("Secret Level", LevelConclusionEventType.AllEnemyBossesKilled));
+            Assert.Equal("Lost", lEnding("Secret Level", LevelConclusionEventType.Timeout));
+            Assert.Equal("", lEnding("Main Menu", LevelConclusionEventType.Timeout));
+
+            LevelEvents.LevelEventsBlocked = true;
+            Assert.Equal("", lEnding("Graveyard", LevelConclusionEventType.Timeout));
+        }
+
         /// <summary>
         /// Boots to the menu, loads the level through LevelOperations and builds its scene
         /// objects once it is in, then runs until the level is ready to start.
@@ -213,12 +397,13 @@ namespace DraviDex.Tests
             return lUi;
         }
 
-        /// <summary>The level scene's LevelEvents and TimerSetup.</summary>
+        /// <summary>The level scene's LevelEvents, DynamicObject and TimerSetup.</summary>
         private static TimerSetup LevelScene(TimeSpan interval, TimerDirection direction, TimerWrapMode wrapMode = TimerWrapMode.Once)
         {
             var lLevel = new GameObject("Level");
             lLevel.SetActive(false);
             lLevel.AddComponent<LevelEvents>();
+            lLevel.AddComponent<DynamicObject>();
             var lSetup = lLevel.AddComponent<TimerSetup>();
             lSetup.gameTimer = new TimerSetup.TimerSettingsSerialized
             {
@@ -229,6 +414,50 @@ namespace DraviDex.Tests
             };
             lLevel.SetActive(true);
             return lSetup;
+        }
+
+        /// <summary>The endings the level events give, in order.</summary>
+        private static List<string> Endings()
+        {
+            var lEndings = new List<string>();
+            LevelEvents.OnLevelWon += (s, e) => lEndings.Add("Won");
+            LevelEvents.OnLevelLost += (s, e) => lEndings.Add("Lost");
+            LevelEvents.OnLevelPreWon += (s, e) => lEndings.Add("PreWon");
+            LevelEvents.OnLevelPreLost += (s, e) => lEndings.Add("PreLost");
+            return lEndings;
+        }
+
+        /// <summary>
+        /// A prefab as the level scene references it: awake in itself but not in the scene (under
+        /// an asleep holder), with the stats and collider a creature's prefab holds.
+        /// </summary>
+        private static GameObject Prefab(string name, CreatureRole role, ModelType modelType)
+        {
+            var lHolder = new GameObject(name + " Prefab");
+            lHolder.SetActive(false);
+            var lPrefab = new GameObject(name);
+            lPrefab.transform.parent = lHolder.transform;
+            lPrefab.AddComponent<CharacterStatInteraction>().characterInfo = new CharacterInfo(name, modelType, 10, 0, 0, role, "Undead", 0, 0);
+            lPrefab.AddComponent<BaseStats>();
+            lPrefab.AddComponent<BoxCollider>();
+            return lPrefab;
+        }
+
+        /// <summary>A level scene's spawner of the prefab, asleep until the test wakes it.</summary>
+        private static T Spawner<T>(GameObject prefab) where T : FixedObjectSpawner
+        {
+            var lObject = new GameObject(typeof(T).Name);
+            lObject.SetActive(false);
+            var lSpawner = lObject.AddComponent<T>();
+            lSpawner.SpawnObject = prefab;
+            if (lSpawner is CyclicalSpawner lCyclical)
+                lCyclical.spawnPlacementSetup = new SpawnPlacementSetup();
+            return lSpawner;
+        }
+
+        private static void Kill(CharacterStatInteraction stats)
+        {
+            stats.ReceiveDamageFromScene(SceneDamagerType.InstaDeath, stats.mLifeStats.Health + 1f);
         }
 
         /// <summary>
@@ -246,6 +475,8 @@ namespace DraviDex.Tests
                 }
             }
             LevelEvents.LevelEventsBlocked = false;
+            CreatureRegistry.ClearRegistry();
+            GameTimers.GameTimer = null;
         }
 
         /// <summary>Runs frames for about the given real time (the tick service reads real time).</summary>

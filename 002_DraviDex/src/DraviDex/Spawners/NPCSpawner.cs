@@ -36,10 +36,10 @@ namespace DraviDex.Spawners
         {
             get
             {
-                // A maximum of -1 means no limit; otherwise spawning stops only once the count is
-                // strictly above the maximum.
+                // A maximum of -1 means no limit; otherwise spawning stops once the count reaches
+                // the maximum.
                 return LevelOperations.CurrentLevelInfo.Value.MaximumMobsOnLevel != -1 &&
-                       CreatureRegistry.FindByRole(CreatureRole.Mob).Count >
+                       CreatureRegistry.FindByRole(CreatureRole.Mob).Count >=
                        LevelOperations.CurrentLevelInfo.Value.MaximumMobsOnLevel;
             }
         }
