@@ -87,6 +87,8 @@ namespace DraviDex.Tests
         public void TheLevelClockCountsDownInRealTimeFromTheTickService()
         {
             LoadLevel("Graveyard", TimeSpan.FromSeconds(2), TimerDirection.Down);
+            MenuUi();
+            var lHud = UIWindow.OpenWindow("HUD").GetComponent<HUDViewModel>();
             LevelEvents.StartLevel();
             RunFor(300);
 
@@ -94,6 +96,8 @@ namespace DraviDex.Tests
             Assert.True(lTimer.IsRunning);
             Assert.InRange(lTimer.DuplexTime.TotalSeconds, 1.0, 1.8);
             Assert.Equal(lTimer.RemainingTime, lTimer.DuplexTime);
+            Assert.Equal("00:01", lHud.Time);
+            Assert.True(lHud.IsLittleTimeLeft);
         }
 
         [Fact]
@@ -180,6 +184,8 @@ namespace DraviDex.Tests
             var lSpawner = Spawner<NPCSpawner>(lGhoul);
             lSpawner.spawnTimerSetup = new SpawnTimerSetup { InitDelay = 0.1f, SpawnDelay = 0.1f };
             lSpawner.LowestAmountOfMobsPossible = -1;
+            lSpawner.spawnPlacementSetup.RandomRotation = true;
+            lSpawner.transform.position = new Vector3(5f, 0f, 3f);
             lSpawner.gameObject.SetActive(true);
             Assert.Same(lGhoul, StaticResourceManager.ResourceManager.GetCharacterModel("Ghoul"));
 
@@ -190,6 +196,8 @@ namespace DraviDex.Tests
             var lMobs = CreatureRegistry.FindByRole(CreatureRole.Mob);
             Assert.Equal(10, lMobs.Count);
             Assert.All(lMobs, x => Assert.Equal("Ghoul(Clone)", x.GameObject.name));
+            Assert.All(lMobs, x => Assert.Equal(new Vector3(5f, 0f, 3f), x.GameObject.transform.position));
+            Assert.All(lMobs, x => Assert.Equal(1f, x.GameObject.transform.up.y, 3));
 
             Kill(lMobs.First().Stats);
             Assert.Equal(9, CreatureRegistry.FindByRole(CreatureRole.Mob).Count);
@@ -350,6 +358,67 @@ namespace DraviDex.Tests
 
             LevelEvents.LevelEventsBlocked = true;
             Assert.Equal("", lEnding("Graveyard", LevelConclusionEventType.Timeout));
+        }
+
+        [Fact]
+        public void ReachingTheFinishPointEndsALevelWhoseDataNamesIt()
+        {
+            LoadLevel("Pumpkin Field", TimeSpan.FromMinutes(3), TimerDirection.Down);
+            var lHero = Spawner<FixedObjectSpawner>(Prefab("Hero", CreatureRole.Player, ModelType.Player));
+            var lGhoul = Spawner<FixedObjectSpawner>(Prefab("Ghoul", CreatureRole.Mob, ModelType.Mob));
+            lHero.gameObject.SetActive(true);
+            lGhoul.gameObject.SetActive(true);
+            var lFinish = Build<LevelFinishPoint>("Finish", null);
+            LevelEvents.StartLevel();
+            var lHeroCollider = lHero.Spawn(lHero.SpawnObject).GetComponent<Collider>();
+            var lGhoulCollider = lGhoul.Spawn(lGhoul.SpawnObject).GetComponent<Collider>();
+            LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(new PersistentLevelInfo
+            {
+                LevelName = "Crypt",
+                LevelEndings = new List<LevelEnding> { new LevelEnding { LevelConclusionEventType = LevelConclusionEventType.FinishPointReached, LevelResultType = LevelResultType.Win } }
+            });
+            var lEndings = Endings();
+
+            lFinish.SendMessage("OnTriggerEnter", lGhoulCollider, SendMessageOptions.RequireReceiver);
+            Assert.Empty(lEndings);
+            lFinish.SendMessage("OnTriggerEnter", lHeroCollider, SendMessageOptions.RequireReceiver);
+            Assert.Equal(new[] { "Won" }, lEndings);
+        }
+
+        [Fact]
+        public void PausesCountUpAndTheLastResumeRestoresTheTimeScaleBeforeThem()
+        {
+            BootToMenu();
+            Time.timeScale = 0.5f;
+            var lFirst = Build<UIPause>("Pause A", null);
+            var lSecond = Build<UIPause>("Pause B", null);
+            Assert.Equal(2, UIPause.PauseCount);
+            Assert.True(BRARIMEX.GameFlow.IsPaused);
+
+            lFirst.gameObject.SetActive(false);
+            Assert.Equal(0f, Time.timeScale);
+            lSecond.gameObject.SetActive(false);
+            Assert.Equal(0, UIPause.PauseCount);
+            Assert.Equal(0.5f, Time.timeScale);
+        }
+
+        [Fact]
+        public void ALockedOrUnknownLevelIsNotLoaded()
+        {
+            BootToMenu();
+            MenuUi();
+            var lTile = Build<LevelViewModel>("Secret Level", null);
+            lTile.LevelData = Get<IHunterDb>().Levels["Secret Level"];
+            Assert.True(lTile.IsLocked);
+            var lCurrent = LevelOperations.CurrentLevelInfo;
+            lTile.StartLevel();
+            Assert.False(UIWindow.GetWindow<LoadingWindow>().IsActive);
+            Assert.Same(lCurrent, LevelOperations.CurrentLevelInfo);
+
+            LevelOperations.ChangeLevel("Nowhere");
+            Assert.Null(LevelOperations.CurrentLevelInfo.Value);
+            Engine.Run(20);
+            Assert.Equal("Main Menu", Application.loadedLevelName);
         }
 
         /// <summary>
