@@ -7,12 +7,14 @@ using System.Reflection;
 using System.Threading;
 using BRARIMEX.Features.Timer;
 using DraviDex.Data;
+using DraviDex.Host;
 using DraviDex.Player;
 using DraviDex.Spawners;
 using DraviDex.UI;
 using UnityEngine;
 using VALTANIX;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace DraviDex.Tests
 {
@@ -44,9 +46,11 @@ namespace DraviDex.Tests
             var lStarted = 0;
             EventHandler lOnStarting = (s, e) => lStarted++;
             LevelEvents.LevelStarting += lOnStarting;
+            var lRunners = Runners();
             try
             {
                 lTile.StartLevel();
+                Assert.Equal(lRunners + 1, Runners());
                 Assert.True(UIWindow.GetWindow<LoadingWindow>().IsActive);
                 Assert.False(UIWindow.GetWindow("Level Select").IsActive);
 
@@ -56,6 +60,8 @@ namespace DraviDex.Tests
                 Assert.True(Engine.RunUntil(() => lComix.IsActive, 300));
                 Assert.Equal("comix_graveyard", lComix.ComixName);
                 Assert.Equal(1f, LevelOperations.LevelLoadingProgress);
+                Engine.Run(2);
+                Assert.Equal(lRunners, Runners());
                 Assert.Equal(0, lStarted);
 
                 lComix.CloseWindow();
@@ -81,6 +87,27 @@ namespace DraviDex.Tests
             {
                 LevelEvents.LevelStarting -= lOnStarting;
             }
+        }
+
+        [Fact]
+        public void ALevelLoadWaitsForTheLevelsReadinessLayerAndReportsItsProgress()
+        {
+            Startup.Boot();
+            Object.DestroyImmediate(Object.FindObjectsOfType<MainSetup>().Single().gameObject);
+            var lReadiness = Get<IResourcesReadiness>();
+            LevelOperations.ChangeLevel("Graveyard");
+            var lWaiting = new List<float>();
+            Assert.True(Engine.RunUntil(() =>
+            {
+                if (!lReadiness.Ready(2))
+                    lWaiting.Add(LevelOperations.LevelLoadingProgress);
+                return LevelOperations.LevelLoadingProgress >= 1f;
+            }, 300));
+
+            Assert.True(lReadiness.Ready(2));
+            Assert.Equal("Graveyard", Application.loadedLevelName);
+            Assert.Contains(lWaiting, x => x > 0.67f && x < 1f);
+            Assert.DoesNotContain(lWaiting, x => x >= 1f);
         }
 
         [Fact]
@@ -546,6 +573,11 @@ namespace DraviDex.Tests
             LevelEvents.LevelEventsBlocked = false;
             CreatureRegistry.ClearRegistry();
             GameTimers.GameTimer = null;
+        }
+
+        private static int Runners()
+        {
+            return Object.FindObjectsOfType<GameObject>().Count(x => x.name == "[Coroutine Runner]");
         }
 
         /// <summary>Runs frames for about the given real time (the tick service reads real time).</summary>
