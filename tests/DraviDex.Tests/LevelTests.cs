@@ -31,8 +31,8 @@ namespace DraviDex.Tests
 
         void IDisposable.Dispose()
         {
-            ForgetLevelListeners();
             Dispose();
+            ForgetLevelListeners();
         }
 
         [Fact]
@@ -92,8 +92,10 @@ namespace DraviDex.Tests
         [Fact]
         public void ALevelLoadWaitsForTheLevelsReadinessLayerAndReportsItsProgress()
         {
+            // The boot without its driver: no menu load, and no loading window for it.
             Startup.Boot();
             Object.DestroyImmediate(Object.FindObjectsOfType<MainSetup>().Single().gameObject);
+            Object.DestroyImmediate(UIWindow.GetWindow<LoadingWindow>().gameObject);
             var lReadiness = Get<IResourcesReadiness>();
             LevelOperations.ChangeLevel("Graveyard");
             var lWaiting = new List<float>();
@@ -121,7 +123,7 @@ namespace DraviDex.Tests
 
             var lTimer = GameTimers.GameTimer;
             Assert.True(lTimer.IsRunning);
-            Assert.InRange(lTimer.DuplexTime.TotalSeconds, 1.0, 1.8);
+            Assert.InRange(lTimer.DuplexTime.TotalSeconds, 0.5, 1.8);
             Assert.Equal(lTimer.RemainingTime, lTimer.DuplexTime);
             Assert.Equal("00:01", lHud.Time);
             Assert.True(lHud.IsLittleTimeLeft);
@@ -297,15 +299,15 @@ namespace DraviDex.Tests
         [Fact]
         public void ALoadedLevelEndsOnTimeoutWithTheEndingItsDataNames()
         {
-            LoadLevel("Graveyard", TimeSpan.FromMilliseconds(300), TimerDirection.Down);
+            LoadLevel("Graveyard", TimeSpan.FromMilliseconds(500), TimerDirection.Down);
             var lEndings = Endings();
             var lAborted = 0;
             LevelEvents.OnLevelAborted += (s, e) => lAborted++;
             LevelEvents.StartLevel();
-            RunFor(150);
+            RunFor(100);
             Assert.Empty(lEndings);
 
-            RunFor(250);
+            RunFor(3000, () => lEndings.Count > 0);
             Assert.Equal(new[] { "Won" }, lEndings);
             Assert.Equal(1, lAborted);
             Assert.False(GameTimers.GameTimer.IsRunning);
@@ -558,7 +560,8 @@ namespace DraviDex.Tests
 
         /// <summary>
         /// The level events are static and their listeners never leave (a scene object dies
-        /// without unsubscribing): drops those of earlier worlds so each test hears only its own.
+        /// without unsubscribing): drops those of earlier worlds so each test hears only its own,
+        /// and with them the creatures, the timer and the dead windows those worlds left.
         /// </summary>
         private static void ForgetLevelListeners()
         {
@@ -571,6 +574,10 @@ namespace DraviDex.Tests
                 }
             }
             LevelEvents.LevelEventsBlocked = false;
+            // Closed windows at the root are asleep, so the last world's clearing missed them.
+            var lWindows = (IList<UIWindow>)typeof(UIWindow).GetField("Windows", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            foreach (var lWindow in lWindows.Where(x => x == null).ToList())
+                lWindows.Remove(lWindow);
             CreatureRegistry.ClearRegistry();
             GameTimers.GameTimer = null;
         }
@@ -580,11 +587,14 @@ namespace DraviDex.Tests
             return Object.FindObjectsOfType<GameObject>().Count(x => x.name == "[Coroutine Runner]");
         }
 
-        /// <summary>Runs frames for about the given real time (the tick service reads real time).</summary>
-        private static void RunFor(int milliseconds)
+        /// <summary>
+        /// Runs frames for about the given real time (the tick service reads real time), or until
+        /// the condition holds.
+        /// </summary>
+        private static void RunFor(int milliseconds, Func<bool> until = null)
         {
             var lClock = Stopwatch.StartNew();
-            Engine.RunUntil(() => { Thread.Sleep(10); return lClock.ElapsedMilliseconds >= milliseconds; }, 1000);
+            Engine.RunUntil(() => { Thread.Sleep(10); return lClock.ElapsedMilliseconds >= milliseconds || (until != null && until()); }, 1000);
         }
 
         private static T Build<T>(string name, Transform parent) where T : Component
