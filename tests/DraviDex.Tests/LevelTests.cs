@@ -51,6 +51,7 @@ namespace DraviDex.Tests
             {
                 lTile.StartLevel();
                 Assert.Equal(lRunners + 1, Runners());
+                Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Folder, "PlayerData.brarimex")));
                 Assert.True(UIWindow.GetWindow<LoadingWindow>().IsActive);
                 Assert.False(UIWindow.GetWindow("Level Select").IsActive);
 
@@ -92,10 +93,9 @@ namespace DraviDex.Tests
         [Fact]
         public void ALevelLoadWaitsForTheLevelsReadinessLayerAndReportsItsProgress()
         {
-            // The boot without its driver: no menu load, and no loading window for it.
+            // The boot without its driver, which would load the menu.
             Startup.Boot();
             Object.DestroyImmediate(Object.FindObjectsOfType<MainSetup>().Single().gameObject);
-            Object.DestroyImmediate(UIWindow.GetWindow<LoadingWindow>().gameObject);
             var lReadiness = Get<IResourcesReadiness>();
             LevelOperations.ChangeLevel("Graveyard");
             var lWaiting = new List<float>();
@@ -561,11 +561,11 @@ namespace DraviDex.Tests
         /// <summary>
         /// The level events are static and their listeners never leave (a scene object dies
         /// without unsubscribing): drops those of earlier worlds so each test hears only its own,
-        /// and with them the creatures, the timer and the dead windows those worlds left.
+        /// and with them the creatures and the timer those worlds left.
         /// </summary>
         private static void ForgetLevelListeners()
         {
-            foreach (var lType in new[] { typeof(LevelEvents), typeof(LevelOperations), typeof(GameTimerEvents) })
+            foreach (var lType in new[] { typeof(LevelEvents), typeof(LevelOperations), typeof(GameTimerEvents), typeof(CharacterStatInteraction) })
             {
                 foreach (var lField in lType.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
                 {
@@ -574,10 +574,6 @@ namespace DraviDex.Tests
                 }
             }
             LevelEvents.LevelEventsBlocked = false;
-            // Closed windows at the root are asleep, so the last world's clearing missed them.
-            var lWindows = (IList<UIWindow>)typeof(UIWindow).GetField("Windows", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            foreach (var lWindow in lWindows.Where(x => x == null).ToList())
-                lWindows.Remove(lWindow);
             CreatureRegistry.ClearRegistry();
             GameTimers.GameTimer = null;
         }
