@@ -123,7 +123,7 @@ namespace DraviDex.Tests
 
             var lTimer = GameTimers.GameTimer;
             Assert.True(lTimer.IsRunning);
-            Assert.InRange(lTimer.DuplexTime.TotalSeconds, 0.5, 1.8);
+            Assert.InRange(lTimer.DuplexTime.TotalSeconds, 1.0, 1.8);
             Assert.Equal(lTimer.RemainingTime, lTimer.DuplexTime);
             Assert.Equal("00:01", lHud.Time);
             Assert.True(lHud.IsLittleTimeLeft);
@@ -240,6 +240,7 @@ namespace DraviDex.Tests
             LoadLevel("Graveyard", TimeSpan.FromMinutes(3), TimerDirection.Down);
             var lSpawner = Spawner<NPCSpawner>(Prefab("Ghoul", CreatureRole.Mob, ModelType.Mob));
             lSpawner.spawnTimerSetup = new SpawnTimerSetup { InitDelay = 1000f };
+            lSpawner.LowestAmountOfMobsPossible = 0;
             lSpawner.Subspawner = true;
             lSpawner.subSpawnerEntry = new SubSpawnerEntry { SpawnElements = new List<GameObject> { Prefab("Imp", CreatureRole.Mob, ModelType.Mob) }, Delay = 0.5f };
             lSpawner.gameObject.SetActive(true);
