@@ -561,8 +561,9 @@ namespace DraviDex.Tests
 
         /// <summary>
         /// The level events are static and their listeners never leave (a scene object dies
-        /// without unsubscribing): drops those of earlier worlds so each test hears only its own,
-        /// and with them the creatures and the timer those worlds left.
+        /// without unsubscribing): drops those of dead objects so each test hears only its own
+        /// world (static listeners stay), and with them the creatures and the timer those worlds
+        /// left.
         /// </summary>
         private static void ForgetLevelListeners()
         {
@@ -570,8 +571,9 @@ namespace DraviDex.Tests
             {
                 foreach (var lField in lType.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
                 {
-                    if (typeof(Delegate).IsAssignableFrom(lField.FieldType))
-                        lField.SetValue(null, null);
+                    var lHandlers = typeof(Delegate).IsAssignableFrom(lField.FieldType) ? (Delegate)lField.GetValue(null) : null;
+                    if (lHandlers != null)
+                        lField.SetValue(null, Delegate.Combine(lHandlers.GetInvocationList().Where(x => !(x.Target is Object lTarget) || lTarget != null).ToArray()));
                 }
             }
             LevelEvents.LevelEventsBlocked = false;
