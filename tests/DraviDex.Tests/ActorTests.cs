@@ -28,7 +28,6 @@ namespace DraviDex.Tests
         void IDisposable.Dispose()
         {
             StaticLifeInteraction.Fork = 5;
-            LevelOperations.CurrentLevelInfo = null;
             Dispose();
         }
 

@@ -17,28 +17,11 @@ namespace DraviDex.Tests
     /// </summary>
     public class ActorsTests : World
     {
-        /// <summary>
-        /// The static level events keep listeners of earlier worlds' objects (a menu view model left
-        /// subscribed, for one): a new world drops those whose object is destroyed.
-        /// </summary>
-        private static void ForgetLevelListeners()
-        {
-            foreach (var lField in typeof(LevelEvents).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType)))
-            {
-                var lEvent = (Delegate)lField.GetValue(null);
-                if (lEvent != null)
-                    lField.SetValue(null, Delegate.Combine(lEvent.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object) || (UnityEngine.Object)h.Target).ToArray()));
-            }
-        }
-
         /// <summary>Boots to the menu and makes the named level current, as its load did.</summary>
         private void EnterLevel(string level)
         {
-            ForgetLevelListeners();
             BootToMenu();
             LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(LevelInfoHolder.Instance.LevelInfos.First(l => l.LevelName == level));
-            // A level starts with no perk running, as the last one's abort left it.
-            CharacterPerkManager.PerkEntries = new List<PerkEntry>();
             new GameObject("DynamicObject").AddComponent<DynamicObject>();
         }
 
@@ -581,7 +564,6 @@ namespace DraviDex.Tests
         [Fact]
         public void ATowerOnlyMobTurnsOnThePlayerOnceThePlayerHitsIt()
         {
-            ForgetLevelListeners();
             BootToMenu();
             var lLevel = LevelInfoHolder.Instance.LevelInfos.First(l => l.LevelName == "Graveyard");
             LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(new PersistentLevelInfo

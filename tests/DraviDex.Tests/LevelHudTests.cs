@@ -23,32 +23,6 @@ namespace DraviDex.Tests
     /// </summary>
     public abstract class LevelWorld : World
     {
-        protected LevelWorld()
-        {
-            DropDeadHandlers();
-        }
-
-        /// <summary>
-        /// The game's static events outlive a world: handlers of objects the last world destroyed
-        /// are dropped, as that scene would have been gone for good.
-        /// </summary>
-        private static void DropDeadHandlers()
-        {
-            const BindingFlags lFlags = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-            foreach (var lType in typeof(LevelEvents).Assembly.GetTypes().Where(x => !x.ContainsGenericParameters))
-            {
-                foreach (var lField in lType.GetFields(lFlags).Where(x => typeof(Delegate).IsAssignableFrom(x.FieldType) && !x.IsLiteral && !x.IsInitOnly))
-                {
-                    var lDelegate = (Delegate)lField.GetValue(null);
-                    if (lDelegate == null)
-                        continue;
-                    foreach (var lHandler in lDelegate.GetInvocationList().Where(x => x.Target is Object && !(Object)x.Target))
-                        lDelegate = Delegate.Remove(lDelegate, lHandler);
-                    lField.SetValue(null, lDelegate);
-                }
-            }
-        }
-
         /// <summary>
         /// The HUD view model with the injector the scene gave it.
         /// </summary>

@@ -22,19 +22,8 @@ namespace DraviDex.Tests
     /// Level jobs: loading a level from the menu and back, its clock, pause, spawns and its end.
     /// Scene content is not written: each test builds the few objects the scene held for the job.
     /// </summary>
-    public class LevelTests : World, IDisposable
+    public class LevelTests : World
     {
-        public LevelTests()
-        {
-            ForgetLevelListeners();
-        }
-
-        void IDisposable.Dispose()
-        {
-            Dispose();
-            ForgetLevelListeners();
-        }
-
         [Fact]
         public void LevelFromTheMenuStartsAfterTheComixAndOpensTheHud_ThenBackToTheMenu()
         {
@@ -557,28 +546,6 @@ namespace DraviDex.Tests
         private static void Kill(CharacterStatInteraction stats)
         {
             stats.ReceiveDamageFromScene(SceneDamagerType.InstaDeath, stats.mLifeStats.Health + 1f);
-        }
-
-        /// <summary>
-        /// The level events are static and their listeners never leave (a scene object dies
-        /// without unsubscribing): drops those of dead objects so each test hears only its own
-        /// world (static listeners stay), and with them the creatures and the timer those worlds
-        /// left.
-        /// </summary>
-        private static void ForgetLevelListeners()
-        {
-            foreach (var lType in new[] { typeof(LevelEvents), typeof(LevelOperations), typeof(GameTimerEvents), typeof(CharacterStatInteraction) })
-            {
-                foreach (var lField in lType.GetFields(BindingFlags.Static | BindingFlags.NonPublic))
-                {
-                    var lHandlers = typeof(Delegate).IsAssignableFrom(lField.FieldType) ? (Delegate)lField.GetValue(null) : null;
-                    if (lHandlers != null)
-                        lField.SetValue(null, Delegate.Combine(lHandlers.GetInvocationList().Where(x => !(x.Target is Object lTarget) || lTarget != null).ToArray()));
-                }
-            }
-            LevelEvents.LevelEventsBlocked = false;
-            CreatureRegistry.ClearRegistry();
-            GameTimers.GameTimer = null;
         }
 
         private static int Runners()

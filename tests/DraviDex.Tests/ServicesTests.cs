@@ -47,29 +47,6 @@ namespace DraviDex.Tests
             Console.SetOut(mConsole);
             ForgetWindows();
             base.Dispose();
-            ForgetHandlersOfDestroyedObjects();
-        }
-
-        /// <summary>
-        /// Scene objects (the HUD, the level tiles, the game menu) subscribe to the game's static
-        /// events and never leave them: once the world is cleared, the handlers of its destroyed
-        /// objects are taken out, so they don't answer the next test's events.
-        /// </summary>
-        private static void ForgetHandlersOfDestroyedObjects()
-        {
-            const BindingFlags lStatic = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-            foreach (var lType in typeof(LevelEvents).Assembly.GetTypes().Where(x => !x.ContainsGenericParameters))
-            {
-                foreach (var lField in lType.GetFields(lStatic).Where(x => typeof(Delegate).IsAssignableFrom(x.FieldType) && !x.IsInitOnly))
-                {
-                    var lHandlers = lField.GetValue(null) as Delegate;
-                    if (lHandlers == null)
-                        continue;
-                    var lKept = lHandlers.GetInvocationList().Where(x => !(x.Target is UnityEngine.Object lTarget) || lTarget).ToArray();
-                    if (lKept.Length != lHandlers.GetInvocationList().Length)
-                        lField.SetValue(null, Delegate.Combine(lKept));
-                }
-            }
         }
 
         protected string Log

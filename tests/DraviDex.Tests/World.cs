@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using DraviDex.Host;
 using Ninject;
 using UNinja;
@@ -21,7 +24,33 @@ namespace DraviDex.Tests
         protected World()
         {
             Startup.Clear();
+            ForgetLastWorld();
             Startup.Configure(Folder);
+        }
+
+        /// <summary>
+        /// The game's static state outlives a world: scene objects (the HUD, the level tiles, the
+        /// game menu) subscribe to static events and never leave them, so the handlers of objects
+        /// the last world destroyed are dropped (static listeners stay), and with them the level
+        /// state that world left.
+        /// </summary>
+        private static void ForgetLastWorld()
+        {
+            const BindingFlags lStatic = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+            foreach (var lType in typeof(LevelEvents).Assembly.GetTypes().Where(x => !x.ContainsGenericParameters))
+            {
+                foreach (var lField in lType.GetFields(lStatic).Where(x => typeof(Delegate).IsAssignableFrom(x.FieldType) && !x.IsLiteral && !x.IsInitOnly))
+                {
+                    var lHandlers = (Delegate)lField.GetValue(null);
+                    if (lHandlers != null)
+                        lField.SetValue(null, Delegate.Combine(lHandlers.GetInvocationList().Where(x => !(x.Target is UnityEngine.Object lTarget) || lTarget).ToArray()));
+                }
+            }
+            LevelEvents.LevelEventsBlocked = false;
+            LevelOperations.CurrentLevelInfo = null;
+            CreatureRegistry.ClearRegistry();
+            GameTimers.GameTimer = null;
+            CharacterPerkManager.PerkEntries = new List<PerkEntry>();
         }
 
         /// <summary>Boots the startup scene and runs it until the main menu is up.</summary>
