@@ -194,8 +194,8 @@ namespace DraviDex.Host
 
             // The loading window MainSetup opens, with the slider it reports progress on.
             var lLoading = Create<LoadingWindow>("LoadingWindow");
-            lLoading.slider = Child<UISlider>(lLoading, "Slider");
-            lLoading.background = Child<UISprite>(lLoading, "Background");
+            lLoading.slider = Child<UISlider>(lLoading.gameObject, "Slider");
+            lLoading.background = Child<UISprite>(lLoading.gameObject, "Background");
             lLoading.gameObject.AddComponent<DontDestroyOnLoad>();
             lObjects.Add(lLoading.gameObject);
 
@@ -233,7 +233,8 @@ namespace DraviDex.Host
             return VALTANIX.UIWindow.GetWindow<T>() == null;
         }
 
-        private static UTable LoadTable(string name, Transform parent)
+        /// <summary>A table filled from its CSV through the game's own text source.</summary>
+        public static UTable LoadTable(string name, Transform parent)
         {
             var lObject = new GameObject(name);
             lObject.transform.parent = parent;
@@ -251,14 +252,14 @@ namespace DraviDex.Host
         }
 
         /// <summary>A new object, asleep until the scene wakes it, with one component.</summary>
-        private static T Create<T>(string name) where T : Component
+        public static T Create<T>(string name) where T : Component
         {
             var lObject = new GameObject(name);
             lObject.SetActive(false);
             return lObject.AddComponent<T>();
         }
 
-        private static T Child<T>(Component parent, string name) where T : Component
+        public static T Child<T>(GameObject parent, string name) where T : Component
         {
             var lObject = new GameObject(name);
             lObject.transform.parent = parent.transform;

@@ -1,3 +1,4 @@
+using DraviDex.Host;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -127,7 +128,7 @@ namespace DraviDex.Tests
             var lHud = BuildHud();
             var lArrowObject = new GameObject("Arrow");
             lArrowObject.SetActive(false);
-            Child<MeshRenderer>(lArrowObject, "Mesh");
+            Startup.Child<MeshRenderer>(lArrowObject, "Mesh");
             var lArrow = lArrowObject.AddComponent<NavMeshHintArrow>();
             lArrowObject.SetActive(true);
             var lEvents = Hints(CreatureRole.Tower, HintTargetType.DefendTower, lArrow);
@@ -166,7 +167,7 @@ namespace DraviDex.Tests
             lTutorial.SetActive(false);
             // The prompts start (and close) before the tutorial window closes them all away.
             foreach (var lName in new[] { "Controls", "Scores", "Destroy Other", "Skulls", "Perks" })
-                Child<UIWindow>(lTutorial, lName);
+                Startup.Child<UIWindow>(lTutorial, lName);
             lTutorial.AddComponent<UIWindow>();
             lTutorial.SetActive(true);
             // The tutorial's Start, which listens to the comix window, runs before the level's pre-start.

@@ -50,8 +50,8 @@ namespace DraviDex.Tests
             var lWindow = lObject.AddComponent<T>();
             if (lWindow is UIDialogWindow lDialog)
             {
-                lDialog.layout.header = Child<UILabel>(lObject, "Header");
-                lDialog.layout.message = Child<UILabel>(lObject, "Message");
+                lDialog.layout.header = Startup.Child<UILabel>(lObject, "Header");
+                lDialog.layout.message = Startup.Child<UILabel>(lObject, "Message");
             }
             lObject.SetActive(true);
             return lWindow;
@@ -86,7 +86,7 @@ namespace DraviDex.Tests
         {
             var lComplete = Window<MissionCompleteWindow>("Mission Complete");
             for (var i = 0; i < 3; i++)
-                lComplete.checkboxes.Add(Child<UICheckbox>(lComplete.gameObject, "Star " + i));
+                lComplete.checkboxes.Add(Startup.Child<UICheckbox>(lComplete.gameObject, "Star " + i));
             Window<MissionFailedWindow>("Mission Failed");
             Window<UIDialogWindow>("Dialog");
             Window<NotifyWindow>("Notify");
@@ -108,13 +108,6 @@ namespace DraviDex.Tests
                 Console.SetOut(lOut);
             }
             return lLog.ToString();
-        }
-
-        protected static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var lObject = new GameObject(name);
-            lObject.transform.parent = parent.transform;
-            return lObject.AddComponent<T>();
         }
 
         /// <summary>
@@ -301,10 +294,10 @@ namespace DraviDex.Tests
         {
             var lObject = new GameObject("Resurrect");
             lObject.SetActive(false);
-            var lTap = Child<UIResurrect>(lObject, "Tap");
+            var lTap = Startup.Child<UIResurrect>(lObject, "Tap");
             lTap.seconds = seconds;
-            lTap.slider = Child<UISlider>(lObject, "Slider");
-            lTap.background = Child<UISprite>(lObject, "Background");
+            lTap.slider = Startup.Child<UISlider>(lObject, "Slider");
+            lTap.background = Startup.Child<UISprite>(lObject, "Background");
             lTap.onSuccess = new Message { enabled = true, receiver = lObject, function = "CloseWindow" };
             lTap.onFail = new Message { enabled = true, receiver = lObject, function = "CloseWindow" };
             lObject.AddComponent<ResurrectWindow>().resurrect = lTap;
@@ -312,7 +305,7 @@ namespace DraviDex.Tests
 
             var lRevive = Window<ReviveWindow>("Revive");
             lRevive.gameObject.SetActive(false);
-            Child<UIWindowEntry>(lRevive.gameObject, "Revive Button").onSelected =
+            Startup.Child<UIWindowEntry>(lRevive.gameObject, "Revive Button").onSelected =
                 new Message { enabled = true, receiver = hud.gameObject, function = "Revive" };
             lRevive.gameObject.SetActive(true);
             Window<NoFundsWindow>("No Funds");

@@ -45,7 +45,7 @@ namespace DraviDex.Tests
             var lObject = new GameObject("Achievements");
             lObject.SetActive(false);
             var lModel = lObject.AddComponent<AchieveWindowViewModel>();
-            lModel.table = MenuSceneParts.Child<UITable>(lObject, "Table");
+            lModel.table = Startup.Child<UITable>(lObject, "Table");
             lModel.prefab = new GameObject("Achievement");
             var lInjector = lObject.AddComponent<UInjector>();
             lInjector.unityKernel = Startup.Kernel;

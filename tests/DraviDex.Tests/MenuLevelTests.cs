@@ -1,3 +1,4 @@
+using DraviDex.Host;
 using System.Linq;
 using BRARIMEX.Payments;
 using DraviDex.Data;
@@ -25,7 +26,7 @@ namespace DraviDex.Tests
             foreach (var lStar in lView.stars)
                 lStar.AddComponent<UICheckbox>();
 
-            var lWindow = MenuScene.Asleep<UIWindow>("Level Select");
+            var lWindow = Startup.Create<UIWindow>("Level Select");
             var lPanel = MenuScene.Child(lWindow, "Panel").AddComponent<UIPanel>();
             var lLevels = MenuScene.Child(lPanel, "Levels").AddComponent<LevelWindowViewModel>();
             lLevels.table = MenuScene.Child(lLevels, "Grid").AddComponent<UIGrid>();
@@ -50,7 +51,7 @@ namespace DraviDex.Tests
             BootToMenu();
             var lNoFunds = MenuScene.Window<NoFundsWindow>();
             var lNotify = MenuScene.Window<NotifyWindow>();
-            var lLoading = MenuScene.Asleep<LoadingWindow>("LoadingWindow");
+            var lLoading = Startup.Create<LoadingWindow>("LoadingWindow");
             lLoading.gameObject.AddComponent<DontDestroyOnLoad>();
             lLoading.gameObject.SetActive(true);
             lLoading.slider = MenuScene.Child(lLoading, "Slider").AddComponent<UISlider>();
@@ -92,7 +93,7 @@ namespace DraviDex.Tests
             /// <summary>The "Gear" window with its three tab checkboxes and its view model.</summary>
         private static MultiWindowViewModel Gear()
         {
-            var lWindow = MenuScene.Asleep<UIWindow>("Gear");
+            var lWindow = Startup.Create<UIWindow>("Gear");
             var lGear = lWindow.gameObject.AddComponent<MultiWindowViewModel>();
             lGear.marketTab = MenuScene.Child(lGear, "Market Tab").AddComponent<UICheckbox>();
             lGear.weaponsTab = MenuScene.Child(lGear, "Weapons Tab").AddComponent<UICheckbox>();

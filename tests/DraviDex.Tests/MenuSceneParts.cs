@@ -15,10 +15,10 @@ namespace DraviDex.Tests
             var lObject = new GameObject("NotifyWindow");
             lObject.SetActive(false);
             var lWindow = lObject.AddComponent<NotifyWindow>();
-            lWindow.layout.header = Child<UILabel>(lObject, "Header");
-            lWindow.layout.message = Child<UILabel>(lObject, "Message");
-            lWindow.layout.iconSprite = Child<UISprite>(lObject, "Icon");
-            lWindow.layout.buttonText = Child<UILabel>(lObject, "Button");
+            lWindow.layout.header = Startup.Child<UILabel>(lObject, "Header");
+            lWindow.layout.message = Startup.Child<UILabel>(lObject, "Message");
+            lWindow.layout.iconSprite = Startup.Child<UISprite>(lObject, "Icon");
+            lWindow.layout.buttonText = Startup.Child<UILabel>(lObject, "Button");
             lWindow.layout.buttonObject = lWindow.layout.buttonText.gameObject;
             lObject.SetActive(true);
             Engine.Run(1);
@@ -34,29 +34,5 @@ namespace DraviDex.Tests
             Assert.True(Startup.RunUntilMenu(5));
         }
 
-        /// <summary>A table filled from its CSV as the startup scene's tables are.</summary>
-        public static UTable Table(string name, Transform parent)
-        {
-            var lObject = new GameObject(name);
-            lObject.transform.parent = parent;
-            var lTable = lObject.AddComponent<UTable>();
-            var lCodec = lObject.AddComponent<UTableCodecCSV>();
-            lCodec.Settings.headers = true;
-            var lSource = lObject.AddComponent<UTableTextSource>();
-            lSource.Codec = lCodec;
-            lSource.Asset = Resources.Load("Tables/" + name);
-            var lMediator = lObject.AddComponent<UTableMediator>();
-            lMediator.Target = lTable;
-            lMediator.DataSource = lSource;
-            lMediator.Load();
-            return lTable;
-        }
-
-        public static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var lObject = new GameObject(name);
-            lObject.transform.parent = parent.transform;
-            return lObject.AddComponent<T>();
-        }
     }
 }

@@ -17,14 +17,6 @@ namespace DraviDex.Tests
     /// </summary>
     internal static class MenuScene
     {
-        /// <summary>A new object, asleep until woken, with one component.</summary>
-        public static T Asleep<T>(string name) where T : Component
-        {
-            var lObject = new GameObject(name);
-            lObject.SetActive(false);
-            return lObject.AddComponent<T>();
-        }
-
         /// <summary>The scene's UInjector on the target's object, handing it the named services.</summary>
         public static T Inject<T>(T target, params string[] properties) where T : MonoBehaviour
         {
@@ -38,7 +30,7 @@ namespace DraviDex.Tests
         /// <summary>A window of the scene, awake and closed by its Start.</summary>
         public static T Window<T>() where T : UIWindow
         {
-            var lWindow = Asleep<T>(typeof(T).Name);
+            var lWindow = Startup.Create<T>(typeof(T).Name);
             lWindow.gameObject.SetActive(true);
             return lWindow;
         }
@@ -117,7 +109,7 @@ namespace DraviDex.Tests
             lPrefab.background = MenuScene.Child(lPrefab, "Background");
             lPrefab.background.AddComponent<UISprite>();
 
-            var lShop = MenuScene.Asleep<WeaponShopViewModel>("Weapons");
+            var lShop = Startup.Create<WeaponShopViewModel>("Weapons");
             lShop.table = MenuScene.Child(lShop, "Table").AddComponent<UITable>();
             lShop.prefab = lPrefab.gameObject;
             MenuScene.Inject(lShop, "Database", "PlayerStuff");
@@ -246,7 +238,7 @@ namespace DraviDex.Tests
 
             var lPrefab = MenuScene.Prefab<SkinViewModel>("Skin Row");
             lPrefab.button = MenuScene.Child(lPrefab, "Button");
-            var lWindow = MenuScene.Asleep<SkinWindowViewModel>("Skins");
+            var lWindow = Startup.Create<SkinWindowViewModel>("Skins");
             lWindow.table = MenuScene.Child(lWindow, "Table").AddComponent<UITable>();
             lWindow.prefab = lPrefab.gameObject;
             MenuScene.Inject(lWindow, "Database", "PlayerStuff");
@@ -285,7 +277,7 @@ namespace DraviDex.Tests
 
             var lPrefab = MenuScene.Prefab<PlayerStatViewModel>("Stat Row");
             lPrefab.buyButton = MenuScene.Child(lPrefab, "Buy");
-            var lShop = MenuScene.Asleep<StatShopViewModel>("Stats");
+            var lShop = Startup.Create<StatShopViewModel>("Stats");
             lShop.table = MenuScene.Child(lShop, "Table").AddComponent<UITable>();
             lShop.prefab = lPrefab.gameObject;
             MenuScene.Inject(lShop, "Database", "PlayerStuff");

@@ -1,3 +1,4 @@
+using DraviDex.Host;
 using System.Collections.Generic;
 using System.Linq;
 using BRARIMEX.Data;
@@ -54,9 +55,9 @@ namespace DraviDex.Tests
             var lObject = new GameObject("Settings");
             lObject.SetActive(false);
             var lModel = lObject.AddComponent<SettingsViewModel>();
-            music = MenuSceneParts.Child<UISlider>(lObject, "Music");
-            effects = MenuSceneParts.Child<UISlider>(lObject, "Effects");
-            autoAim = MenuSceneParts.Child<UICheckbox>(lObject, "AutoAim");
+            music = Startup.Child<UISlider>(lObject, "Music");
+            effects = Startup.Child<UISlider>(lObject, "Effects");
+            autoAim = Startup.Child<UICheckbox>(lObject, "AutoAim");
             foreach (var lPair in new (Component Widget, string Property)[] { (music, "MusicVolume"), (effects, "EffectVolume"), (autoAim, "AutoAim") })
             {
                 DuplexView lView = lPair.Widget is UISlider ? lPair.Widget.gameObject.AddComponent<UISliderView>() : lPair.Widget.gameObject.AddComponent<UICheckboxView>();
@@ -110,7 +111,7 @@ namespace DraviDex.Tests
             var lRow = new GameObject("Weapon[3] - Crossbow");
             lRow.SetActive(false);
             var lModel = lRow.AddComponent<PlayerWeaponViewModel>();
-            var lLabel = MenuSceneParts.Child<UILabel>(lRow, "UnlockPrice");
+            var lLabel = Startup.Child<UILabel>(lRow, "UnlockPrice");
             var lColor = lLabel.gameObject.AddComponent<UIPriceColor>();
             lColor.PropertyName = "UnlockPrice";
             lRow.SetActive(true);
@@ -130,7 +131,7 @@ namespace DraviDex.Tests
             var lObject = new GameObject("Hint");
             lObject.SetActive(false);
             var lModel = lObject.AddComponent<HintViewModel>();
-            lModel.hintsTable = MenuSceneParts.Table("Hints", lObject.transform);
+            lModel.hintsTable = Startup.LoadTable("Hints", lObject.transform);
             var lLabel = lObject.AddComponent<UILabel>();
             lObject.AddComponent<UILabelView>().PropertyName = "Hint";
             // The loading screen's messenger asks for a new hint when shown and every two seconds.

@@ -1,3 +1,4 @@
+using DraviDex.Host;
 using System.Collections.Generic;
 using DraviDex.Data;
 using DraviDex.Player;
@@ -105,10 +106,10 @@ namespace DraviDex.Tests
             lControlled.inverse = true;
             var lSlider = Asleep("Volume", lRoot).AddComponent<UISlider>();
             var lText = lSlider.gameObject.AddComponent<UISliderText>();
-            lText.label = MenuSceneParts.Child<UILabel>(lSlider.gameObject, "Value");
-            var lCycle = MenuSceneParts.Child<UILabel>(lRoot, "Dots").gameObject.AddComponent<UICycleText>();
+            lText.label = Startup.Child<UILabel>(lSlider.gameObject, "Value");
+            var lCycle = Startup.Child<UILabel>(lRoot, "Dots").gameObject.AddComponent<UICycleText>();
             lCycle.buffer.AddRange(new[] { ".", "..", "..." });
-            var lBlink = MenuSceneParts.Child<UISprite>(lRoot, "Blink").gameObject.AddComponent<UIWidgetAnimation>();
+            var lBlink = Startup.Child<UISprite>(lRoot, "Blink").gameObject.AddComponent<UIWidgetAnimation>();
             lRoot.SetActive(true);
             Engine.Run(1);
             Assert.False(lMuted.activeSelf);
@@ -149,7 +150,7 @@ namespace DraviDex.Tests
             lFree.PropertyName = "IsLocked";
             lFree.target = lUnlocked;
             lFree.invert = true;
-            var lIcon = MenuSceneParts.Child<UISprite>(lPanel, "Icon");
+            var lIcon = Startup.Child<UISprite>(lPanel, "Icon");
             lIcon.spriteName = "empty";
             var lIconView = lIcon.gameObject.AddComponent<UISpriteView>();
             lIconView.PropertyName = "SpriteName";
@@ -160,7 +161,7 @@ namespace DraviDex.Tests
             var lBroadcast = lIcon.gameObject.AddComponent<BroadcastView>();
             lBroadcast.PropertyName = "IsLocked";
             lBroadcast.onViewDecreased.Add(new UniBinding.Message { enabled = true, enableReceiver = true, receiver = lShown });
-            var lRate = MenuSceneParts.Child<UISlider>(lPanel, "AttackRate");
+            var lRate = Startup.Child<UISlider>(lPanel, "AttackRate");
             lRate.gameObject.AddComponent<UISliderView>().PropertyName = "AttackRate";
             lPanel.SetActive(true);
             lReference.Remote = lModel;

@@ -43,7 +43,7 @@ namespace DraviDex.Tests
         public void KeysAtStartLoadOneByOneAndAMissingKeyStillEndsItsLayer()
         {
             BootToMenu();
-            var lLoader = Create<PrefabManager>("Weapons By Key");
+            var lLoader = Startup.Create<PrefabManager>("Weapons By Key");
             lLoader.Config = new ResourceLoaderConfig { ResourceType = ResourceType.WeaponModels, StorageTypeString = "GameObject" };
             lLoader.Init = new InitialLoadConfig();
             lLoader.Init.LoadKeysAtStart.Add(new InitialLoadConfig.InitialLoadEntry { ResourceName = "Shotgun", resourceLoadImportance = ResourceLoadImportance.LoadBeforeLevel });

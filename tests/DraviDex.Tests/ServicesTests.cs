@@ -54,19 +54,6 @@ namespace DraviDex.Tests
             get { return mLog.ToString(); }
         }
 
-        protected static T Create<T>(string name) where T : Component
-        {
-            var lObject = new GameObject(name);
-            lObject.SetActive(false);
-            return lObject.AddComponent<T>();
-        }
-
-        protected static T Child<T>(GameObject parent, string name) where T : Component
-        {
-            var lObject = new GameObject(name);
-            lObject.transform.parent = parent.transform;
-            return lObject.AddComponent<T>();
-        }
     }
 
     /// <summary>
@@ -139,7 +126,7 @@ namespace DraviDex.Tests
         public void RewardedVideoPaysOnlyWhenOffered()
         {
             BootToMenu();
-            var lAds = Create<AdColonyViewModel>("AdColony");
+            var lAds = Startup.Create<AdColonyViewModel>("AdColony");
             lAds.gameObject.SetActive(true);
             Engine.Run(2);
             var lAccount = Get<IPlayerStuff>().Account;
@@ -189,18 +176,18 @@ namespace DraviDex.Tests
         public void LevelStartAndMissionCompleteFetchAnAdUnlessAdsAreRemovedAndShowNoneWhenNoneIsLoaded()
         {
             BootToMenu();
-            Create<NotifyWindow>("Notify").gameObject.SetActive(true);
-            Create<UIDialogWindow>("Dialog").gameObject.SetActive(true);
-            var lComplete = Create<MissionCompleteWindow>("Mission Complete");
+            Startup.Create<NotifyWindow>("Notify").gameObject.SetActive(true);
+            Startup.Create<UIDialogWindow>("Dialog").gameObject.SetActive(true);
+            var lComplete = Startup.Create<MissionCompleteWindow>("Mission Complete");
             lComplete.gameObject.SetActive(true);
-            var lHud = Create<HUDViewModel>("HUD");
+            var lHud = Startup.Create<HUDViewModel>("HUD");
             lHud.PlayerStuff = Get<IPlayerStuff>();
             lHud.Database = Get<IHunterDb>();
             lHud.HUD = Get<HudData>();
             lHud.gameObject.AddComponent<Scoreboard>();
             lHud.gameObject.SetActive(true);
             // The level's timer and events.
-            var lLevel = Create<TimerSetup>("Level");
+            var lLevel = Startup.Create<TimerSetup>("Level");
             lLevel.gameTimer.initialTime = new TimerSetup.TimeSpanSerialized { minutes = 3 };
             lLevel.gameTimer.interval = new TimerSetup.TimeSpanSerialized { seconds = 1 };
             lLevel.gameObject.AddComponent<LevelEvents>();
@@ -233,11 +220,11 @@ namespace DraviDex.Tests
         public void StartingALevelHidesTheInterstitialOnceTheComicCloses()
         {
             BootToMenu();
-            var lComix = Create<ComixWindow>("Comix");
-            lComix.sprite = Child<UISprite>(lComix.gameObject, "Sprite");
+            var lComix = Startup.Create<ComixWindow>("Comix");
+            lComix.sprite = Startup.Child<UISprite>(lComix.gameObject, "Sprite");
             lComix.gameObject.AddComponent<DontDestroyOnLoad>();
             lComix.gameObject.SetActive(true);
-            var lTile = Create<LevelViewModel>("Level Tile");
+            var lTile = Startup.Create<LevelViewModel>("Level Tile");
             lTile.gameObject.AddComponent<DontDestroyOnLoad>();
             lTile.gameObject.SetActive(true);
             var lLevel = Get<ILevelRepository>().First(x => !x.IsLocked && x.SceneName != "Main Menu");
@@ -248,7 +235,7 @@ namespace DraviDex.Tests
             lTile.StartLevel();
             Assert.True(Engine.RunUntil(() => Application.loadedLevelName == lLevel.SceneName, 300));
             // The level scene's events.
-            Create<LevelEvents>("Level Events").gameObject.SetActive(true);
+            Startup.Create<LevelEvents>("Level Events").gameObject.SetActive(true);
             Assert.True(Engine.RunUntil(() => lComix.IsActive, 30));
             Assert.DoesNotContain("Heyzap: Hide Interstitial", Log);
 
@@ -260,12 +247,12 @@ namespace DraviDex.Tests
         public void BackToMenuAsksForAnInterstitial()
         {
             BootToMenu();
-            var lLoading = Create<LoadingWindow>("LoadingWindow");
-            lLoading.slider = Child<UISlider>(lLoading.gameObject, "Slider");
-            lLoading.background = Child<UISprite>(lLoading.gameObject, "Background");
+            var lLoading = Startup.Create<LoadingWindow>("LoadingWindow");
+            lLoading.slider = Startup.Child<UISlider>(lLoading.gameObject, "Slider");
+            lLoading.background = Startup.Child<UISprite>(lLoading.gameObject, "Background");
             lLoading.gameObject.AddComponent<DontDestroyOnLoad>();
             lLoading.gameObject.SetActive(true);
-            var lGame = Create<GameViewModel>("Game");
+            var lGame = Startup.Create<GameViewModel>("Game");
             lGame.gameObject.SetActive(true);
             Engine.Run(2);
             Heyzap.Heyzap.SDK = null;
@@ -289,7 +276,7 @@ namespace DraviDex.Tests
             Heyzap.HzLeaderboards<string>.ShowLeaderboards("Secret Level");
             Assert.Contains("Show Leaderboards -> Level = 3", Log);
 
-            var lView = Create<HeyzapViewModel>("Heyzap");
+            var lView = Startup.Create<HeyzapViewModel>("Heyzap");
             lView.gameObject.SetActive(true);
             lView.Checkin();
             lView.ShowLeaderboards();
@@ -300,17 +287,17 @@ namespace DraviDex.Tests
         /// <summary>The store window with an item view per ID, and the dialog the thanks copy.</summary>
         private static MarketWindowViewModel MarketWindow(params string[] ids)
         {
-            var lDialog = Create<DescriptionWindow>("Description");
-            lDialog.layout.header = Child<UILabel>(lDialog.gameObject, "Header");
-            lDialog.layout.message = Child<UILabel>(lDialog.gameObject, "Message");
-            lDialog.layout.confirmText = Child<UILabel>(lDialog.gameObject, "Confirm");
+            var lDialog = Startup.Create<DescriptionWindow>("Description");
+            lDialog.layout.header = Startup.Child<UILabel>(lDialog.gameObject, "Header");
+            lDialog.layout.message = Startup.Child<UILabel>(lDialog.gameObject, "Message");
+            lDialog.layout.confirmText = Startup.Child<UILabel>(lDialog.gameObject, "Confirm");
             lDialog.gameObject.SetActive(true);
 
-            var lMarket = Create<MarketWindowViewModel>("Market");
+            var lMarket = Startup.Create<MarketWindowViewModel>("Market");
             lMarket.root = lMarket.gameObject;
             lMarket.Database = Get<IHunterDb>();
             foreach (var lId in ids)
-                Child<MarketItemViewModel>(lMarket.gameObject, lId).ID = lId;
+                Startup.Child<MarketItemViewModel>(lMarket.gameObject, lId).ID = lId;
             lMarket.gameObject.SetActive(true);
             Engine.Run(2);
             return lMarket;
