@@ -1,7 +1,6 @@
 // Stand-in for NGUI 2.x layout (UIGrid, UITable): place the active children of their object in cells,
 // in child order. A grid fills rows left to right; a table fills columns top to bottom, and its
 // repositionNow lays it out on its next Update.
-using System.Collections.Generic;
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
@@ -16,14 +15,7 @@ public class UIGrid : MonoBehaviour
 
 	public void Reposition()
 	{
-		int i = 0;
-		foreach (Transform child in NGUILayout.ActiveChildren(transform))
-		{
-			int col = maxPerLine > 0 ? i % maxPerLine : i;
-			int row = maxPerLine > 0 ? i / maxPerLine : 0;
-			child.localPosition = new Vector3(col * cellWidth, -row * cellHeight, child.localPosition.z);
-			i++;
-		}
+		NGUILayout.Place(transform, cellWidth, cellHeight, maxPerLine, true);
 	}
 }
 
@@ -50,29 +42,29 @@ public class UITable : MonoBehaviour
 
 	public void Reposition()
 	{
-		int i = 0;
-		foreach (Transform child in NGUILayout.ActiveChildren(transform))
-		{
-			int row = maxPerLine > 0 ? i % maxPerLine : i;
-			int col = maxPerLine > 0 ? i / maxPerLine : 0;
-			child.localPosition = new Vector3(col * cellWidth, -row * cellHeight, child.localPosition.z);
-			i++;
-		}
+		NGUILayout.Place(transform, cellWidth, cellHeight, maxPerLine, false);
 	}
 }
 
 internal static class NGUILayout
 {
-	internal static List<Transform> ActiveChildren(Transform parent)
+	/// <summary>
+	/// Places the active children in cells, along rows (a grid) or down columns (a table), maxPerLine
+	/// to a line; 0 puts them all on one line.
+	/// </summary>
+	internal static void Place(Transform parent, float cellWidth, float cellHeight, int maxPerLine, bool rows)
 	{
-		var list = new List<Transform>();
+		int i = 0;
 		foreach (Transform child in parent)
 		{
-			if (child.gameObject.activeSelf)
+			if (!child.gameObject.activeSelf)
 			{
-				list.Add(child);
+				continue;
 			}
+			int along = maxPerLine > 0 ? i % maxPerLine : i;
+			int across = maxPerLine > 0 ? i / maxPerLine : 0;
+			child.localPosition = new Vector3((rows ? along : across) * cellWidth, -(rows ? across : along) * cellHeight, child.localPosition.z);
+			i++;
 		}
-		return list;
 	}
 }
