@@ -6,8 +6,6 @@ namespace Behave.Assets
 {
 	public interface IBehaveAsset
 	{
-		byte[] Data { get; set; }
-		string Path { get; }
 	}
 
 	/// <summary>

@@ -16,7 +16,6 @@ namespace Behave.Runtime
 	{
 		BehaveResult Tick(Tree sender, bool init);
 		void Reset(Tree sender);
-		int SelectTopPriority(Tree sender, params int[] ids);
 	}
 
 	public delegate BehaveResult TickForward(Tree sender, string stringParameter, float floatParameter, IAgent agent, object data);

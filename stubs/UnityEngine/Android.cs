@@ -12,7 +12,6 @@ namespace UnityEngine
 
         internal string ClassName { get; }
 
-        public void Call(string methodName, params object[] args) { }
         public T Call<T>(string methodName, params object[] args) { return Nothing<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
         public T CallStatic<T>(string methodName, params object[] args) { return Nothing<T>(methodName); }

@@ -5,8 +5,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-    public enum AnimationBlendMode { Blend = 0, Additive = 1 }
+    public enum WrapMode { Once = 1, Default = 0, Clamp = 1 }
+    public enum AnimationBlendMode { Blend = 0 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
@@ -52,9 +52,7 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public int layer { get; set; }
         public AnimationBlendMode blendMode { get; set; }
-        public void AddMixingTransform(Transform mix) { AddMixingTransform(mix, true); }
         public void AddMixingTransform(Transform mix, bool recursive) { if (!mMixing.Contains(mix)) mMixing.Add(mix); }
-        public void RemoveMixingTransform(Transform mix) { mMixing.Remove(mix); }
         internal WrapMode EffectiveWrap { get { WrapMode w = wrapMode != WrapMode.Default ? wrapMode : mOwner.wrapMode; return w == WrapMode.Default ? WrapMode.Once : w; } }
         internal void Halt() { enabled = false; time = 0f; weight = 0f; mFadeRate = 0f; mStopWhenFaded = false; }
     }
@@ -67,11 +65,9 @@ namespace UnityEngine
         public AnimationClip clip { get { return mClip; } set { mClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool isPlaying { get { return mStates.Exists(s => s.enabled); } }
 
         public AnimationState this[string name] { get { return mStates.Find(s => s.name == name); } }
         public IEnumerator GetEnumerator() { return mStates.ToArray().GetEnumerator(); }
-        public int GetClipCount() { return mStates.Count; }
         public AnimationClip GetClip(string name) { AnimationState s = this[name]; return s != null ? s.clip : null; }
 
         public void AddClip(AnimationClip clip, string newName)
@@ -87,7 +83,6 @@ namespace UnityEngine
             AddClip(clip.Part(newName, firstFrame, lastFrame + (addLoopFrame ? 1 : 0)), newName);
         }
         public void RemoveClip(string clipName) { mStates.RemoveAll(s => s.name == clipName); }
-        public void RemoveClip(AnimationClip clip) { mStates.RemoveAll(s => s.clip == clip); }
 
         public bool Play() { return Play(PlayMode.StopSameLayer); }
         public bool Play(PlayMode mode) { return mClip != null && Play(mClip.name, mode); }
@@ -103,7 +98,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { CrossFade(animation, 0.3f, PlayMode.StopSameLayer); }
         public void CrossFade(string animation, float fadeLength) { CrossFade(animation, fadeLength, PlayMode.StopSameLayer); }
         // Fades the state in and the others the mode names out over fadeLength; those stop once faded.
         public void CrossFade(string animation, float fadeLength, PlayMode mode)
@@ -119,8 +113,6 @@ namespace UnityEngine
             Fade(st, 1f, fadeLength, false);
         }
 
-        public void Blend(string animation) { Blend(animation, 1f, 0.3f); }
-        public void Blend(string animation, float targetWeight) { Blend(animation, targetWeight, 0.3f); }
         public void Blend(string animation, float targetWeight, float fadeLength)
         {
             AnimationState st = this[animation];
@@ -138,7 +130,6 @@ namespace UnityEngine
         }
 
         public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-        public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
         // PlayNow plays at once; CompleteOthers waits until the states the mode names have all stopped.
         public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
         {
@@ -150,12 +141,8 @@ namespace UnityEngine
         }
         bool OthersPlaying(AnimationState st, PlayMode mode) { return mStates.Exists(s => s != st && s.enabled && (mode == PlayMode.StopAll || s.layer == st.layer)); }
 
-        public void Stop() { foreach (AnimationState s in mStates) s.Halt(); mQueue.Clear(); }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.Halt(); }
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
-        public void Rewind() { foreach (AnimationState s in mStates) s.time = 0f; }
-        public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
-        public void Sample() { }
         // Aligns the normalized time of every playing state in the layer with the first one.
         public void SyncLayer(int layer)
         {

@@ -51,15 +51,6 @@ namespace UnityEngine
             return new AssetBundleRequest(Load(name, type));
         }
 
-        public Object[] LoadAll(Type type)
-        {
-            if (mUnloaded)
-            {
-                return new Object[0];
-            }
-            return mEntries.Keys.OrderBy(k => k, StringComparer.Ordinal).Select(k => LoadEntry(k, type)).Where(o => o != null).ToArray();
-        }
-
         Object LoadEntry(string entry, Type type)
         {
             if (!mLoaded.TryGetValue(entry, out List<Object> loaded))

@@ -26,7 +26,6 @@ namespace UnityEngine
     [Flags]
     public enum HideFlags
     {
-        None = 0,
         HideInHierarchy = 1
     }
 

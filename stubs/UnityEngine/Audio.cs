@@ -27,13 +27,11 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public float time { get; set; }
         // True while the clip or a one-shot sounds.
         public bool isPlaying { get { return mPlaying || mOneShots.Count > 0; } }
         public void Play() { if (clip == null) return; time = 0f; mPlaying = true; }
         public void Stop() { mPlaying = false; time = 0f; mOneShots.Clear(); }
-        public void Pause() { mPlaying = false; }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         // A one-shot sounds for its clip's length, beside the main clip.
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) mOneShots.Add(new KeyValuePair<AudioClip, float>(clip, 0f)); }

@@ -116,13 +116,10 @@ namespace UnityEngine
         #region Components
 
         public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return mGameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return mGameObject.GetComponentInChildren<T>(); }
-        public Component GetComponentInChildren(Type type) { return mGameObject.GetComponentInChildren(type); }
         public T[] GetComponentsInChildren<T>() { return mGameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return mGameObject.GetComponentInParent<T>(); }
 
         public Animation animation { get { return GetComponent<Animation>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
@@ -138,7 +135,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, SendMessageOptions options) { mGameObject.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { mGameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { mGameObject.BroadcastMessage(methodName, options); }
 
         #endregion
     }

@@ -201,20 +201,6 @@ namespace UnityEngine
             return Subtree().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.mComponents).OfType<T>().ToArray();
         }
 
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = mTransform; (object)t != null; t = t.mParent)
-            {
-                T found = t.mGameObject.activeInHierarchy ? t.mGameObject.GetComponent<T>() : default(T);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return default(T);
-        }
-
-
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
 

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+    public enum NavMeshPathStatus { PathComplete = 0, PathInvalid = 2 }
 
     public class NavMeshPath
     {
@@ -61,9 +61,6 @@ namespace UnityEngine
         public bool updateRotation { get; set; } = true;
         public Vector3 velocity { get; private set; }
         public bool hasPath { get { return mPath.status == NavMeshPathStatus.PathComplete; } }
-        public bool pathPending { get { return false; } }
-        public Vector3 destination { get { return mDestination; } set { SetDestination(value); } }
-        public float remainingDistance { get { return hasPath ? Vector3.Distance(transform.position, mDestination) : 0f; } }
 
         // Plans the straight path from here and (re)starts walking it.
         public bool SetDestination(Vector3 target)
@@ -73,9 +70,6 @@ namespace UnityEngine
             return NavMesh.CalculatePath(transform.position, target, -1, mPath);
         }
         public void Stop() { mStopped = true; velocity = Vector3.zero; }
-        public void Resume() { mStopped = false; }
-        public void ResetPath() { mPath.ClearCorners(); velocity = Vector3.zero; }
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; ResetPath(); return true; }
 
         // Walks straight toward the destination at speed until within stoppingDistance, turning toward its motion.
         void Update()

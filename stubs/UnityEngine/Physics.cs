@@ -12,7 +12,6 @@ namespace UnityEngine
         public bool enabled { get { return mEnabled; } set { mEnabled = value; } }
         internal override bool IsEnabled { get { return mEnabled; } }
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
         // The collider's box in its own space; a plain Collider is a point at its transform.
         internal virtual Bounds LocalBox { get { return new Bounds(Vector3.zero, Vector3.zero); } }
@@ -36,15 +35,6 @@ namespace UnityEngine
         }
 
         public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-
-        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-        {
-            hitInfo = new RaycastHit();
-            float d;
-            if (!bounds.IntersectRay(ray, out d) || d > distance) return false;
-            hitInfo = Physics.MakeHit(this, ray, d);
-            return true;
-        }
     }
 
     public class BoxCollider : Collider
@@ -75,26 +65,19 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
         internal override Bounds LocalBox { get { return sharedMesh != null ? sharedMesh.bounds : base.LocalBox; } }
     }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
-        public Vector3 angularVelocity { get; set; }
         public bool isKinematic { get; set; }
         public bool useGravity { get; set; } = true;
         public bool freezeRotation { get; set; }
         public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
-        public void MoveRotation(Quaternion r) { transform.rotation = r; }
 
         // Forces change the velocity at once (the force acting over one step of Time.deltaTime).
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
         public void AddForce(Vector3 force, ForceMode mode)
         {
             if (isKinematic) return;
@@ -120,22 +103,17 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public class Collision
     {
         public Collider collider { get; set; }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
-        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
         static IEnumerable<Collider> Live(int layerMask)
         {
@@ -181,17 +159,6 @@ namespace UnityEngine
             hitInfo = hits.Length > 0 ? hits[0] : new RaycastHit();
             return hits.Length > 0;
         }
-        public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(ray, out h, distance, layerMask); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { RaycastHit h; return Raycast(new Ray(origin, direction), out h, distance, layerMask); }
-
-
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-        {
-            List<Collider> found = new List<Collider>();
-            foreach (Collider c in Live(layerMask)) if (c.bounds.SqrDistance(position) <= radius * radius) found.Add(c);
-            return found.ToArray();
-        }
-
     }
 }

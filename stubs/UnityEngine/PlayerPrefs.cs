@@ -34,16 +34,12 @@ namespace UnityEngine
             sValues = null;
         }
 
-        public static int GetInt(string key) { return GetInt(key, 0); }
-
         public static int GetInt(string key, int defaultValue)
         {
             return Values.TryGetValue(key, out object value) && value is long l ? (int)l : defaultValue;
         }
 
         public static void SetInt(string key, int value) { Values[key] = (long)value; }
-
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
 
         public static float GetFloat(string key, float defaultValue)
         {

@@ -29,11 +29,6 @@ namespace UnityEngine
         {
             get { return AssetFiles.Text(mBytes); }
         }
-
-        public byte[] bytes
-        {
-            get { return mBytes; }
-        }
     }
 
     public static class Resources
