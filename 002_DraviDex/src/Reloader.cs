@@ -20,7 +20,7 @@ public class Reloader : MonoBehaviour
     void OnGUI()
     {
         if (GUI.Button(new Rect(10, 10, 50, 50), "Restart"))
-            Application.LoadLevel("HUNTER");
+            LevelOperations.ChangeLevel(LevelOperations.CurrentLevelInfo.Value.LevelName);
 
         if (GUI.Button(new Rect(10, 50, 50, 50), "Pause"))
         {

@@ -60,6 +60,7 @@ namespace DraviDex.Tests
         [Fact]
         public void ReloaderGameFlowDebugAndAdminConsoleDriveTimeAndLevel()
         {
+            BootToMenu();
             var lTools = new GameObject("Debug");
             lTools.SetActive(false);
             var lReloader = lTools.AddComponent<Reloader>();
@@ -85,9 +86,13 @@ namespace DraviDex.Tests
             lConsole.SwitchGUI();
             Assert.True(lConsole.enableGUI);
 
+            // Restart loads the running level again: the scene's own objects go with the old one.
+            LevelOperations.ChangeLevel("Graveyard");
+            Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Graveyard", 300));
+            var lSceneObject = new GameObject("Scene Object");
             Press("Restart");
-            Engine.Run(1);
-            Assert.Equal("HUNTER", Application.loadedLevelName);
+            Assert.True(Engine.RunUntil(() => !lSceneObject, 300));
+            Assert.Equal("Graveyard", Application.loadedLevelName);
         }
 
         [Fact]
