@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using DraviDex.Data;
@@ -79,7 +80,9 @@ namespace DraviDex.Tests
                 var lPerks = lPlayer.GetComponent<CharacterPerkManager>();
                 for (var i = 0; i < 5; i++)
                     lPerks.Add(new PerkInfo("Support Fire", PerkEffectType.SupportFire, 0f, 1f, 10));
-                lPerks.Add(new PerkInfo("Skull", PerkEffectType.Skull, 0f, 20f, 10));
+                // Skulls add their worth: 15, then past the 20 needed, then on.
+                foreach (var lWorth in new[] { 15f, 10f, 5f })
+                    lPerks.Add(new PerkInfo("Skull", PerkEffectType.Skull, 0f, lWorth, 10));
                 // Nothing counts in the tutorial.
                 LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(new PersistentLevelInfo { LevelName = "Tutorial" });
                 lPlayer.CommitKill(lPumpkin);
@@ -93,9 +96,13 @@ namespace DraviDex.Tests
             Assert.Equal(10, lDb.Achievements["Monster Hunter"].Progress);
             Assert.Equal(10, lDb.Achievements["Pumpkin Smasher"].Progress);
             Assert.Equal(5, lDb.Achievements["Perk Collector"].Progress);
-            Assert.Equal(20, lDb.Achievements["Skull Keeper"].Progress);
+            Assert.Equal(30, lDb.Achievements["Skull Keeper"].Progress);
             Assert.Equal("Achievement Complete!", lNotify.HeaderText);
             Assert.Equal("Pumpkin Smasher", lNotify.MessageText);
+            var lAnnounced = new List<string>();
+            for (; lNotify.Current != null; lNotify.CloseWindow())
+                lAnnounced.Add(lNotify.MessageText);
+            Assert.Equal(1, lAnnounced.Count(x => x == "Skull Keeper"));
 
             Engine.Run(1);
             var lRow = Row(lWindow, "Pumpkin Smasher");

@@ -4,6 +4,7 @@ using DraviDex.Player;
 using VALTANIX;
 using BRARIMEX.Reactive.Extensions;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Disposables;
 using System.Runtime.CompilerServices;
@@ -21,6 +22,8 @@ namespace DraviDex.UI
     public class AchieveWindowViewModel : ViewModel
     {
         private DescriptionWindow _window;
+
+        private readonly HashSet<IAchievementData> _announced = new HashSet<IAchievementData>();
 
         public DraviDex.Data.IHunterDb Database { get; set; }
 
@@ -92,7 +95,8 @@ namespace DraviDex.UI
                 ch.transform.localPosition = Vector3.zero;
 
                 // Progress is watched so a pop-up shows at the moment an achievement reaches its
-                // requirement.
+                // requirement; one complete already was announced before.
+                if (achievementData.IsComplete()) this._announced.Add(achievementData);
                 achievementData.OnPropertyChanged(x => x.Progress, OnAchievementProgressChanged);
 
                 var vm = ch.GetViewModel<AchieveViewModel>();
@@ -109,8 +113,8 @@ namespace DraviDex.UI
 
         private void OnAchievementProgressChanged(IAchievementData achievementData)
         {
-            // Fires only on an exact match. A jump past Required shows no pop-up.
-            if (achievementData.Progress != achievementData.Required) return;
+            // Fires once, when progress first reaches or passes Required.
+            if (!achievementData.IsComplete() || !this._announced.Add(achievementData)) return;
 
             NotifyWindow.NotifyContext info = new NotifyWindow.NotifyContext
             {
