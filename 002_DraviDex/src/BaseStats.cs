@@ -305,8 +305,8 @@ public class BaseStats : BaseComponent, IBaseStats, ILifeStats
         {
             HudData = UKernel.Locator.Get<HudData>();
             HudData.TowerHealth = (int)CreatureRegistry.FindByRole(CreatureRole.Tower).Sum(item => item.Stats.mLifeStats.Health);
-            // The maximum is this tower's own starting health, not the total across all towers.
-            HudData.TowerMaxHealth = (int) mHealth;
+            // The maximum is the total of the towers' starting health.
+            HudData.TowerMaxHealth += (int) mHealth;
         }
 
         if (characterStatInteraction.characterInfo.CreatureRole == CreatureRole.Boss)

@@ -309,10 +309,14 @@ namespace DraviDex.Tests
             LoadLevel("Graveyard", TimeSpan.FromMinutes(3), TimerDirection.Down);
             var lCamera = Build<TowerDeathCamera>("Tower Camera", null);
             var lTowers = new[] { "Tower A", "Tower B" }.Select(x => Spawner<TowerSpawner>(Prefab(x, CreatureRole.Tower, ModelType.Tower))).ToList();
+            lTowers.ForEach(x => typeof(BaseStats).GetField("mParsedVitality", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(x.SpawnObject.GetComponent<BaseStats>(), 300f));
             lTowers.ForEach(x => x.gameObject.SetActive(true));
             LevelEvents.StartLevel();
             Engine.Run(3);
             var lEndings = Endings();
+            var lHud = Get<HudData>();
+            Assert.Equal(600, lHud.TowerMaxHealth);
+            Assert.Equal(600, lHud.TowerHealth);
 
             Kill(CreatureRegistry.FindByRole(CreatureRole.Tower).First().Stats);
             Assert.Empty(lEndings);
