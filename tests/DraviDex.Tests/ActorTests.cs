@@ -339,7 +339,7 @@ namespace DraviDex.Tests
             Engine.Run(30 * 12);
             Assert.Equal(5f, lPlayer.GetComponent<BaseStats>().Speed, 3);
             Assert.Empty(CharacterPerkManager.PerkEntries);
-            Assert.False(lIcon.gameObject.activeSelf);
+            Assert.Empty(lHudPerks.perkGrid.GetComponentsInChildren<UIPerk>());
         }
 
         /// <summary>A player facing a fresh mob (one hit point, worth 10) two steps ahead.</summary>
@@ -476,18 +476,24 @@ namespace DraviDex.Tests
         }
 
         [Fact]
-        public void InvulnerabilityBlocksHitsUntilItsFiveSecondsAndOneTickRunOut()
+        public void InvulnerabilityBlocksHitsUntilItsStackedSecondsAndOneTickRunOut()
         {
             InLevel("Pumpkin Field");
-            LevelHud();
+            var lHudPerks = LevelHud();
             var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
             var lMob = Character("Zombie", ModelType.Mob, CreatureRole.Mob, new Vector3(0, 0, 1), MobParts);
             lMob.transform.forward = Vector3.back;
             var lHits = 0;
             lPlayer.GetComponent<CharacterStatInteraction>().OnDamageReceived += (s, d, w, c) => lHits++;
 
+            // Picked up while the respawn one (3 s) runs: the time stacks, and its icon counts it down.
+            lPlayer.GetComponent<CharacterPerkManager>().Add(PerkInfoHolder.Instance.perkInfos.Find(item => item.PerkName == "Respawn Invulnerability"));
             Take(lPlayer, "Invulnerability");
-            Engine.Run((int)(30 * 5.5f));
+            Engine.Run(30);
+            var lIcons = lHudPerks.perkGrid.GetComponentsInChildren<UIPerk>();
+            Assert.Equal(2, lIcons.Length);
+            Assert.All(lIcons, item => Assert.InRange(item.TimeLeft, 1f, 8f));
+            Engine.Run((int)(30 * 7.5f));
             HitFrame(lMob);
             Assert.Equal(100f, lPlayer.GetComponent<BaseStats>().Health);
             Assert.Equal(0, lHits);
@@ -496,6 +502,7 @@ namespace DraviDex.Tests
             HitFrame(lMob);
             Assert.Equal(85f, lPlayer.GetComponent<BaseStats>().Health);
             Assert.Equal(1, lHits);
+            Assert.Empty(lHudPerks.perkGrid.GetComponentsInChildren<UIPerk>());
         }
 
         [Fact]

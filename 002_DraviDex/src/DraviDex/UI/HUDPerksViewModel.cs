@@ -83,7 +83,7 @@ namespace DraviDex.UI
 
             // Find returns null if there is no entry; Update then skips that runner and leaves its
             // icon up.
-            PerkEntry perkEntry = CharacterPerkManager.PerkEntries.Find(x => x.PerkInfo.PerkName == perkInfo.PerkName);
+            PerkEntry perkEntry = CharacterPerkManager.PerkEntries.Find(x => x.PerkInfo.PerkEffectType == perkInfo.PerkEffectType);
 
             runner.perkEntry = perkEntry;
             NGUITools.SetActive(runner.root, true);
