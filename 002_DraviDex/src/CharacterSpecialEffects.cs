@@ -91,9 +91,8 @@ public class CharacterSpecialEffects : BaseComponent
 					gameObject.transform.position.z);
 
 				Quaternion playerRotation = UnityEngine.Random.rotation;
-				// The Euler angles take x and z from the position, not from a rotation; only the y
-				// angle is random.
-				Quaternion rot = Quaternion.Euler(new Vector3(transform.position.x, playerRotation.eulerAngles.y, transform.position.z));
+				// Only the y angle is random; the effect stands upright.
+				Quaternion rot = Quaternion.Euler(new Vector3(0, playerRotation.eulerAngles.y, 0));
 
 				GameObject createdEffect = StaticResourceManager.ResourceManager.SpawnCharacterEffect(effect.EffectName, pos ,rot);
 				DynamicObject.Destroy(createdEffect, effect.EffectDuration);

@@ -484,8 +484,12 @@ namespace DraviDex.Tests
             Assert.Equal(1, Shown("Blood"));
             Engine.Run(10);
             Assert.Equal(0, Shown("Blood"));
+            // Away from the origin, the death's blood still stands upright.
+            lMob.transform.position = new Vector3(30, 0, 40);
             lMob.GetComponent<CharacterStatInteraction>().ReceiveDamageFromScene(SceneDamagerType.InstaDeath, 1000);
             Assert.Equal(1, Shown("Blood"));
+            var lBlood = UnityEngine.Object.FindObjectsOfType<GameObject>().First(g => g.name == "Blood(Clone)" && g.activeInHierarchy);
+            Assert.Equal(1f, lBlood.transform.up.y, 3);
             Engine.Run(61);
             Assert.Equal(0, Shown("Blood"));
             Assert.True(lMob.activeSelf);
