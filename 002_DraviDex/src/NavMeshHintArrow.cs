@@ -46,11 +46,11 @@ public class NavMeshHintArrow : BaseHintArrow
         {
             NavMeshPath mPath = new NavMeshPath ();
             NavMesh.CalculatePath( pSource.position, pTarget.position, PassableMask, mPath );
-            // CalculatePath is synchronous, so an incomplete status (partial or invalid path)
-            // never changes here and this loop keeps waiting.
-            while ( mPath.status != NavMeshPathStatus.PathComplete )
+            // An incomplete path (partial or invalid) is worked out again on the next frame.
+            if ( mPath.status != NavMeshPathStatus.PathComplete )
             {
                 yield return new WaitForEndOfFrame();
+                continue;
             }
 
             if (!ArrowRenderer.enabled)

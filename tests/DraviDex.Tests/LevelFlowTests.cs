@@ -144,11 +144,18 @@ namespace DraviDex.Tests
             Engine.Run(1);
             Assert.Single(lEvents.hintObjectTracers);
 
+            // With no walkable layer the path is incomplete; the arrow shows once there is one.
+            lArrow.PassableMask = 0;
+            lArrow.ArrowRenderer.enabled = false;
             StaticLifeInteraction.GlobalDamageFeed.OnNext(new DamageDealPortion { TargetStats = lTower.GetComponent<CharacterStatInteraction>() });
             Engine.Run(2);
             Assert.Equal("Defend the Crypt!", lHud.GuideMessage);
             Assert.True(lArrowObject.activeSelf);
             Assert.Same(lPlayer.transform, lArrowObject.transform.parent);
+            Assert.False(lArrow.ArrowRenderer.enabled);
+            lArrow.PassableMask = 1;
+            Engine.Run(2);
+            Assert.True(lArrow.ArrowRenderer.enabled);
 
             lPlayer.transform.position = new Vector3(0, 0, 30);
             Engine.Run(20);
