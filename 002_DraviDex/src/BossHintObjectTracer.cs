@@ -2,8 +2,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// Hides the hint when the boss is hit and shows it again after DelayBeforeHint seconds without
-/// re-subscribing.
+/// Hides the hint while the boss is being hit and shows it again once DelayBeforeHint seconds
+/// pass without a hit.
 /// </summary>
 public class BossHintObjectTracer : BaseHintObjectTracer
 {
@@ -32,9 +32,6 @@ public class BossHintObjectTracer : BaseHintObjectTracer
             StopCoroutine( "DelayBeforeNextHint" );
         }
         StartCoroutine( "DelayBeforeNextHint" );
-
-        // Only the first hit is handled; later hits no longer hide the hint.
-        targetStats.OnDamageReceived -= TargetStatsOnOnDamageReceived;
     }
 
     private IEnumerator DelayBeforeNextHint ()

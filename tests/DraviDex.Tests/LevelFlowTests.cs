@@ -100,7 +100,7 @@ namespace DraviDex.Tests
             CharacterPrefab("Reaper", ModelType.Mob, CreatureRole.Boss, 500f);
             var lHud = BuildHud();
             var lArrow = new GameObject("Arrow").AddComponent<DirectHintArrow>();
-            Hints(CreatureRole.Boss, HintTargetType.AttackBoss, lArrow);
+            Hints(CreatureRole.Boss, HintTargetType.AttackBoss, lArrow).DelayBeforeEnabling = 0.5f;
             StartLevel("Secret Level", 3, PlayerScene);
             var lPlayer = Player();
 
@@ -113,11 +113,21 @@ namespace DraviDex.Tests
 
             var lZombie = new GameObject("Zombie");
             lZombie.SetActive(false);
-            lBoss.GetComponent<CharacterStatInteraction>().ReceiveDamage(10f, lZombie.AddComponent<CharacterStatInteraction>(), null, false);
+            var lZombieStats = lZombie.AddComponent<CharacterStatInteraction>();
+            UnityEngine.Object.FindObjectsOfType<BossHintObjectTracer>().Single().DelayBeforeHint = 1f;
+            lBoss.GetComponent<CharacterStatInteraction>().ReceiveDamage(10f, lZombieStats, null, false);
             Engine.Run(1);
 
             Assert.Equal(string.Empty, lHud.GuideMessage);
             Assert.False(lArrow.gameObject.activeSelf);
+
+            // Each hit puts the hint off for its whole delay again.
+            Engine.Run(20);
+            lBoss.GetComponent<CharacterStatInteraction>().ReceiveDamage(10f, lZombieStats, null, false);
+            Engine.Run(20);
+            Assert.False(lArrow.gameObject.activeSelf);
+            Engine.Run(20);
+            Assert.True(lArrow.gameObject.activeSelf);
         }
     
         [Fact]
