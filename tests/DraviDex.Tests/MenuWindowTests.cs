@@ -107,6 +107,10 @@ namespace DraviDex.Tests
             var lSlider = Asleep("Volume", lRoot).AddComponent<UISlider>();
             var lText = lSlider.gameObject.AddComponent<UISliderText>();
             lText.label = Startup.Child<UILabel>(lSlider.gameObject, "Value");
+            var lSize = lSlider.gameObject.AddComponent<UISliderSize>();
+            lSize.updateOnFirstChange = false;
+            lSize.background = Startup.Child<UISprite>(lRoot, "Background").transform;
+            lSize.background.localScale = new Vector3(200, 20, 1);
             var lCycle = Startup.Child<UILabel>(lRoot, "Dots").gameObject.AddComponent<UICycleText>();
             lCycle.buffer.AddRange(new[] { ".", "..", "..." });
             var lBlink = Startup.Child<UISprite>(lRoot, "Blink").gameObject.AddComponent<UIWidgetAnimation>();
@@ -114,6 +118,7 @@ namespace DraviDex.Tests
             Engine.Run(1);
             Assert.False(lMuted.activeSelf);
             Assert.Equal("0 %", lText.label.text);
+            Assert.Equal(new Vector2(198, 18), lSlider.fullSize);
             Assert.Equal(".", lCycle.label.text);
 
             lCheckbox.isChecked = false;

@@ -23,6 +23,9 @@ namespace VALTANIX {
             return trace;
         }
 
+        public void Start() { OnTraced(UIEventType.OnStart); }
+        public void OnEnable() { OnTraced(UIEventType.OnEnable); }
+        public void OnDisable() { OnTraced(UIEventType.OnDisable); }
         public void OnClick() { OnTraced(UIEventType.OnClick); }
         public void OnDoubleClick() { OnTraced(UIEventType.OnDoubleClick); }
         public void OnHover(bool isOver) { OnTraced(UIEventType.OnHover, isOver ? UIEventType.OnHoverTrue : UIEventType.OnHoverFalse); }
