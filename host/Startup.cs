@@ -82,6 +82,8 @@ namespace DraviDex.Host
         {
             Engine.ResourcesPath = Path.Combine(GameFolder, "Resources");
             Engine.StreamingAssetsPath = Path.Combine(GameFolder, "StreamingAssets");
+            // The build holds the menu the startup scene loads; the other levels come in their bundles.
+            Application.BuildLevels = new[] { "Main Menu" };
             Engine.PersistentDataPath = Environment.GetEnvironmentVariable("DRAVIDEX_PERSISTENT_DATA")
                 ?? persistentDataPath ?? Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
             // The editor keeps the save in its data folder: that is the same folder here.

@@ -34,6 +34,9 @@ namespace UnityEngine
 
         static readonly List<string> sLevels = new List<string>();
         static readonly List<LevelLoad> sLoads = new List<LevelLoad>();
+        static string[] sBuildLevels = new string[0];
+        static string sLoadedLevelName = string.Empty;
+        static int sTargetFrameRate = -1;
 
         public static RuntimePlatform platform
         {
@@ -55,10 +58,26 @@ namespace UnityEngine
         public static string streamingAssetsPath { get { return Engine.StreamingAssetsPath; } }
         public static string temporaryCachePath { get { return Path.Combine(Path.GetTempPath(), "DraviDex"); } }
 
-        public static int targetFrameRate { get; set; } = -1;
+        public static int targetFrameRate
+        {
+            get { return sTargetFrameRate; }
+            set { sTargetFrameRate = value; }
+        }
 
         public static int loadedLevel { get; private set; }
-        public static string loadedLevelName { get; private set; } = string.Empty;
+
+        public static string loadedLevelName
+        {
+            get { return sLoadedLevelName; }
+            private set { sLoadedLevelName = value; }
+        }
+
+        // The levels the build holds (Unity's build settings), which the host names.
+        public static string[] BuildLevels
+        {
+            get { return sBuildLevels; }
+            set { sBuildLevels = value; }
+        }
 
         internal static void Reset()
         {
@@ -90,9 +109,10 @@ namespace UnityEngine
             return sLevels[index];
         }
 
+        // A level the build holds, or one a loaded bundle holds.
         public static bool CanStreamedLevelBeLoaded(string levelName)
         {
-            return !string.IsNullOrEmpty(levelName);
+            return sBuildLevels.Contains(levelName) || Object.sLive.OfType<AssetBundle>().Any(b => b.HoldsScene(levelName));
         }
 
         public static void LoadLevel(string name)
@@ -120,8 +140,14 @@ namespace UnityEngine
         }
 
         // A plain load completes at the end of the frame; an async one gains progress over a few frames first.
+        // A level neither the build nor a loaded bundle holds is refused: nothing loads and the async call returns null.
         static AsyncOperation Queue(string name, bool additive, bool immediate)
         {
+            if (!CanStreamedLevelBeLoaded(name))
+            {
+                Debug.LogError("Level '" + name + "' couldn't be loaded: neither the build settings nor a loaded asset bundle hold it.");
+                return null;
+            }
             LevelLoad load = new LevelLoad { Name = name, Additive = additive, mProgress = immediate ? 0.9f : 0f };
             sLoads.Add(load);
             return load;

@@ -29,6 +29,12 @@ namespace UnityEngine
             return !mUnloaded && Matches(name).Any();
         }
 
+        // Whether the bundle, while loaded, holds the scene of that level (a .unity entry).
+        internal bool HoldsScene(string levelName)
+        {
+            return !mUnloaded && mEntries.Keys.Any(k => Path.GetExtension(k) == ".unity" && Path.GetFileNameWithoutExtension(k) == levelName);
+        }
+
         IEnumerable<string> Matches(string name)
         {
             return mEntries.Keys.Where(k => string.Equals(Path.GetFileNameWithoutExtension(k), name, StringComparison.OrdinalIgnoreCase)

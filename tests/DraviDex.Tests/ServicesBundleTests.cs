@@ -62,17 +62,26 @@ namespace DraviDex.Tests
             Assert.Equal(new[] { (int)ResourceLoadImportance.LoadBeforeLevel }, lReady.Distinct());
         }
 
-        [Fact]
-        public void ABundleThatCannotBeReadStaysFailedAndNothingLoadsFromIt()
+        /// <summary>
+        /// The bundles copied beside the test's saves, which the engine then reads.
+        /// </summary>
+        private string CopyOfStreamingAssets()
         {
-            // The bundles are copied beside the test's saves: one unreadable, one missing.
             var lStreaming = Path.Combine(Folder, "StreamingAssets");
             Directory.CreateDirectory(lStreaming);
             foreach (var lFile in Directory.GetFiles(Engine.StreamingAssetsPath))
                 File.Copy(lFile, Path.Combine(lStreaming, Path.GetFileName(lFile)));
+            Engine.StreamingAssetsPath = lStreaming;
+            return lStreaming;
+        }
+
+        [Fact]
+        public void ABundleThatCannotBeReadStaysFailedAndNothingLoadsFromIt()
+        {
+            // One bundle unreadable, one missing.
+            var lStreaming = CopyOfStreamingAssets();
             File.WriteAllText(Path.Combine(lStreaming, "weaponmodels.unity3d"), "PK not a bundle");
             File.Delete(Path.Combine(lStreaming, "longaudioclips.unity3d"));
-            Engine.StreamingAssetsPath = lStreaming;
 
             Startup.Boot();
             Engine.Run(30);
@@ -90,6 +99,20 @@ namespace DraviDex.Tests
             Assert.Empty(Loader(ResourceType.LongAudioClips).ObjectStorage);
             Assert.NotEmpty(Loader(ResourceType.CharacterModels).ObjectStorage);
             Assert.True(Get<IResourcesReadiness>().Ready((int)ResourceLoadImportance.LoadBeforeMenu));
+        }
+
+        [Fact]
+        public void ALevelWithoutItsBundleThatTheBuildDoesNotHoldIsRefusedAndTheMenuStays()
+        {
+            File.Delete(Path.Combine(CopyOfStreamingAssets(), "Graveyard.unity3d"));
+            BootToMenu();
+            var lLoaded = new List<bool>();
+            LevelOperations.ChangeLevel("Graveyard", lLoaded.Add);
+            Engine.Run(10);
+
+            Assert.Equal(new[] { false }, lLoaded);
+            Assert.Contains("without bundle, but you don't even want to add it to build settings", Log);
+            Assert.Equal("Main Menu", Application.loadedLevelName);
         }
     }
 }
