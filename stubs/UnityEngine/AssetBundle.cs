@@ -91,6 +91,7 @@ namespace UnityEngine
         {
             mAsset = asset;
             mFrame = Time.frameCount;
+            mProgress = 0.5f;
         }
 
         public Object asset
@@ -98,7 +99,7 @@ namespace UnityEngine
             get { return mAsset; }
         }
 
-        // Done once a frame has passed since the request.
+        // Done once a frame has passed since the request; half-way until then.
         internal override bool Done
         {
             get { return Time.frameCount > mFrame; }

@@ -10,11 +10,14 @@ namespace UnityEngine
     public sealed class WWW : IWaitable
     {
         readonly Func<AssetBundle> mBundle;
+        readonly int mFrame;
         AssetBundle mAssetBundle;
+        string mError;
 
-        // Reads at once: a local URL is done the moment it is made.
+        // Reads at once, but is in flight (half-way, no error yet) until a frame has passed, as a download is.
         public WWW(string url)
         {
+            mFrame = Time.frameCount;
             try
             {
                 if (url.StartsWith("jar:", StringComparison.OrdinalIgnoreCase) && url.Contains("!/"))
@@ -36,17 +39,17 @@ namespace UnityEngine
                     }
                     else
                     {
-                        error = "Couldn't open file " + path;
+                        mError = "Couldn't open file " + path;
                     }
                 }
                 else
                 {
-                    error = string.IsNullOrEmpty(url) ? "Empty URL" : "Couldn't resolve host: no network";
+                    mError = string.IsNullOrEmpty(url) ? "Empty URL" : "Couldn't resolve host: no network";
                 }
             }
             catch (Exception e)
             {
-                error = e.Message;
+                mError = e.Message;
             }
         }
 
@@ -86,7 +89,7 @@ namespace UnityEngine
         {
             if (!File.Exists(archive))
             {
-                error = "Couldn't open file " + archive;
+                mError = "Couldn't open file " + archive;
                 return null;
             }
             using (ZipArchive zip = ZipFile.OpenRead(archive))
@@ -101,7 +104,7 @@ namespace UnityEngine
                 List<string> names = zip.Entries.Where(e => e.FullName.StartsWith(prefix, StringComparison.Ordinal) && e.Name.Length > 0).Select(e => e.FullName).ToList();
                 if (names.Count == 0)
                 {
-                    error = "Couldn't open file " + entry + " in " + archive;
+                    mError = "Couldn't open file " + entry + " in " + archive;
                     return null;
                 }
                 return () => new AssetBundle(Path.GetFileName(entry), names.ToDictionary(n => n.Substring(prefix.Length), n => (Func<byte[]>)(() =>
@@ -134,21 +137,24 @@ namespace UnityEngine
             return new WWW(url);
         }
 
-        public string error { get; private set; }
+        public string error
+        {
+            get { return isDone ? mError : null; }
+        }
 
         public bool isDone
         {
-            get { return true; }
+            get { return Time.frameCount > mFrame; }
         }
 
         bool IWaitable.Done
         {
-            get { return true; }
+            get { return isDone; }
         }
 
         public float progress
         {
-            get { return 1f; }
+            get { return isDone ? 1f : 0.5f; }
         }
 
         public AssetBundle assetBundle

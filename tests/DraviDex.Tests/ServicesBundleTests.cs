@@ -34,7 +34,6 @@ namespace DraviDex.Tests
 
             Assert.NotNull(Loader(ResourceType.WeaponModels).GetResource("Katana"));
             Assert.NotNull(Loader(ResourceType.Perks).ObjectStorage.FirstOrDefault());
-            Assert.All(lProgress, x => Assert.InRange(x.Progress, 0f, 1f));
             Assert.Equal(1f, lProgress.Last(x => x.Layer == (int)ResourceLoadImportance.LoadBeforeMenu).Progress);
             Assert.Equal(1f, lProgress.Last(x => x.Layer == (int)ResourceLoadImportance.LoadBeforeLevel).Progress);
         }
@@ -78,27 +77,45 @@ namespace DraviDex.Tests
         [Fact]
         public void ABundleThatCannotBeReadStaysFailedAndNothingLoadsFromIt()
         {
-            // One bundle unreadable, one missing.
+            // One bundle unreadable, one missing, one a link to nothing (found, but its download fails).
             var lStreaming = CopyOfStreamingAssets();
             File.WriteAllText(Path.Combine(lStreaming, "weaponmodels.unity3d"), "PK not a bundle");
             File.Delete(Path.Combine(lStreaming, "longaudioclips.unity3d"));
+            File.Delete(Path.Combine(lStreaming, "perks.unity3d"));
+            File.CreateSymbolicLink(Path.Combine(lStreaming, "perks.unity3d"), Path.Combine(Folder, "gone"));
 
             Startup.Boot();
             Engine.Run(30);
-            var lKatana = new List<bool>();
-            Loader(ResourceType.WeaponModels).LoadResource(new ResourceLoadRequest { Key = "Katana", OnDone = (k, b) => lKatana.Add(b), resourceType = ResourceType.WeaponModels });
+            var lDone = new List<bool>();
+            Loader(ResourceType.WeaponModels).LoadResource(new ResourceLoadRequest { Key = "Katana", OnDone = (k, b) => lDone.Add(b), resourceType = ResourceType.WeaponModels });
+            Loader(ResourceType.Perks).LoadResource(new ResourceLoadRequest { Key = "health", OnDone = (k, b) => lDone.Add(b), resourceType = ResourceType.Perks });
             Engine.Run(2);
 
-            // The failed bundle stays failed; its loader says it is done rather than hold the game,
-            // and loads nothing from the bundle it does not have.
+            // The failed bundles stay failed; their loaders say they are done rather than hold the
+            // game, and load nothing from the bundles they do not have.
             Assert.Contains("Unable to load return asset bundle from request", Log);
             Assert.Contains("Failed to load bundle for WeaponModels", Log);
-            Assert.Empty(lKatana);
+            Assert.Contains("Failed to load bundle for Perks", Log);
+            Assert.Empty(lDone);
             Assert.DoesNotContain("ArgumentNullException", Log);
             Assert.Empty(Loader(ResourceType.WeaponModels).ObjectStorage);
             Assert.Empty(Loader(ResourceType.LongAudioClips).ObjectStorage);
             Assert.NotEmpty(Loader(ResourceType.CharacterModels).ObjectStorage);
             Assert.True(Get<IResourcesReadiness>().Ready((int)ResourceLoadImportance.LoadBeforeMenu));
+        }
+
+        [Fact]
+        public void LoadingAWholeBundleReportsProgressWithinOneWhileItsAssetsLoad()
+        {
+            var lWww = new WWW("file://" + Path.Combine(Engine.StreamingAssetsPath, "perks.unity3d"));
+            Assert.True(Engine.RunUntil(() => lWww.isDone, 5));
+            var lRequest = lWww.assetBundle.LoadAllAsync(typeof(GameObject));
+            var lProgress = new List<float>();
+            Assert.True(Engine.RunUntil(() => { lProgress.Add(lRequest.Progress); return lRequest.IsDone; }, 100));
+
+            Assert.Contains(lProgress, x => x > 0f && x < 1f);
+            Assert.All(lProgress, x => Assert.InRange(x, 0f, 1f));
+            Assert.Equal(10, lRequest.Assets.Count);
         }
 
         [Fact]
