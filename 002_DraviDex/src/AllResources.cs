@@ -23,7 +23,7 @@ public class AllResources : MonoBehaviour
 
     public static void BuildBundleFromFolder(string mPath, string mName)
     {
-        Object[] mAssets = Directory.GetFiles(mPath).Where(item => !item.EndsWith(".meta")).Select(item => AssetDatabase.LoadMainAssetAtPath(item)).ToArray();
+        Object[] mAssets = Directory.GetFiles(mPath).Select(item => AssetDatabase.LoadMainAssetAtPath(item)).ToArray();
         BuildPipeline.BuildAssetBundle(null, mAssets, Path.Combine(Application.streamingAssetsPath, mName + ".unity3d"));
     }
 

@@ -90,15 +90,11 @@ namespace DraviDex.Modules {
         /// The inspector toggles flip the purchase flags once, then clear themselves.
         /// </summary>
         public void Update() {
-            if(toggleBoostPack) {
-                toggleBoostPack = false;
+            if(toggleBoostPack || toggleAdblock) {
                 var playerStuff = Kernel.Get<IPlayerStuff>();
-                playerStuff.HasBoostPack = !playerStuff.HasBoostPack;
-            }
-            if(toggleAdblock) {
-                toggleAdblock = false;
-                var playerStuff = Kernel.Get<IPlayerStuff>();
-                playerStuff.Adblock = !playerStuff.Adblock;
+                if(toggleBoostPack) playerStuff.HasBoostPack = !playerStuff.HasBoostPack;
+                if(toggleAdblock) playerStuff.Adblock = !playerStuff.Adblock;
+                toggleBoostPack = toggleAdblock = false;
             }
         }
 
