@@ -27,20 +27,36 @@ namespace DraviDex.Host
         /// The loaders of the resource root: the type, what its bundle holds, and the readiness
         /// layer it belongs to.
         /// </summary>
-        private static readonly (ResourceType Type, string Storage, ResourceLoadImportance Layer)[] Loaders =
+        private static readonly LoaderEntry[] Loaders =
         {
-            (ResourceType.CharacterModels, "GameObject", ResourceLoadImportance.LoadBeforeMenu),
-            (ResourceType.WeaponModels, "GameObject", ResourceLoadImportance.LoadBeforeMenu),
-            (ResourceType.WeaponDamagingElements, "GameObject", ResourceLoadImportance.LoadBeforeLevel),
-            (ResourceType.CharacterEffects, "GameObject", ResourceLoadImportance.LoadBeforeLevel),
-            (ResourceType.Perks, "GameObject", ResourceLoadImportance.LoadBeforeLevel),
-            (ResourceType.ShortAudioClips, "AudioClip", ResourceLoadImportance.LoadBeforeLevel),
-            (ResourceType.LongAudioClips, "AudioClip", ResourceLoadImportance.LoadBeforeMenu),
+            new LoaderEntry(ResourceType.CharacterModels, "GameObject", ResourceLoadImportance.LoadBeforeMenu),
+            new LoaderEntry(ResourceType.WeaponModels, "GameObject", ResourceLoadImportance.LoadBeforeMenu),
+            new LoaderEntry(ResourceType.WeaponDamagingElements, "GameObject", ResourceLoadImportance.LoadBeforeLevel),
+            new LoaderEntry(ResourceType.CharacterEffects, "GameObject", ResourceLoadImportance.LoadBeforeLevel),
+            new LoaderEntry(ResourceType.Perks, "GameObject", ResourceLoadImportance.LoadBeforeLevel),
+            new LoaderEntry(ResourceType.ShortAudioClips, "AudioClip", ResourceLoadImportance.LoadBeforeLevel),
+            new LoaderEntry(ResourceType.LongAudioClips, "AudioClip", ResourceLoadImportance.LoadBeforeMenu),
         };
+
+        private class LoaderEntry
+        {
+            public readonly ResourceType Type;
+            public readonly string Storage;
+            public readonly ResourceLoadImportance Layer;
+
+            public LoaderEntry(ResourceType type, string storage, ResourceLoadImportance layer)
+            {
+                Type = type;
+                Storage = storage;
+                Layer = layer;
+            }
+        }
 
         private static readonly string[] Tables = { "Weapons", "Stats", "Levels", "Skins", "SkinStats", "Perks", "Market", "Achievements" };
 
-        /// <summary>The game's folder (002_DraviDex), which holds Resources and StreamingAssets.</summary>
+        /// <summary>
+        /// The game's folder (002_DraviDex), which holds Resources and StreamingAssets.
+        /// </summary>
         public static string GameFolder
         {
             get
@@ -235,7 +251,9 @@ namespace DraviDex.Host
             return VALTANIX.UIWindow.GetWindow<T>() == null;
         }
 
-        /// <summary>A table filled from its CSV through the game's own text source.</summary>
+        /// <summary>
+        /// A table filled from its CSV through the game's own text source.
+        /// </summary>
         public static UTable LoadTable(string name, Transform parent)
         {
             var lObject = new GameObject(name);
@@ -253,7 +271,9 @@ namespace DraviDex.Host
             return lTable;
         }
 
-        /// <summary>A new object, asleep until the scene wakes it, with one component.</summary>
+        /// <summary>
+        /// A new object, asleep until the scene wakes it, with one component.
+        /// </summary>
         public static T Create<T>(string name) where T : Component
         {
             var lObject = new GameObject(name);

@@ -298,11 +298,17 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random();
-        /// <summary>A float in [0, 1], both ends included.</summary>
+        /// <summary>
+        /// A float in [0, 1], both ends included.
+        /// </summary>
         public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
-        /// <summary>Ints: min included, max excluded (min when max &lt;= min).</summary>
+        /// <summary>
+        /// Ints: min included, max excluded (min when max &lt;= min).
+        /// </summary>
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-        /// <summary>Floats: both ends included.</summary>
+        /// <summary>
+        /// Floats: both ends included.
+        /// </summary>
         public static float Range(float min, float max) { return min + (max - min) * value; }
         // Uniform over rotations: a random point of the 4D unit ball, normalised.
         public static Quaternion rotation

@@ -49,7 +49,9 @@ namespace UnityEngine
         public float radius = 0.5f;
         public float height = 2f;
         public Vector3 center;
-        /// <summary>Axis of the capsule: 0 x, 1 y, 2 z.</summary>
+        /// <summary>
+        /// Axis of the capsule: 0 x, 1 y, 2 z.
+        /// </summary>
         public int direction = 1;
         internal override Bounds LocalBox
         {
