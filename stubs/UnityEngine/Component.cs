@@ -92,9 +92,9 @@ namespace UnityEngine
             {
                 Engine.Send(this, "OnDisable");
             }
-            if (this is MonoBehaviour mb)
+            if (this is MonoBehaviour)
             {
-                mb.StopAllCoroutines();
+                ((MonoBehaviour)this).StopAllCoroutines();
             }
             if (mAwake)
             {

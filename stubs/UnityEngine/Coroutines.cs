@@ -136,27 +136,31 @@ namespace UnityEngine
             int frame = Time.frameCount;
             c.mAtEndOfFrame = false;
             c.mWaitingFor = null;
-            switch (instruction)
+            if (instruction is WaitForSeconds)
             {
-                case WaitForSeconds w:
-                    float until = Time.time + w.mSeconds;
-                    c.mReady = () => Time.frameCount > frame && Time.time >= until;
-                    break;
-                case WaitForEndOfFrame _:
-                    int target = Engine.InFrame && !Engine.AtEndOfFrame ? frame : frame + 1;
-                    c.mAtEndOfFrame = true;
-                    c.mReady = () => Time.frameCount >= target;
-                    break;
-                case Coroutine other when !other.mDone:
-                    c.mWaitingFor = other;
-                    c.mReady = () => other.mDone;
-                    break;
-                case IWaitable op:
-                    c.mReady = () => op.Done && Time.frameCount > frame;
-                    break;
-                default:
-                    c.mReady = () => Time.frameCount > frame;
-                    break;
+                float until = Time.time + ((WaitForSeconds)instruction).mSeconds;
+                c.mReady = () => Time.frameCount > frame && Time.time >= until;
+            }
+            else if (instruction is WaitForEndOfFrame)
+            {
+                int target = Engine.InFrame && !Engine.AtEndOfFrame ? frame : frame + 1;
+                c.mAtEndOfFrame = true;
+                c.mReady = () => Time.frameCount >= target;
+            }
+            else if (instruction is Coroutine && !((Coroutine)instruction).mDone)
+            {
+                Coroutine other = (Coroutine)instruction;
+                c.mWaitingFor = other;
+                c.mReady = () => other.mDone;
+            }
+            else if (instruction is IWaitable)
+            {
+                IWaitable op = (IWaitable)instruction;
+                c.mReady = () => op.Done && Time.frameCount > frame;
+            }
+            else
+            {
+                c.mReady = () => Time.frameCount > frame;
             }
         }
 

@@ -10,8 +10,8 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        static readonly Dictionary<(Type, string), MethodInfo> sMethods = new Dictionary<(Type, string), MethodInfo>();
-        static readonly List<(Object Target, float Due)> sDestroys = new List<(Object, float)>();
+        static readonly Dictionary<Type, Dictionary<string, MethodInfo>> sMethods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
+        static readonly List<KeyValuePair<Object, float>> sDestroys = new List<KeyValuePair<Object, float>>();
 
         public static float FrameStep { get; set; } = 1f / 30f;
 
@@ -112,10 +112,10 @@ namespace UnityEngine
                 Phase("OnGUI");
                 AtEndOfFrame = true;
                 Coroutines.Resume(true);
-                foreach (var d in sDestroys.Where(d => d.Due <= Time.time).ToList())
+                foreach (var d in sDestroys.Where(d => d.Value <= Time.time).ToList())
                 {
                     sDestroys.Remove(d);
-                    d.Target.DestroyNow();
+                    d.Key.DestroyNow();
                 }
                 Application.AdvanceLoads();
                 Input.EndFrame();
@@ -162,13 +162,19 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object target, float delay)
         {
-            sDestroys.Add((target, Time.time + delay));
+            sDestroys.Add(new KeyValuePair<Object, float>(target, Time.time + delay));
         }
 
         // A method of that name on the type or its bases, public or not, taking no or one parameter.
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            if (sMethods.TryGetValue((type, name), out MethodInfo found))
+            Dictionary<string, MethodInfo> methods;
+            if (!sMethods.TryGetValue(type, out methods))
+            {
+                methods = new Dictionary<string, MethodInfo>();
+                sMethods[type] = methods;
+            }
+            if (methods.TryGetValue(name, out MethodInfo found))
             {
                 return found;
             }
@@ -179,7 +185,7 @@ namespace UnityEngine
                     .OrderBy(m => m.GetParameters().Length)
                     .FirstOrDefault();
             }
-            sMethods[(type, name)] = found;
+            methods[name] = found;
             return found;
         }
 
@@ -210,9 +216,10 @@ namespace UnityEngine
             try
             {
                 // A message written as a coroutine (e.g. IEnumerator Start) runs as one.
-                if (method.Invoke(target, args) is IEnumerator routine && target is MonoBehaviour behaviour)
+                IEnumerator routine = method.Invoke(target, args) as IEnumerator;
+                if (routine != null && target is MonoBehaviour)
                 {
-                    behaviour.StartCoroutine(routine);
+                    ((MonoBehaviour)target).StartCoroutine(routine);
                 }
             }
             catch (TargetInvocationException e)

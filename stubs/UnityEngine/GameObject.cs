@@ -123,9 +123,9 @@ namespace UnityEngine
                 {
                     Engine.Send(c, "OnDisable");
                 }
-                if (c is MonoBehaviour mb)
+                if (c is MonoBehaviour)
                 {
-                    mb.StopAllCoroutines();
+                    ((MonoBehaviour)c).StopAllCoroutines();
                 }
             }
         }

@@ -25,10 +25,15 @@ namespace UnityEngine
 
         public string name
         {
-            get { return this is Component c && (object)c.mGameObject != null ? c.mGameObject.mName : mName; }
+            get
+            {
+                Component c = this as Component;
+                return (object)c != null && (object)c.mGameObject != null ? c.mGameObject.mName : mName;
+            }
             set
             {
-                if (this is Component c && (object)c.mGameObject != null)
+                Component c = this as Component;
+                if ((object)c != null && (object)c.mGameObject != null)
                 {
                     c.mGameObject.mName = value;
                 }
@@ -134,7 +139,7 @@ namespace UnityEngine
             {
                 return;
             }
-            GameObject go = target as GameObject ?? (target as Component)?.mGameObject;
+            GameObject go = target is Component ? ((Component)target).mGameObject : target as GameObject;
             if ((object)go != null)
             {
                 go.transform.root.gameObject.mKeepOnLoad = true;
@@ -191,7 +196,7 @@ namespace UnityEngine
         internal static Object Clone(Object original, System.Action<Transform> place)
         {
             Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            GameObject source = original as GameObject ?? (original as Component)?.mGameObject;
+            GameObject source = original is Component ? ((Component)original).mGameObject : original as GameObject;
             if ((object)source == null)
             {
                 Object copy = (Object)System.Activator.CreateInstance(original.GetType(), true);
@@ -200,15 +205,18 @@ namespace UnityEngine
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
-            List<(Component From, Component To)> pairs = new List<(Component, Component)>();
+            List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
             GameObject root = CloneTree(source, null, map, pairs);
             foreach (var pair in pairs)
             {
-                bool engineType = pair.From.GetType().Assembly == typeof(Object).Assembly;
-                pair.To.CopyFrom(pair.From, value => CopyValue(value, map, engineType, 0));
+                bool engineType = pair.Key.GetType().Assembly == typeof(Object).Assembly;
+                pair.Value.CopyFrom(pair.Key, value => CopyValue(value, map, engineType, 0));
             }
             root.mName = source.mName + "(Clone)";
-            place?.Invoke(root.transform);
+            if (place != null)
+            {
+                place(root.transform);
+            }
             foreach (GameObject go in root.Subtree().ToList())
             {
                 go.Activated();
@@ -216,7 +224,7 @@ namespace UnityEngine
             return map[original];
         }
 
-        static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
+        static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map, List<KeyValuePair<Component, Component>> pairs)
         {
             GameObject go = new GameObject(source.mName, source.mActiveSelf) { tag = source.tag, layer = source.layer, hideFlags = source.hideFlags };
             map[source] = go;
@@ -228,7 +236,7 @@ namespace UnityEngine
                 Component copy = Component.Create(component.GetType(), go);
                 go.mComponents.Add(copy);
                 map[component] = copy;
-                pairs.Add((component, copy));
+                pairs.Add(new KeyValuePair<Component, Component>(component, copy));
             }
             foreach (Transform child in source.transform.mChildren)
             {
@@ -242,9 +250,9 @@ namespace UnityEngine
         // Engine types copy all their fields; scripts copy their serialized fields.
         internal static void CopyFields(object from, object to, System.Func<object, object> copyValue)
         {
-            if (from is Behaviour behaviour)
+            if (from is Behaviour)
             {
-                ((Behaviour)to).mEnabled = behaviour.mEnabled;
+                ((Behaviour)to).mEnabled = ((Behaviour)from).mEnabled;
             }
             for (System.Type t = from.GetType(); t != null && !sEngineBases.Contains(t); t = t.BaseType)
             {
@@ -275,29 +283,38 @@ namespace UnityEngine
 
         static object CopyValue(object value, Dictionary<Object, Object> map, bool allFields, int depth)
         {
-            switch (value)
+            if (value == null || value is string)
             {
-                case null:
-                case string _:
-                    return value;
-                case Object o:
-                    return map.TryGetValue(o, out Object mapped) ? mapped : o;
-                case System.Array array when !array.GetType().GetElementType().IsValueType:
-                    System.Array arrayCopy = (System.Array)array.Clone();
-                    for (int i = 0; i < arrayCopy.Length; i++)
-                    {
-                        arrayCopy.SetValue(CopyValue(array.GetValue(i), map, allFields, depth), i);
-                    }
-                    return arrayCopy;
-                case System.Array array:
-                    return array.Clone();
-                case System.Collections.IList list when value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>):
-                    System.Collections.IList listCopy = (System.Collections.IList)System.Activator.CreateInstance(value.GetType());
-                    foreach (object item in list)
-                    {
-                        listCopy.Add(CopyValue(item, map, allFields, depth));
-                    }
-                    return listCopy;
+                return value;
+            }
+            if (value is Object)
+            {
+                Object o = (Object)value;
+                return map.TryGetValue(o, out Object mapped) ? mapped : o;
+            }
+            System.Array array = value as System.Array;
+            if (array != null && !array.GetType().GetElementType().IsValueType)
+            {
+                System.Array arrayCopy = (System.Array)array.Clone();
+                for (int i = 0; i < arrayCopy.Length; i++)
+                {
+                    arrayCopy.SetValue(CopyValue(array.GetValue(i), map, allFields, depth), i);
+                }
+                return arrayCopy;
+            }
+            if (array != null)
+            {
+                return array.Clone();
+            }
+            System.Collections.IList list = value as System.Collections.IList;
+            if (list != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
+            {
+                System.Collections.IList listCopy = (System.Collections.IList)System.Activator.CreateInstance(value.GetType());
+                foreach (object item in list)
+                {
+                    listCopy.Add(CopyValue(item, map, allFields, depth));
+                }
+                return listCopy;
             }
             System.Type type = value.GetType();
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dictionary<,>))

@@ -36,14 +36,14 @@ namespace UnityEngine
 
         public static int GetInt(string key, int defaultValue)
         {
-            return Values.TryGetValue(key, out object value) && value is long l ? (int)l : defaultValue;
+            return Values.TryGetValue(key, out object value) && value is long ? (int)(long)value : defaultValue;
         }
 
         public static void SetInt(string key, int value) { Values[key] = (long)value; }
 
         public static float GetFloat(string key, float defaultValue)
         {
-            return Values.TryGetValue(key, out object value) && value is double d ? (float)d : defaultValue;
+            return Values.TryGetValue(key, out object value) && value is double ? (float)(double)value : defaultValue;
         }
 
         public static void SetFloat(string key, float value) { Values[key] = (double)value; }

@@ -324,12 +324,12 @@ namespace UnityEngine
                 }
                 return list;
             }
-            if (token is JObject obj && !type.IsPrimitive && type != typeof(string) && type != typeof(decimal))
+            if (token is JObject && !type.IsPrimitive && type != typeof(string) && type != typeof(decimal))
             {
                 object value = type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
                     ? Activator.CreateInstance(type, true)
                     : RuntimeHelpers.GetUninitializedObject(type);
-                Fill(value, obj);
+                Fill(value, (JObject)token);
                 return value;
             }
             return token.ToObject(type);
