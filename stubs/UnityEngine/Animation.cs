@@ -15,7 +15,8 @@ namespace UnityEngine
         float mLength;
         public AnimationClip() { }
         public float length { get { return mLength; } }
-        public float frameRate { get; set; } = 30f;
+        float mFrameRate = 30f;
+        public float frameRate { get { return mFrameRate; } set { mFrameRate = value; } }
         public WrapMode wrapMode { get; set; }
         // A curve makes the clip last at least until the curve's last key.
         public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
@@ -45,7 +46,8 @@ namespace UnityEngine
         public AnimationClip clip { get; private set; }
         public bool enabled { get; set; }
         public float weight { get; set; }
-        public float speed { get; set; } = 1f;
+        float mSpeed = 1f;
+        public float speed { get { return mSpeed; } set { mSpeed = value; } }
         public float time { get; set; }
         public float length { get { return clip.length; } }
         public float normalizedTime { get { return length > 0f ? time / length : 0f; } set { time = value * length; } }
@@ -63,7 +65,8 @@ namespace UnityEngine
         readonly List<KeyValuePair<string, PlayMode>> mQueue = new List<KeyValuePair<string, PlayMode>>();
         AnimationClip mClip;
         public AnimationClip clip { get { return mClip; } set { mClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
-        public bool playAutomatically { get; set; } = true;
+        bool mPlayAutomatically = true;
+        public bool playAutomatically { get { return mPlayAutomatically; } set { mPlayAutomatically = value; } }
         public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name] { get { return mStates.Find(s => s.name == name); } }

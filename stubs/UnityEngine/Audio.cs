@@ -24,8 +24,10 @@ namespace UnityEngine
         readonly List<KeyValuePair<AudioClip, float>> mOneShots = new List<KeyValuePair<AudioClip, float>>();
         bool mPlaying;
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
+        float mVolume = 1f;
+        public float volume { get { return mVolume; } set { mVolume = value; } }
+        float mPitch = 1f;
+        public float pitch { get { return mPitch; } set { mPitch = value; } }
         public bool loop { get; set; }
         public float time { get; set; }
         // True while the clip or a one-shot sounds.

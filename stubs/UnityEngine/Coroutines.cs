@@ -45,7 +45,8 @@ namespace UnityEngine
             get { return Done ? 1f : mProgress; }
         }
 
-        public bool allowSceneActivation { get; set; } = true;
+        bool mAllowSceneActivation = true;
+        public bool allowSceneActivation { get { return mAllowSceneActivation; } set { mAllowSceneActivation = value; } }
 
         internal virtual bool Done
         {

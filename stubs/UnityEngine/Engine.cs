@@ -13,12 +13,17 @@ namespace UnityEngine
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> sMethods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static readonly List<KeyValuePair<Object, float>> sDestroys = new List<KeyValuePair<Object, float>>();
 
-        public static float FrameStep { get; set; } = 1f / 30f;
+        static float sFrameStep = 1f / 30f;
+        public static float FrameStep { get { return sFrameStep; } set { sFrameStep = value; } }
 
-        public static string ResourcesPath { get; set; } = Folder("DRAVIDEX_RESOURCES", "Resources");
-        public static string StreamingAssetsPath { get; set; } = Folder("DRAVIDEX_STREAMING_ASSETS", "StreamingAssets");
-        public static string PersistentDataPath { get; set; } = Folder("DRAVIDEX_PERSISTENT_DATA", "PersistentData");
-        public static string DataPath { get; set; } = Folder("DRAVIDEX_DATA", ".");
+        static string sResourcesPath = Folder("DRAVIDEX_RESOURCES", "Resources");
+        public static string ResourcesPath { get { return sResourcesPath; } set { sResourcesPath = value; } }
+        static string sStreamingAssetsPath = Folder("DRAVIDEX_STREAMING_ASSETS", "StreamingAssets");
+        public static string StreamingAssetsPath { get { return sStreamingAssetsPath; } set { sStreamingAssetsPath = value; } }
+        static string sPersistentDataPath = Folder("DRAVIDEX_PERSISTENT_DATA", "PersistentData");
+        public static string PersistentDataPath { get { return sPersistentDataPath; } set { sPersistentDataPath = value; } }
+        static string sDataPath = Folder("DRAVIDEX_DATA", ".");
+        public static string DataPath { get { return sDataPath; } set { sDataPath = value; } }
 
         // Set once Application.Quit was called; a host stops running frames then.
         public static bool QuitRequested { get; internal set; }

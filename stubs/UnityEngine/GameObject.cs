@@ -13,7 +13,8 @@ namespace UnityEngine
         internal bool mIsAsset;
         readonly Transform mTransform;
 
-        public string tag { get; set; } = "Untagged";
+        string mTag = "Untagged";
+        public string tag { get { return mTag; } set { mTag = value; } }
         public int layer { get; set; }
 
         public GameObject(string name) : this(name, true)

@@ -54,11 +54,15 @@ namespace UnityEngine
         Vector3 mDestination;
         bool mStopped;
         readonly NavMeshPath mPath = new NavMeshPath();
-        public float speed { get; set; } = 3.5f;
-        public float angularSpeed { get; set; } = 120f;
+        float mSpeed = 3.5f;
+        public float speed { get { return mSpeed; } set { mSpeed = value; } }
+        float mAngularSpeed = 120f;
+        public float angularSpeed { get { return mAngularSpeed; } set { mAngularSpeed = value; } }
         public float stoppingDistance { get; set; }
-        public bool updatePosition { get; set; } = true;
-        public bool updateRotation { get; set; } = true;
+        bool mUpdatePosition = true;
+        public bool updatePosition { get { return mUpdatePosition; } set { mUpdatePosition = value; } }
+        bool mUpdateRotation = true;
+        public bool updateRotation { get { return mUpdateRotation; } set { mUpdateRotation = value; } }
         public Vector3 velocity { get; private set; }
         public bool hasPath { get { return mPath.status == NavMeshPathStatus.PathComplete; } }
 

@@ -74,9 +74,11 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
+        bool mUseGravity = true;
+        public bool useGravity { get { return mUseGravity; } set { mUseGravity = value; } }
         public bool freezeRotation { get; set; }
-        public float mass { get; set; } = 1f;
+        float mMass = 1f;
+        public float mass { get { return mMass; } set { mMass = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 
         // Forces change the velocity at once (the force acting over one step of Time.deltaTime).

@@ -51,7 +51,8 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-        public int cullingMask { get; set; } = -1;
+        int mCullingMask = -1;
+        public int cullingMask { get { return mCullingMask; } set { mCullingMask = value; } }
         // The first enabled camera on an active object tagged "MainCamera".
         public static Camera main
         {
@@ -69,7 +70,8 @@ namespace UnityEngine
         int mCount;
         internal override bool IsEnabled { get { return mEnabled; } }
         public bool emit { get; set; }
-        public float minEmission { get; set; } = 50f;
+        float mMinEmission = 50f;
+        public float minEmission { get { return mMinEmission; } set { mMinEmission = value; } }
         public int particleCount { get { return mCount; } }
         // Counts the particles it was asked for; none of them ever lives, moves or draws.
         public void Emit(int count) { if (count > 0) mCount += count; }

@@ -9,6 +9,7 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        static int sSleepTimeout = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get { return sSleepTimeout; } set { sSleepTimeout = value; } }
     }
 }

@@ -11,7 +11,8 @@ namespace UnityEngine
         public static int frameCount { get; private set; }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        static float sFixedDeltaTime = 0.02f;
+        public static float fixedDeltaTime { get { return sFixedDeltaTime; } set { sFixedDeltaTime = value; } }
         public static float smoothDeltaTime { get; private set; }
 
         public static float deltaTime
