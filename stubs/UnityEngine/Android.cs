@@ -10,7 +10,7 @@ namespace UnityEngine
             ClassName = className;
         }
 
-        internal string ClassName { get; }
+        internal string ClassName { get; private set; }
 
         public T Call<T>(string methodName, params object[] args) { return Nothing<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
