@@ -12,7 +12,6 @@ using DraviDex.UI;
 using Heyzap;
 using UNinja;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
 namespace DraviDex.Host
 {
@@ -72,23 +71,6 @@ namespace DraviDex.Host
         }
 
         public static UKernel Kernel { get; private set; }
-
-        /// <summary>
-        /// Forgets the previous world: destroys its objects as a scene unload does, then lets the
-        /// engine forget them and reset its clock, and clears the kernel locator.
-        /// </summary>
-        public static void Clear()
-        {
-            foreach (var lObject in Object.FindObjectsOfType<GameObject>())
-            {
-                if (lObject && lObject.transform.parent == null)
-                    Object.DestroyImmediate(lObject);
-            }
-            Engine.Reset();
-            UKernel.Locator = null;
-            LoadAdditive.AdditiveSceneLoaded = false;
-            Kernel = null;
-        }
 
         /// <summary>
         /// Points the engine at the game's data and at the folder for saves and prefs (a setting:

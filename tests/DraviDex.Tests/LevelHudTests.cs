@@ -93,23 +93,6 @@ namespace DraviDex.Tests
             return lComplete;
         }
 
-        /// <summary>What the game logs (Debug.Log prints to the console) while the action runs.</summary>
-        protected static string Logged(Action action)
-        {
-            var lOut = Console.Out;
-            var lLog = new System.IO.StringWriter();
-            Console.SetOut(lLog);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(lOut);
-            }
-            return lLog.ToString();
-        }
-
         /// <summary>
         /// Enters a level as ChangeLevel leaves it (its info current), with the level scene's
         /// LevelEvents, TimerSetup and Scoreboard (and the given parts, each on its object), then starts
@@ -225,7 +208,7 @@ namespace DraviDex.Tests
             KillingInteractions.KillStreak++;
             Engine.Run(1);
 
-            var lLog = Logged(LevelEvents.WinCurrentLevel);
+            LevelEvents.WinCurrentLevel();
 
             // Skulls 7 with the health and perk bonus (4 + 4), doubled by the Boost Pack.
             Assert.Equal(8, lHud.BonusGold);
@@ -241,7 +224,7 @@ namespace DraviDex.Tests
             Assert.True(lLevel.HealthAwarded && lLevel.PerkAwarded);
             Assert.False(lLevels.First(x => x.Name == "Pumpkin Field").IsLocked);
             Assert.Equal(2, Object.FindObjectsOfType<UIDialogWindow>().Count(x => x.IsActive && x.HeaderText == "Level Bonus"));
-            Assert.DoesNotContain("Failed to submit score", lLog);
+            Assert.DoesNotContain("Failed to submit score", Log);
             // Level coins 20 + 20, then the win's 30.
             Assert.Equal(70m, lStuff.Account.Balance);
             Assert.Equal(1000, lStuff.Scores);

@@ -28,7 +28,7 @@ namespace DraviDex.Tests
         /// <summary>The next start: the world is cleared and booted again on the same folder.</summary>
         public static void Restart(string folder)
         {
-            Startup.Clear();
+            World.Clear();
             Startup.Configure(folder);
             Startup.Boot();
             Assert.True(Startup.RunUntilMenu(5));

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using DraviDex.Data;
@@ -14,46 +13,10 @@ using Xunit;
 namespace DraviDex.Tests
 {
     /// <summary>
-    /// A world whose log is read by the test, and which destroys the windows it leaves asleep.
+    /// The world of the services tests.
     /// </summary>
-    public abstract class ServicesWorld : World, IDisposable
+    public abstract class ServicesWorld : World
     {
-        private readonly StringWriter mLog = new StringWriter();
-        private readonly TextWriter mConsole = Console.Out;
-
-        protected ServicesWorld()
-        {
-            ForgetWindows();
-            Console.SetOut(mLog);
-        }
-
-        /// <summary>
-        /// Closed windows are asleep, so clearing a world misses them and they stay in the window
-        /// registry: they are destroyed here, and those already gone are taken out.
-        /// </summary>
-        private static void ForgetWindows()
-        {
-            for (var lWindow = UIWindow.GetWindow<UIWindow>(); (object)lWindow != null; lWindow = UIWindow.GetWindow<UIWindow>())
-            {
-                if (lWindow)
-                    UnityEngine.Object.DestroyImmediate(lWindow.gameObject);
-                if (ReferenceEquals(UIWindow.GetWindow<UIWindow>(), lWindow))
-                    lWindow.OnDestroy();
-            }
-        }
-
-        public new void Dispose()
-        {
-            Console.SetOut(mConsole);
-            ForgetWindows();
-            base.Dispose();
-        }
-
-        protected string Log
-        {
-            get { return mLog.ToString(); }
-        }
-
     }
 
     /// <summary>

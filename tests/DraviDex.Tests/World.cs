@@ -15,17 +15,36 @@ namespace DraviDex.Tests
 {
     /// <summary>
     /// Each test builds its world through the host's composition, after clearing the last one, with
-    /// its own folder for saves and prefs.
+    /// its own folder for saves and prefs and its own log.
     /// </summary>
     public abstract class World : IDisposable
     {
         protected readonly string Folder = Path.Combine(Path.GetTempPath(), "dravidex-" + Guid.NewGuid().ToString("N"));
+        private readonly StringWriter mLog = new StringWriter();
+        private readonly TextWriter mConsole = Console.Out;
 
         protected World()
         {
-            Startup.Clear();
+            Clear();
             ForgetLastWorld();
             Startup.Configure(Folder);
+            Console.SetOut(mLog);
+        }
+
+        /// <summary>
+        /// Forgets the previous world: destroys its objects as a scene unload does, then lets the
+        /// engine forget them and reset its clock, and clears the kernel locator.
+        /// </summary>
+        internal static void Clear()
+        {
+            foreach (var lObject in UnityEngine.Object.FindObjectsOfType<GameObject>())
+            {
+                if (lObject && lObject.transform.parent == null)
+                    UnityEngine.Object.DestroyImmediate(lObject);
+            }
+            Engine.Reset();
+            UKernel.Locator = null;
+            LoadAdditive.AdditiveSceneLoaded = false;
         }
 
         /// <summary>
@@ -43,7 +62,7 @@ namespace DraviDex.Tests
                 {
                     var lHandlers = (Delegate)lField.GetValue(null);
                     if (lHandlers != null)
-                        lField.SetValue(null, Delegate.Combine(lHandlers.GetInvocationList().Where(x => !(x.Target is UnityEngine.Object lTarget) || lTarget).ToArray()));
+                        lField.SetValue(null, Delegate.Combine(lHandlers.GetInvocationList().Where(x => !(x.Target is UnityEngine.Object) || (UnityEngine.Object)x.Target).ToArray()));
                 }
             }
             LevelEvents.LevelEventsBlocked = false;
@@ -53,7 +72,9 @@ namespace DraviDex.Tests
             CharacterPerkManager.PerkEntries = new List<PerkEntry>();
         }
 
-        /// <summary>Boots the startup scene and runs it until the main menu is up.</summary>
+        /// <summary>
+        /// Boots the startup scene and runs it until the main menu is up.
+        /// </summary>
         protected void BootToMenu()
         {
             Startup.Boot();
@@ -65,9 +86,23 @@ namespace DraviDex.Tests
             return UKernel.Locator.Get<T>();
         }
 
+        protected static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        /// <summary>
+        /// What the game logged (Debug.Log prints to the console) since the world was built.
+        /// </summary>
+        protected string Log
+        {
+            get { return mLog.ToString(); }
+        }
+
         public void Dispose()
         {
-            Startup.Clear();
+            Console.SetOut(mConsole);
+            Clear();
             if (Directory.Exists(Folder))
                 Directory.Delete(Folder, true);
         }
