@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Reactive.Linq;
 using DraviDex.Controls;
 using DraviDex.Data;
@@ -101,11 +100,6 @@ namespace DraviDex.Tests
             // The player fights with the revolver in hand.
             Get<DraviDex.Player.IPlayerStuff>().Equipment.EquipWeapon(Get<IHunterDb>().Weapons["Revolver"]);
             GiveParticleSource("revolver");
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
         /// <summary>

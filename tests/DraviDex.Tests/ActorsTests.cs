@@ -42,20 +42,6 @@ namespace DraviDex.Tests
             LevelEvents.StartLevel();
         }
 
-        private static void SetField(object target, string field, object value)
-        {
-            for (var lType = target.GetType(); lType != null; lType = lType.BaseType)
-            {
-                var lField = lType.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (lField != null)
-                {
-                    lField.SetValue(target, value);
-                    return;
-                }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
         private static T Add<T>(GameObject prefab) where T : Component
         {
             return prefab.AddComponent<T>();
@@ -71,10 +57,10 @@ namespace DraviDex.Tests
             Assert.NotNull(lPrefab);
             Add<CharacterStatInteraction>(lPrefab).characterInfo = new CharacterInfo(model, type, 10, 0, 0, role, model, 0, 0);
             var lStats = Add<BaseStats>(lPrefab);
-            SetField(lStats, "mParsedVitality", vitality);
-            SetField(lStats, "mParsedSpeed", 3f);
-            SetField(lStats, "mParsedAgility", 100f);
-            SetField(lStats, "mParsedDamage", 100f);
+            Set(lStats, "mParsedVitality", vitality);
+            Set(lStats, "mParsedSpeed", 3f);
+            Set(lStats, "mParsedAgility", 100f);
+            Set(lStats, "mParsedDamage", 100f);
             var lHead = new GameObject("Head");
             lHead.transform.parent = lPrefab.transform;
             lHead.transform.localPosition = new Vector3(0, 1.7f, 0);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using BRARIMEX.Features.Timer;
 using BRARIMEX.Payments;
 using DraviDex.Data;
@@ -10,7 +9,6 @@ using DraviDex.Player;
 using DraviDex.Save;
 using DraviDex.Spawners;
 using DraviDex.UI;
-using UNinja;
 using VALTANIX;
 using UnityEngine;
 using Xunit;
@@ -30,11 +28,7 @@ namespace DraviDex.Tests
         {
             var lObject = new GameObject("HUD");
             lObject.SetActive(false);
-            var lInjector = lObject.AddComponent<UInjector>();
-            lInjector.unityKernel = Startup.Kernel;
-            var lHud = lObject.AddComponent<HUDViewModel>();
-            lInjector.target = lHud;
-            lInjector.properties.AddRange(new[] { "HUD", "Database", "PlayerStuff" });
+            var lHud = MenuScene.Inject(lObject.AddComponent<HUDViewModel>(), "HUD", "Database", "PlayerStuff");
             lObject.SetActive(true);
             return lHud;
         }
@@ -70,7 +64,7 @@ namespace DraviDex.Tests
                 new DraviDex.CharacterInfo(model, type, 0, 0, 0, role, model, 0, 0);
             lPrefab.AddComponent<CapsuleCollider>();
             var lStats = lPrefab.AddComponent<BaseStats>();
-            typeof(BaseStats).GetField("mParsedVitality", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(lStats, vitality);
+            Set(lStats, "mParsedVitality", vitality);
         }
 
         /// <summary>The level scene's parts that spawn the player and show its death.</summary>

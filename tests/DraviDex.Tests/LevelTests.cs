@@ -29,7 +29,7 @@ namespace DraviDex.Tests
         {
             BootToMenu();
             var lUi = MenuUi();
-            var lTile = Build<LevelViewModel>("Haunted Graveyard", lUi.transform);
+            var lTile = Startup.Child<LevelViewModel>(lUi, "Haunted Graveyard");
             lTile.LevelData = Get<IHunterDb>().Levels["Haunted Graveyard"];
             lTile.LevelData.Unlocked = true;
             var lStarted = 0;
@@ -61,13 +61,13 @@ namespace DraviDex.Tests
                 Assert.False(UIWindow.GetWindow<LoadingWindow>().IsActive);
                 Assert.True(GameTimers.GameTimer.IsRunning);
 
-                var lGame = Build<GameViewModel>("Game", lUi.transform);
+                var lGame = Startup.Child<GameViewModel>(lUi, "Game");
                 lGame.BackToMenu();
                 Assert.False(GameTimers.GameTimer.IsRunning);
                 Assert.False(UIWindow.GetWindow("HUD").IsActive);
                 Assert.True(Engine.RunUntil(() => Application.loadedLevelName == "Main Menu", 300));
                 Assert.True(UIWindow.GetWindow<LoadingWindow>().Progress > 0.33f);
-                Build<LevelEvents>("LevelEvents", null);
+                new GameObject("LevelEvents").AddComponent<LevelEvents>();
                 Assert.True(Engine.RunUntil(() => UIWindow.GetWindow("Level Select").IsActive, 300));
                 Assert.False(UIWindow.GetWindow<LoadingWindow>().IsActive);
                 Assert.Equal("Main Menu", LevelOperations.CurrentLevelInfo.Value.LevelName);
@@ -307,7 +307,7 @@ namespace DraviDex.Tests
         public void LosingAllTowersShowsTheTowerCameraInSlowMotionThenLoses()
         {
             LoadLevel("Graveyard", TimeSpan.FromMinutes(3), TimerDirection.Down);
-            var lCamera = Build<TowerDeathCamera>("Tower Camera", null);
+            var lCamera = new GameObject("Tower Camera").AddComponent<TowerDeathCamera>();
             var lTowers = new[] { "Tower A", "Tower B" }.Select(x => Spawner<TowerSpawner>(Prefab(x, CreatureRole.Tower, ModelType.Tower))).ToList();
             lTowers.ForEach(x => typeof(BaseStats).GetField("mParsedVitality", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(x.SpawnObject.GetComponent<BaseStats>(), 300f));
             lTowers.ForEach(x => x.gameObject.SetActive(true));
@@ -337,7 +337,7 @@ namespace DraviDex.Tests
         public void KillingTheBossShowsTheBossCameraInSlowMotionThenWins()
         {
             LoadLevel("Secret Level", TimeSpan.FromMinutes(3), TimerDirection.Down);
-            var lCamera = Build<BossDeathCamera>("Boss Camera", null);
+            var lCamera = new GameObject("Boss Camera").AddComponent<BossDeathCamera>();
             var lHero = Spawner<FixedObjectSpawner>(Prefab("Hero", CreatureRole.Player, ModelType.Other));
             var lBoss = Spawner<BossSpawner>(Prefab("Reaper King", CreatureRole.Boss, ModelType.Mob));
             lHero.gameObject.SetActive(true);
@@ -391,7 +391,7 @@ namespace DraviDex.Tests
             var lGhoul = Spawner<FixedObjectSpawner>(Prefab("Ghoul", CreatureRole.Mob, ModelType.Mob));
             lHero.gameObject.SetActive(true);
             lGhoul.gameObject.SetActive(true);
-            var lFinish = Build<LevelFinishPoint>("Finish", null);
+            var lFinish = new GameObject("Finish").AddComponent<LevelFinishPoint>();
             LevelEvents.StartLevel();
             var lHeroCollider = lHero.Spawn(lHero.SpawnObject).GetComponent<Collider>();
             var lGhoulCollider = lGhoul.Spawn(lGhoul.SpawnObject).GetComponent<Collider>();
@@ -413,8 +413,8 @@ namespace DraviDex.Tests
         {
             BootToMenu();
             Time.timeScale = 0.5f;
-            var lFirst = Build<UIPause>("Pause A", null);
-            var lSecond = Build<UIPause>("Pause B", null);
+            var lFirst = new GameObject("Pause A").AddComponent<UIPause>();
+            var lSecond = new GameObject("Pause B").AddComponent<UIPause>();
             Assert.Equal(2, UIPause.PauseCount);
             Assert.True(BRARIMEX.GameFlow.IsPaused);
 
@@ -430,7 +430,7 @@ namespace DraviDex.Tests
         {
             BootToMenu();
             MenuUi();
-            var lTile = Build<LevelViewModel>("Secret Level", null);
+            var lTile = new GameObject("Secret Level").AddComponent<LevelViewModel>();
             lTile.LevelData = Get<IHunterDb>().Levels["Secret Level"];
             Assert.True(lTile.IsLocked);
             var lCurrent = LevelOperations.CurrentLevelInfo;
@@ -468,22 +468,20 @@ namespace DraviDex.Tests
             var lUi = new GameObject("UI Root");
             lUi.SetActive(false);
             lUi.AddComponent<DontDestroyOnLoad>();
-            var lLoading = Build<LoadingWindow>("Loading", lUi.transform);
-            lLoading.slider = new GameObject("Slider").AddComponent<UISlider>();
-            lLoading.slider.transform.parent = lLoading.transform;
-            var lComix = Build<ComixWindow>("Comix", lUi.transform);
-            lComix.sprite = new GameObject("Sprite").AddComponent<UISprite>();
-            lComix.sprite.transform.parent = lComix.transform;
-            var lHud = Build<UIWindow>("HUD", lUi.transform);
+            var lLoading = Startup.Child<LoadingWindow>(lUi, "Loading");
+            lLoading.slider = Startup.Child<UISlider>(lLoading.gameObject, "Slider");
+            var lComix = Startup.Child<ComixWindow>(lUi, "Comix");
+            lComix.sprite = Startup.Child<UISprite>(lComix.gameObject, "Sprite");
+            var lHud = Startup.Child<UIWindow>(lUi, "HUD");
             lHud.gameObject.SetActive(false);
             var lHudModel = lHud.gameObject.AddComponent<HUDViewModel>();
             lHudModel.PlayerStuff = Get<IPlayerStuff>();
             lHudModel.Database = Get<IHunterDb>();
             lHudModel.HUD = Get<HudData>();
             lHud.gameObject.SetActive(true);
-            Build<PauseWindow>("Pause", lUi.transform).gameObject.AddComponent<UIPause>();
-            Build<ResurrectWindow>("Resurrect", lUi.transform);
-            Build<UIWindow>("Level Select", lUi.transform).DisableOnStart = false;
+            Startup.Child<PauseWindow>(lUi, "Pause").gameObject.AddComponent<UIPause>();
+            Startup.Child<ResurrectWindow>(lUi, "Resurrect");
+            Startup.Child<UIWindow>(lUi, "Level Select").DisableOnStart = false;
             lUi.SetActive(true);
             Engine.Run(1);
             return lUi;
@@ -565,13 +563,6 @@ namespace DraviDex.Tests
         {
             var lClock = Stopwatch.StartNew();
             Engine.RunUntil(() => { Thread.Sleep(10); return lClock.ElapsedMilliseconds >= milliseconds || (until != null && until()); }, 1000);
-        }
-
-        private static T Build<T>(string name, Transform parent) where T : Component
-        {
-            var lObject = new GameObject(name);
-            lObject.transform.parent = parent;
-            return lObject.AddComponent<T>();
         }
     }
 }

@@ -5,7 +5,6 @@ using DraviDex.Data;
 using DraviDex.Host;
 using DraviDex.Player;
 using DraviDex.UI;
-using UNinja;
 using UnityEngine;
 using Xunit;
 
@@ -48,10 +47,7 @@ namespace DraviDex.Tests
             var lModel = lObject.AddComponent<AchieveWindowViewModel>();
             lModel.table = Startup.Child<UITable>(lObject, "Table");
             lModel.prefab = new GameObject("Achievement");
-            var lInjector = lObject.AddComponent<UInjector>();
-            lInjector.unityKernel = Startup.Kernel;
-            lInjector.target = lModel;
-            lInjector.properties.AddRange(new[] { "Database", "PlayerStuff" });
+            MenuScene.Inject(lModel, "Database", "PlayerStuff");
             lObject.SetActive(true);
             Engine.Run(2);
             return lModel;

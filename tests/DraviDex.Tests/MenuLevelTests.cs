@@ -20,16 +20,14 @@ namespace DraviDex.Tests
         private static LevelWindowViewModel LevelSelect()
         {
             var lPrefab = MenuScene.Prefab<UIEventPublisher>("Level Tile");
-            var lView = MenuScene.Child(lPrefab, "View").AddComponent<LevelViewModel>();
+            var lView = Startup.Child<LevelViewModel>(lPrefab.gameObject, "View");
             lView.eventPublisher = lPrefab;
-            lView.stars = Enumerable.Range(1, 3).Select(i => MenuScene.Child(lView, "Star " + i)).ToArray();
-            foreach (var lStar in lView.stars)
-                lStar.AddComponent<UICheckbox>();
+            lView.stars = Enumerable.Range(1, 3).Select(i => Startup.Child<UICheckbox>(lView.gameObject, "Star " + i).gameObject).ToArray();
 
             var lWindow = Startup.Create<UIWindow>("Level Select");
-            var lPanel = MenuScene.Child(lWindow, "Panel").AddComponent<UIPanel>();
-            var lLevels = MenuScene.Child(lPanel, "Levels").AddComponent<LevelWindowViewModel>();
-            lLevels.table = MenuScene.Child(lLevels, "Grid").AddComponent<UIGrid>();
+            var lPanel = Startup.Child<UIPanel>(lWindow.gameObject, "Panel");
+            var lLevels = Startup.Child<LevelWindowViewModel>(lPanel.gameObject, "Levels");
+            lLevels.table = Startup.Child<UIGrid>(lLevels.gameObject, "Grid");
             lLevels.panelCenter = lLevels.table.gameObject.AddComponent<UIPanelCenter>();
             lLevels.prefab = lPrefab.gameObject;
             MenuScene.Inject(lLevels, "Database", "PlayerStuff");
@@ -54,7 +52,7 @@ namespace DraviDex.Tests
             var lLoading = Startup.Create<LoadingWindow>("LoadingWindow");
             lLoading.gameObject.AddComponent<DontDestroyOnLoad>();
             lLoading.gameObject.SetActive(true);
-            lLoading.slider = MenuScene.Child(lLoading, "Slider").AddComponent<UISlider>();
+            lLoading.slider = Startup.Child<UISlider>(lLoading.gameObject, "Slider");
             var lAccount = Get<IPlayerStuff>().Account;
             var lLevels = LevelSelect();
 
@@ -95,9 +93,9 @@ namespace DraviDex.Tests
         {
             var lWindow = Startup.Create<UIWindow>("Gear");
             var lGear = lWindow.gameObject.AddComponent<MultiWindowViewModel>();
-            lGear.marketTab = MenuScene.Child(lGear, "Market Tab").AddComponent<UICheckbox>();
-            lGear.weaponsTab = MenuScene.Child(lGear, "Weapons Tab").AddComponent<UICheckbox>();
-            lGear.skinsTab = MenuScene.Child(lGear, "Skins Tab").AddComponent<UICheckbox>();
+            lGear.marketTab = Startup.Child<UICheckbox>(lWindow.gameObject, "Market Tab");
+            lGear.weaponsTab = Startup.Child<UICheckbox>(lWindow.gameObject, "Weapons Tab");
+            lGear.skinsTab = Startup.Child<UICheckbox>(lWindow.gameObject, "Skins Tab");
             lWindow.gameObject.SetActive(true);
             Engine.Run(1);
             return lGear;

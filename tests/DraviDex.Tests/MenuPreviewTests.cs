@@ -1,8 +1,6 @@
 using DraviDex.Data;
-using DraviDex.Host;
 using DraviDex.Player;
 using DraviDex.UI;
-using UNinja;
 using UnityEngine;
 using Xunit;
 
@@ -21,10 +19,7 @@ namespace DraviDex.Tests
             lModel.spawn = new GameObject("Spawn");
             lModel.spawn.transform.parent = lObject.transform;
             lModel.spawn.layer = 9;
-            var lInjector = lObject.AddComponent<UInjector>();
-            lInjector.unityKernel = Startup.Kernel;
-            lInjector.target = lModel;
-            lInjector.properties.Add("EquipmentProxy");
+            MenuScene.Inject(lModel, "EquipmentProxy");
             var lSpin = lObject.AddComponent<SpinWithMouse>();
             lSpin.target = lModel.spawn.transform;
             lSpin.autospin = true;

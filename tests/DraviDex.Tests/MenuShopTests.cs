@@ -48,13 +48,6 @@ namespace DraviDex.Tests
             return lObject.AddComponent<T>();
         }
 
-        public static GameObject Child(Component parent, string name)
-        {
-            var lObject = new GameObject(name);
-            lObject.transform.parent = parent.transform;
-            return lObject;
-        }
-
         /// <summary>NGUI's camera sends OnClick to the object under the touch.</summary>
         public static void Click(GameObject target)
         {
@@ -105,13 +98,19 @@ namespace DraviDex.Tests
         private static WeaponShopViewModel WeaponShop()
         {
             var lPrefab = MenuScene.Prefab<PlayerWeaponViewModel>("Weapon Row");
-            lPrefab.button = MenuScene.Child(lPrefab, "Button");
-            lPrefab.background = MenuScene.Child(lPrefab, "Background");
-            lPrefab.background.AddComponent<UISprite>();
+            lPrefab.button = Startup.Child<BoxCollider>(lPrefab.gameObject, "Button").gameObject;
+            lPrefab.background = Startup.Child<UISprite>(lPrefab.gameObject, "Background").gameObject;
+            return Shop<WeaponShopViewModel>("Weapons", lPrefab);
+        }
 
-            var lShop = Startup.Create<WeaponShopViewModel>("Weapons");
-            lShop.table = MenuScene.Child(lShop, "Table").AddComponent<UITable>();
-            lShop.prefab = lPrefab.gameObject;
+        /// <summary>
+        /// A shop of the menu scene: its row table, its row prefab and its services injected; awake.
+        /// </summary>
+        private static T Shop<T>(string name, Component prefab) where T : MonoBehaviour
+        {
+            var lShop = Startup.Create<T>(name);
+            Set(lShop, "table", Startup.Child<UITable>(lShop.gameObject, "Table"));
+            Set(lShop, "prefab", prefab.gameObject);
             MenuScene.Inject(lShop, "Database", "PlayerStuff");
             lShop.gameObject.SetActive(true);
             Engine.Run(2);
@@ -237,13 +236,8 @@ namespace DraviDex.Tests
             MenuScene.Pay(lStuff.Account, 800, PaymentOperation.Deposit);
 
             var lPrefab = MenuScene.Prefab<SkinViewModel>("Skin Row");
-            lPrefab.button = MenuScene.Child(lPrefab, "Button");
-            var lWindow = Startup.Create<SkinWindowViewModel>("Skins");
-            lWindow.table = MenuScene.Child(lWindow, "Table").AddComponent<UITable>();
-            lWindow.prefab = lPrefab.gameObject;
-            MenuScene.Inject(lWindow, "Database", "PlayerStuff");
-            lWindow.gameObject.SetActive(true);
-            Engine.Run(2);
+            lPrefab.button = Startup.Child<BoxCollider>(lPrefab.gameObject, "Button").gameObject;
+            var lWindow = Shop<SkinWindowViewModel>("Skins", lPrefab);
             var lRows = lWindow.table.GetComponentsInChildren<SkinViewModel>();
             var lNinja = lRows.Single(x => x.Name == "Ninja");
             var lVampire = lRows.Single(x => x.Name == "Vampire");
@@ -276,13 +270,8 @@ namespace DraviDex.Tests
             MenuScene.Pay(lStuff.Account, 300, PaymentOperation.Deposit);
 
             var lPrefab = MenuScene.Prefab<PlayerStatViewModel>("Stat Row");
-            lPrefab.buyButton = MenuScene.Child(lPrefab, "Buy");
-            var lShop = Startup.Create<StatShopViewModel>("Stats");
-            lShop.table = MenuScene.Child(lShop, "Table").AddComponent<UITable>();
-            lShop.prefab = lPrefab.gameObject;
-            MenuScene.Inject(lShop, "Database", "PlayerStuff");
-            lShop.gameObject.SetActive(true);
-            Engine.Run(2);
+            lPrefab.buyButton = Startup.Child<BoxCollider>(lPrefab.gameObject, "Buy").gameObject;
+            var lShop = Shop<StatShopViewModel>("Stats", lPrefab);
             var lVitality = lShop.table.GetComponentsInChildren<PlayerStatViewModel>().Single(x => (string)x["Name"] == "Vitality");
             Assert.Equal(100, lVitality["Price"]);
 
