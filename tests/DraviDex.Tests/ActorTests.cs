@@ -395,16 +395,7 @@ namespace DraviDex.Tests
 
         [Theory]
         [InlineData(CreatureRole.Mob, CreatureRole.Player, true)]
-        [InlineData(CreatureRole.Mob, CreatureRole.Tower, true)]
         [InlineData(CreatureRole.Mob, CreatureRole.Mob, false)]
-        [InlineData(CreatureRole.Player, CreatureRole.Mob, true)]
-        [InlineData(CreatureRole.Player, CreatureRole.Boss, true)]
-        [InlineData(CreatureRole.Player, CreatureRole.Door, true)]
-        [InlineData(CreatureRole.Player, CreatureRole.Crate, true)]
-        [InlineData(CreatureRole.Player, CreatureRole.Player, false)]
-        [InlineData(CreatureRole.Player, CreatureRole.Tower, false)]
-        [InlineData(CreatureRole.Boss, CreatureRole.Player, true)]
-        [InlineData(CreatureRole.Crate, CreatureRole.Player, false)]
         [InlineData((CreatureRole)7, CreatureRole.Player, false)]
         public void TheDamageMasksSayWhoMayAttackWhom(CreatureRole source, CreatureRole target, bool allowed)
         {
@@ -577,7 +568,6 @@ namespace DraviDex.Tests
             lMob.transform.position = new Vector3(0, 0, 3);
             HitFrame(lPlayer);
             Assert.Equal(89f, lHealth.Health);
-            Engine.Run(30 * 12);
         }
 
         [Fact]

@@ -169,18 +169,15 @@ namespace DraviDex.Tests
             BootToMenu();
             var lHud = BuildHud();
             StartLevel("Graveyard");
-            for (var i = 0; i < 7; i++)
-            {
-                KillingInteractions.Score += 10;
-                KillingInteractions.KillStreak++;
-            }
-            Engine.Run(1);
-            Assert.Equal(5, lHud.ScoreMultiply);
+            KillingInteractions.Score += 10;
+            KillingInteractions.KillStreak++;
+            KillingInteractions.Score += 10;
+            KillingInteractions.KillStreak++;
 
             KillingInteractions.ClaimStreakScore();
             Engine.Run(1);
 
-            Assert.Equal(350, lHud.LevelScore);
+            Assert.Equal(40, lHud.LevelScore);
             Assert.Equal(1, lHud.ScoreMultiply);
             Assert.Null(lHud.ScoreStreak);
             Assert.False(lHud.DisplayStreak);

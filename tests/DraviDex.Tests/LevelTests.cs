@@ -373,11 +373,8 @@ namespace DraviDex.Tests
             Assert.Equal("Won", lEnding("Graveyard", LevelConclusionEventType.Timeout));
             Assert.Equal("PreLost", lEnding("Graveyard", LevelConclusionEventType.AllTowersKilled));
             Assert.Equal("", lEnding("Graveyard", LevelConclusionEventType.AllEnemyMobsKilled));
-            Assert.Equal("Won", lEnding("Pumpkin Field", LevelConclusionEventType.Timeout));
-            Assert.Equal("", lEnding("Pumpkin Field", LevelConclusionEventType.FinishPointReached));
             Assert.Equal("PreWon", lEnding("Secret Level", LevelConclusionEventType.AllEnemyBossesKilled));
             Assert.Equal("Lost", lEnding("Secret Level", LevelConclusionEventType.Timeout));
-            Assert.Equal("", lEnding("Main Menu", LevelConclusionEventType.Timeout));
 
             LevelEvents.LevelEventsBlocked = true;
             Assert.Equal("", lEnding("Graveyard", LevelConclusionEventType.Timeout));

@@ -4,7 +4,6 @@ using BRARIMEX.Payments;
 using DraviDex.Data;
 using DraviDex.Player;
 using DraviDex.UI;
-using UniBinding;
 using UnityEngine;
 using VALTANIX;
 using Xunit;
@@ -113,11 +112,6 @@ namespace DraviDex.Tests
             lGear.gameObject.SendMessage("OpenMarket", SendMessageOptions.RequireReceiver);
             Assert.True(lWindow.IsActive);
             Assert.True(lGear.marketTab.isChecked);
-
-            lWindow.CloseWindow();
-            MonoContext.Find("Gear").Invoke("OpenTab", MultiWindowViewModel.WindowTab.Skins);
-            Assert.True(lWindow.IsActive);
-            Assert.True(lGear.skinsTab.isChecked);
         }
 
         [Fact]

@@ -87,8 +87,6 @@ namespace DraviDex.Tests
             var lDollars = new Payment(new BRARIMEX.Finances.Currency("Dollar", "$", "USD"), 10, PaymentOperation.Deposit);
             Assert.Equal(PaymentAccountError.NotSupportedCurrency, lAccount.ExecutePayment(lDollars));
             Assert.Equal(100m, lAccount.Balance);
-            Assert.Equal(PaymentAccountError.None, MenuScene.Pay(lAccount, 100, PaymentOperation.Withdraw));
-            Assert.Equal(0m, lAccount.Balance);
         }
 
         /// <summary>

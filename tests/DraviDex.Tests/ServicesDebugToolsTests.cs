@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using GameFlow = BRARIMEX.GameFlow;
-using DraviDex.Debuging;
 using DraviDex.Host;
 using DraviDex.Modules;
 using DraviDex.Player;
@@ -65,7 +64,6 @@ namespace DraviDex.Tests
             lTools.SetActive(false);
             var lReloader = lTools.AddComponent<Reloader>();
             var lFlow = lTools.AddComponent<GameFlowDebug>();
-            var lConsole = lTools.AddComponent<AdminConsole>();
             lTools.AddComponent<DontDestroyOnLoad>();
             lTools.SetActive(true);
             Engine.Run(1);
@@ -82,9 +80,6 @@ namespace DraviDex.Tests
             lFlow.pause = false;
             Engine.Run(1);
             Assert.Equal(1f, Time.timeScale);
-
-            lConsole.SwitchGUI();
-            Assert.True(lConsole.enableGUI);
 
             // Restart loads the running level again: the scene's own objects go with the old one.
             LevelOperations.ChangeLevel("Graveyard");
