@@ -91,7 +91,9 @@ namespace DraviDex.Tests
             return lObject;
         }
 
-        /// <summary>Boots to the menu, then stands in the named level as its load leaves it.</summary>
+        /// <summary>
+        /// Boots to the menu, then stands in the named level as its load leaves it.
+        /// </summary>
         private static void InLevel(string name)
         {
             Startup.Boot();
@@ -146,7 +148,9 @@ namespace DraviDex.Tests
             return lHudPerks;
         }
 
-        /// <summary>The pickup prefab as it was held: tagged "Perk", a trigger, and its perk.</summary>
+        /// <summary>
+        /// The pickup prefab as it was held: tagged "Perk", a trigger, and its perk.
+        /// </summary>
         private static GameObject PerkPrefab(string key, PerkInfo info)
         {
             var lManager = (NewResourceManager)StaticResourceManager.ResourceManager;
@@ -160,7 +164,9 @@ namespace DraviDex.Tests
             return lPrefab;
         }
 
-        /// <summary>The animation event a clip sends at its hit frame.</summary>
+        /// <summary>
+        /// The animation event a clip sends at its hit frame.
+        /// </summary>
         private static void HitFrame(GameObject character)
         {
             character.SendMessage("Execute", "Damage_hit", SendMessageOptions.RequireReceiver);
@@ -336,7 +342,9 @@ namespace DraviDex.Tests
             Assert.Empty(lHudPerks.perkGrid.GetComponentsInChildren<UIPerk>());
         }
 
-        /// <summary>A player facing a fresh mob (one hit point, worth 10) two steps ahead.</summary>
+        /// <summary>
+        /// A player facing a fresh mob (one hit point, worth 10) two steps ahead.
+        /// </summary>
         private static GameObject MobAhead(CreatureRole role = CreatureRole.Mob)
         {
             return Character("Zombie", ModelType.Mob, role, new Vector3(0, 0, 2), MobParts, vitality: 1);

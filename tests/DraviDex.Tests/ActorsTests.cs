@@ -17,7 +17,9 @@ namespace DraviDex.Tests
     /// </summary>
     public class ActorsTests : World
     {
-        /// <summary>Boots to the menu and makes the named level current, as its load did.</summary>
+        /// <summary>
+        /// Boots to the menu and makes the named level current, as its load did.
+        /// </summary>
         private void EnterLevel(string level)
         {
             BootToMenu();
@@ -140,7 +142,7 @@ namespace DraviDex.Tests
             Assert.True(Engine.RunUntil(() => lNavigator.MovementPause, 10));
             Assert.True(Engine.RunUntil(() => !lNavigator.MovementPause, 40));
         }
-    
+
         [Fact]
         public void ThePlayerSpawnsOnPreStartWithRespawnInvulnerabilityAndIsRebuiltOnASkinChange()
         {
@@ -179,7 +181,7 @@ namespace DraviDex.Tests
             Assert.Equal(3.3f, lNinjaStats.Speed, 3);
             Assert.Equal("DraviDexNinja", Get<IEquipmentProxy>().Skin);
         }
-    
+
         [Fact]
         public void TheEquippedModelsArePreloadedAndOnlyTheNewestSkinRequestRuns()
         {
@@ -211,7 +213,7 @@ namespace DraviDex.Tests
             Assert.Null(lResources.GetCharacterModel("DraviDexNinja"));
             Assert.Null(lResources.GetCharacterModel("DraviDex"));
         }
-    
+
         [Fact]
         public void ThePlayersDeathDivesTheDeathCameraInSlowMotionThenReportsTheDeath()
         {
@@ -247,7 +249,7 @@ namespace DraviDex.Tests
             Assert.False(lDeathCamera.camera.enabled);
             Assert.Equal(6f, lDeathCamera.transform.position.y, 3);
         }
-    
+
         private static T Hazard<T>(string name, int trapId = -1) where T : Component
         {
             var lObject = new GameObject(name);
@@ -332,8 +334,10 @@ namespace DraviDex.Tests
             Assert.False(lMob.GetComponent<NavMeshAgent>().enabled);
             Assert.False(lMob.GetComponent<Rigidbody>().isKinematic);
         }
-    
-        /// <summary>The instances waiting in a loader's pool.</summary>
+
+        /// <summary>
+        /// The instances waiting in a loader's pool.
+        /// </summary>
         private static GameObject[] Pooled(ResourceType type, string key)
         {
             var lManager = ((NewResourceManager)StaticResourceManager.ResourceManager).Nodes.First(n => n.resourceType == type).resourceLoaderBase.dynamicResourceLoadingManager;
@@ -392,7 +396,7 @@ namespace DraviDex.Tests
             Assert.Equal(2, Pooled(ResourceType.CharacterModels, "zombie").Length);
             Assert.False(lDebris);
         }
-    
+
         private static CharacterSpecialEffects Effects(string model, params CharacterEffects.CharacterEffectEntry[] entries)
         {
             var lEffects = StaticResourceManager.ResourceManager.GetCharacterModel(model).AddComponent<CharacterSpecialEffects>();
@@ -482,7 +486,7 @@ namespace DraviDex.Tests
             Engine.Run(90);
             Assert.False(lMob.activeSelf);
         }
-    
+
         [Fact]
         public void CharactersSoundTheirAttacksPerksAndDeathsAtTheEffectsVolume()
         {
@@ -530,7 +534,7 @@ namespace DraviDex.Tests
             lMob.GetComponent<CharacterStatInteraction>().ReceiveDamageFromScene(SceneDamagerType.InstaDeath, 1000);
             Assert.True(lMobAudio.isPlaying);
         }
-    
+
         [Fact]
         public void APlayerOnlyMobWaitsUntilThePlayerIsWithinTheLevelsViewRange()
         {
@@ -578,7 +582,7 @@ namespace DraviDex.Tests
             Assert.True(lMob.GetComponent<BaseStats>().Health < 50);
             Assert.True(Engine.RunUntil(() => lNavigator.Target == lPlayer.transform, 30));
         }
-    
+
         [Fact]
         public void SpikesAndFireSpareAnInvulnerablePlayerButInstantDeathDoesNot()
         {

@@ -25,7 +25,9 @@ namespace DraviDex.Tests
             return new GameObject("Game").AddComponent<GameViewModel>();
         }
 
-        /// <summary>The level scene's hint events for one target role, with the arrow controller.</summary>
+        /// <summary>
+        /// The level scene's hint events for one target role, with the arrow controller.
+        /// </summary>
         private static HintEvents Hints(CreatureRole role, HintTargetType type, BaseHintArrow arrow)
         {
             var lObject = new GameObject("Hints");
@@ -91,7 +93,7 @@ namespace DraviDex.Tests
             Assert.Equal(55, PlayerSaveFile.LoadFile().Coins);
             Assert.True(Engine.QuitRequested);
         }
-    
+
         [Fact]
         public void TheBossHintShowsItsMessageAndPointsTheArrowUntilTheBossIsHit()
         {
@@ -129,7 +131,7 @@ namespace DraviDex.Tests
             Engine.Run(20);
             Assert.True(lArrow.gameObject.activeSelf);
         }
-    
+
         [Fact]
         public void TheTowerHintShowsWhenTheFarTowerIsHitAndHidesWhenThePlayerComesNear()
         {
@@ -172,7 +174,7 @@ namespace DraviDex.Tests
             Assert.Equal(string.Empty, lHud.GuideMessage);
             Assert.False(lArrowObject.activeSelf);
         }
-    
+
         [Fact]
         public void TutorialPromptsFollowTheComixKillsOfPumpkinsAndPerks()
         {
@@ -223,7 +225,7 @@ namespace DraviDex.Tests
             LevelEvents.PreStartCurrentLevel();
             Assert.False(lOpen("Tutorial") || lOpen("Controls") || lOpen("Perks"));
         }
-    
+
         [Fact]
         public void LevelMusicPlaysAtTheSettingsVolumeAndChangesOnTheWin()
         {

@@ -42,7 +42,8 @@ namespace DraviDex.Tests
             var lObject = new GameObject(name);
             lObject.SetActive(false);
             var lWindow = lObject.AddComponent<T>();
-            if (lWindow is UIDialogWindow lDialog)
+            var lDialog = lWindow as UIDialogWindow;
+            if (lDialog != null)
             {
                 lDialog.layout.header = Startup.Child<UILabel>(lObject, "Header");
                 lDialog.layout.message = Startup.Child<UILabel>(lObject, "Message");
@@ -67,7 +68,9 @@ namespace DraviDex.Tests
             Set(lStats, "mParsedVitality", vitality);
         }
 
-        /// <summary>The level scene's parts that spawn the player and show its death.</summary>
+        /// <summary>
+        /// The level scene's parts that spawn the player and show its death.
+        /// </summary>
         protected static readonly Type[] PlayerScene = { typeof(DynamicObject), typeof(PlayerSpawner), typeof(PlayerDeathCamera) };
 
         protected static CharacterStatInteraction Player()
@@ -75,7 +78,9 @@ namespace DraviDex.Tests
             return CreatureRegistry.FindByRole(CreatureRole.Player).Single(x => x.Stats != null).Stats;
         }
 
-        /// <summary>The windows a win or a loss opens, as the UI scene held them.</summary>
+        /// <summary>
+        /// The windows a win or a loss opens, as the UI scene held them.
+        /// </summary>
         protected static MissionCompleteWindow ResultWindows()
         {
             var lComplete = Window<MissionCompleteWindow>("Mission Complete");
@@ -162,7 +167,7 @@ namespace DraviDex.Tests
             Assert.Equal(string.Format("{0:00}:{1:00}", lRemaining.Minutes, lRemaining.Seconds), lHud.Time);
             Assert.False(lHud.IsLittleTimeLeft);
         }
-    
+
         [Fact]
         public void AClaimedStreakIsBankedTimesItsMultiplierAndLeavesTheHud()
         {
@@ -259,7 +264,7 @@ namespace DraviDex.Tests
             Assert.True(lHud.HasHealthBonus && lHud.HasPerkBonus);
             Assert.Equal(40m, lAccount.Balance);
         }
-    
+
         /// <summary>
         /// The resurrect window with its tap area (UIResurrect, whose messages close the window),
         /// the revive window whose button sends "Revive" to the HUD, and the no-funds window.
@@ -336,7 +341,7 @@ namespace DraviDex.Tests
             Assert.False(lRevive.IsActive);
             Assert.False(Player().mLifeStats.IsDead);
         }
-    
+
         [Fact]
         public void ALostTapRaceEndsInDeathAndTheReviveIsRefusedWhenShortOfGold()
         {

@@ -484,7 +484,9 @@ namespace DraviDex.Tests
             return lUi;
         }
 
-        /// <summary>The level scene's LevelEvents, DynamicObject and TimerSetup.</summary>
+        /// <summary>
+        /// The level scene's LevelEvents, DynamicObject and TimerSetup.
+        /// </summary>
         private static TimerSetup LevelScene(TimeSpan interval, TimerDirection direction, TimerWrapMode wrapMode = TimerWrapMode.Once)
         {
             var lLevel = new GameObject("Level");
@@ -503,7 +505,9 @@ namespace DraviDex.Tests
             return lSetup;
         }
 
-        /// <summary>The endings the level events give, in order.</summary>
+        /// <summary>
+        /// The endings the level events give, in order.
+        /// </summary>
         private static List<string> Endings()
         {
             var lEndings = new List<string>();
@@ -530,14 +534,17 @@ namespace DraviDex.Tests
             return lPrefab;
         }
 
-        /// <summary>A level scene's spawner of the prefab, asleep until the test wakes it.</summary>
+        /// <summary>
+        /// A level scene's spawner of the prefab, asleep until the test wakes it.
+        /// </summary>
         private static T Spawner<T>(GameObject prefab) where T : FixedObjectSpawner
         {
             var lObject = new GameObject(typeof(T).Name);
             lObject.SetActive(false);
             var lSpawner = lObject.AddComponent<T>();
             lSpawner.SpawnObject = prefab;
-            if (lSpawner is CyclicalSpawner lCyclical)
+            var lCyclical = lSpawner as CyclicalSpawner;
+            if (lCyclical != null)
                 lCyclical.spawnPlacementSetup = new SpawnPlacementSetup();
             return lSpawner;
         }

@@ -10,7 +10,9 @@ using Xunit;
 
 namespace DraviDex.Tests
 {
-    /// <summary>Job 12: achievements counted in a level, announced, and their reward claimed in the menu.</summary>
+    /// <summary>
+    /// Job 12: achievements counted in a level, announced, and their reward claimed in the menu.
+    /// </summary>
     public class MenuAchievementTests : World
     {
         private static CharacterStatInteraction Creature(string name, ModelType type, CreatureRole role, string family)
@@ -39,7 +41,9 @@ namespace DraviDex.Tests
             return lPlayer;
         }
 
-        /// <summary>The achievements window, injected as the scene's UInjector did, with its row table.</summary>
+        /// <summary>
+        /// The achievements window, injected as the scene's UInjector did, with its row table.
+        /// </summary>
         private static AchieveWindowViewModel Window()
         {
             var lObject = new GameObject("Achievements");

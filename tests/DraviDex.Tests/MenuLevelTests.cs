@@ -87,7 +87,10 @@ namespace DraviDex.Tests
             Assert.True(Engine.RunUntil(() => !lLoading.IsActive, 300));
             Assert.Equal("PumpkinField", Application.loadedLevelName);
         }
-            /// <summary>The "Gear" window with its three tab checkboxes and its view model.</summary>
+
+        /// <summary>
+        /// The "Gear" window with its three tab checkboxes and its view model.
+        /// </summary>
         private static MultiWindowViewModel Gear()
         {
             var lWindow = Startup.Create<UIWindow>("Gear");

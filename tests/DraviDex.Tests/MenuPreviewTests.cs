@@ -6,7 +6,9 @@ using Xunit;
 
 namespace DraviDex.Tests
 {
-    /// <summary>Job 14: the equipped skin shown in the menu, turned by the player's drag.</summary>
+    /// <summary>
+    /// Job 14: the equipped skin shown in the menu, turned by the player's drag.
+    /// </summary>
     public class MenuPreviewTests : World
     {
         [Fact]

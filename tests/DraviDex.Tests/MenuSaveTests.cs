@@ -12,7 +12,9 @@ using Object = UnityEngine.Object;
 
 namespace DraviDex.Tests
 {
-    /// <summary>Job 15: the player's progress saved to the encrypted file and read back on the next start.</summary>
+    /// <summary>
+    /// Job 15: the player's progress saved to the encrypted file and read back on the next start.
+    /// </summary>
     public class MenuSaveTests : World
     {
         private static string SaveFile

@@ -6,10 +6,14 @@ using Xunit;
 
 namespace DraviDex.Tests
 {
-    /// <summary>The few objects of the menu scene that the menu jobs of these tests reach.</summary>
+    /// <summary>
+    /// The few objects of the menu scene that the menu jobs of these tests reach.
+    /// </summary>
     internal static class MenuSceneParts
     {
-        /// <summary>The notification window with the widgets its layout held, closed by its Start.</summary>
+        /// <summary>
+        /// The notification window with the widgets its layout held, closed by its Start.
+        /// </summary>
         public static NotifyWindow Notify()
         {
             var lObject = new GameObject("NotifyWindow");
@@ -25,7 +29,9 @@ namespace DraviDex.Tests
             return lWindow;
         }
 
-        /// <summary>The next start: the world is cleared and booted again on the same folder.</summary>
+        /// <summary>
+        /// The next start: the world is cleared and booted again on the same folder.
+        /// </summary>
         public static void Restart(string folder)
         {
             World.Clear();

@@ -17,7 +17,9 @@ namespace DraviDex.Tests
     /// </summary>
     internal static class MenuScene
     {
-        /// <summary>The scene's UInjector on the target's object, handing it the named services.</summary>
+        /// <summary>
+        /// The scene's UInjector on the target's object, handing it the named services.
+        /// </summary>
         public static T Inject<T>(T target, params string[] properties) where T : MonoBehaviour
         {
             var lInjector = target.gameObject.AddComponent<UInjector>();
@@ -27,7 +29,9 @@ namespace DraviDex.Tests
             return target;
         }
 
-        /// <summary>A window of the scene, awake and closed by its Start.</summary>
+        /// <summary>
+        /// A window of the scene, awake and closed by its Start.
+        /// </summary>
         public static T Window<T>() where T : UIWindow
         {
             var lWindow = Startup.Create<T>(typeof(T).Name);
@@ -48,7 +52,9 @@ namespace DraviDex.Tests
             return lObject.AddComponent<T>();
         }
 
-        /// <summary>NGUI's camera sends OnClick to the object under the touch.</summary>
+        /// <summary>
+        /// NGUI's camera sends OnClick to the object under the touch.
+        /// </summary>
         public static void Click(GameObject target)
         {
             target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -145,7 +151,8 @@ namespace DraviDex.Tests
             Assert.Equal(50m, lStuff.Account.Balance);
             Assert.True(lNoFunds.IsActive);
         }
-            [Fact]
+
+        [Fact]
         public void WeaponShopUnlocksAWeaponForGoldAndAnnouncesIt()
         {
             BootToMenu();

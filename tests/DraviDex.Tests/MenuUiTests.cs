@@ -15,7 +15,9 @@ using Object = UnityEngine.Object;
 
 namespace DraviDex.Tests
 {
-    /// <summary>Menu jobs 9 (notifications), 10 (settings), 11 (price colour) and 13 (hints).</summary>
+    /// <summary>
+    /// Menu jobs 9 (notifications), 10 (settings), 11 (price colour) and 13 (hints).
+    /// </summary>
     public class MenuUiTests : World
     {
         private static NotifyWindow.NotifyContext Notice(string header, int priority, System.Action reaction = null)
@@ -49,7 +51,9 @@ namespace DraviDex.Tests
             Assert.Null(lWindow.Current);
         }
 
-        /// <summary>The settings window with its two sliders and the auto-aim checkbox.</summary>
+        /// <summary>
+        /// The settings window with its two sliders and the auto-aim checkbox.
+        /// </summary>
         private static SettingsViewModel Settings(out UISlider music, out UISlider effects, out UICheckbox autoAim)
         {
             var lObject = new GameObject("Settings");
@@ -58,11 +62,12 @@ namespace DraviDex.Tests
             music = Startup.Child<UISlider>(lObject, "Music");
             effects = Startup.Child<UISlider>(lObject, "Effects");
             autoAim = Startup.Child<UICheckbox>(lObject, "AutoAim");
-            foreach (var lPair in new (Component Widget, string Property)[] { (music, "MusicVolume"), (effects, "EffectVolume"), (autoAim, "AutoAim") })
+            var lViews = new DuplexView[] { music.gameObject.AddComponent<UISliderView>(), effects.gameObject.AddComponent<UISliderView>(), autoAim.gameObject.AddComponent<UICheckboxView>() };
+            var lProperties = new[] { "MusicVolume", "EffectVolume", "AutoAim" };
+            for (var i = 0; i < lViews.Length; i++)
             {
-                DuplexView lView = lPair.Widget is UISlider ? lPair.Widget.gameObject.AddComponent<UISliderView>() : lPair.Widget.gameObject.AddComponent<UICheckboxView>();
-                lView.PropertyName = lPair.Property;
-                lView.viewMode = ViewMode.Operator;
+                lViews[i].PropertyName = lProperties[i];
+                lViews[i].viewMode = ViewMode.Operator;
             }
             lObject.SetActive(true);
             Engine.Run(1);

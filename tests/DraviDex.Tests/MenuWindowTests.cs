@@ -11,7 +11,10 @@ using Xunit;
 
 namespace DraviDex.Tests
 {
-    /// <summary>Job 16: the rules of the VALTANIX windows and the UniBinding views that the other menu tests do not reach.</summary>
+    /// <summary>
+    /// Job 16: the rules of the VALTANIX windows and the UniBinding views that the other menu tests
+    /// do not reach.
+    /// </summary>
     public class MenuWindowTests : World
     {
         private static GameObject Asleep(string name, GameObject parent = null)

@@ -247,7 +247,9 @@ namespace DraviDex.Tests
             Assert.Contains("Show Leaderboards -> Level = " + Environment.NewLine, Log);
         }
 
-        /// <summary>The store window with an item view per ID, and the dialog the thanks copy.</summary>
+        /// <summary>
+        /// The store window with an item view per ID, and the dialog the thanks copy.
+        /// </summary>
         private static MarketWindowViewModel MarketWindow(params string[] ids)
         {
             var lDialog = Startup.Create<DescriptionWindow>("Description");
