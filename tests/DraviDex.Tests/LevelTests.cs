@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Diagnostics;
-using System.Reflection;
 using System.Threading;
 using BRARIMEX.Features.Timer;
 using DraviDex.Data;
@@ -256,10 +255,11 @@ namespace DraviDex.Tests
             using (CreatureRegistry.CreatureAppearenceFeed.Subscribe(x => lAppeared.Add(x.Stats.characterInfo.CharacterName)))
             {
                 var lSpawners = new List<FixedObjectSpawner>();
-                foreach (var lTower in new[] { ("Tower C", 2), ("Tower B", 1), ("Tower A", 0) })
+                var lTowers = new[] { "Tower C", "Tower B", "Tower A" };
+                for (var i = 0; i < lTowers.Length; i++)
                 {
-                    var lSpawner = Spawner<TowerSpawner>(Prefab(lTower.Item1, CreatureRole.Tower, ModelType.Tower));
-                    lSpawner.SpawnOrder = lTower.Item2;
+                    var lSpawner = Spawner<TowerSpawner>(Prefab(lTowers[i], CreatureRole.Tower, ModelType.Tower));
+                    lSpawner.SpawnOrder = lTowers.Length - 1 - i;
                     lSpawners.Add(lSpawner);
                 }
                 var lBoss = Spawner<BossSpawner>(Prefab("Reaper King", CreatureRole.Boss, ModelType.Mob));
@@ -309,7 +309,7 @@ namespace DraviDex.Tests
             LoadLevel("Graveyard", TimeSpan.FromMinutes(3), TimerDirection.Down);
             var lCamera = new GameObject("Tower Camera").AddComponent<TowerDeathCamera>();
             var lTowers = new[] { "Tower A", "Tower B" }.Select(x => Spawner<TowerSpawner>(Prefab(x, CreatureRole.Tower, ModelType.Tower))).ToList();
-            lTowers.ForEach(x => typeof(BaseStats).GetField("mParsedVitality", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(x.SpawnObject.GetComponent<BaseStats>(), 300f));
+            lTowers.ForEach(x => Set(x.SpawnObject.GetComponent<BaseStats>(), "mParsedVitality", 300f));
             lTowers.ForEach(x => x.gameObject.SetActive(true));
             LevelEvents.StartLevel();
             Engine.Run(3);

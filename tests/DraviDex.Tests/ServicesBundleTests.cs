@@ -12,7 +12,7 @@ namespace DraviDex.Tests
     /// <summary>
     /// Assets loaded by type from their bundles, with the readiness layers.
     /// </summary>
-    public class ServicesBundleTests : ServicesWorld
+    public class ServicesBundleTests : World
     {
         private static ResourceLoaderBase Loader(ResourceType type)
         {

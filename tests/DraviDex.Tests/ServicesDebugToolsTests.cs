@@ -15,7 +15,7 @@ namespace DraviDex.Tests
     /// <summary>
     /// The debug and editor tools the code offers.
     /// </summary>
-    public class ServicesDebugToolsTests : ServicesWorld
+    public class ServicesDebugToolsTests : World
     {
         private static void Press(params string[] buttons)
         {

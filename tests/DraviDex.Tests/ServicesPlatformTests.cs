@@ -9,7 +9,7 @@ namespace DraviDex.Tests
     /// <summary>
     /// Where each platform finds a bundle.
     /// </summary>
-    public class ServicesPlatformTests : ServicesWorld
+    public class ServicesPlatformTests : World
     {
         [Fact]
         public void TheEditorFindsBundlesInStreamingAssetsAndAndroidAfterItsExpansions()

@@ -13,16 +13,9 @@ using Xunit;
 namespace DraviDex.Tests
 {
     /// <summary>
-    /// The world of the services tests.
-    /// </summary>
-    public abstract class ServicesWorld : World
-    {
-    }
-
-    /// <summary>
     /// The outside services: expansion download, purchases, rewarded video, ads, leaderboards.
     /// </summary>
-    public class ServicesTests : ServicesWorld
+    public class ServicesTests : World
     {
 
         [Fact]
