@@ -108,7 +108,7 @@ namespace DraviDex.Tests
         /// The weapon model as its prefab held it: an attribute holder naming the point where shots
         /// leave the barrel.
         /// </summary>
-        private static void GiveParticleSource(string weapon)
+        internal static void GiveParticleSource(string weapon)
         {
             var lModel = StaticResourceManager.ResourceManager.GetWeaponModel(weapon);
             if (lModel.GetComponent<AttributeHolder>() != null)

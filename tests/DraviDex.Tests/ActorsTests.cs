@@ -422,12 +422,7 @@ namespace DraviDex.Tests
             var lResources = StaticResourceManager.ResourceManager;
             // The revolver's model marks its muzzle; its damaging element is a flash that bursts
             // and lives half a second.
-            var lModel = lResources.GetWeaponModel("revolver");
-            var lMuzzle = new GameObject("Muzzle");
-            lMuzzle.transform.parent = lModel.transform;
-            lMuzzle.transform.localPosition = new Vector3(0, 0, 0.5f);
-            lMuzzle.AddComponent<ModelAttribute>().modelAttributeTypes.Add(ModelAttributeType.ParticleSource);
-            lModel.AddComponent<AttributeHolder>().ModelAttributes.Add(lMuzzle.GetComponent<ModelAttribute>());
+            ActorTests.GiveParticleSource("revolver");
             var lElement = lResources.GetWeaponDamagingElement("revolver");
             var lMaster = lElement.AddComponent<WeaponParticleOpertorMaster>();
             lMaster.TimeToLife = 0.5f;

@@ -66,7 +66,7 @@ namespace DraviDex.Tests
         public void KillsAndPickupsCompleteAchievementsWhoseRewardIsClaimedOnce()
         {
             BootToMenu();
-            var lNotify = MenuSceneParts.Notify();
+            var lNotify = MenuScene.Notify();
             var lWindow = Window();
             var lAccount = Get<IPlayerStuff>().Account;
             var lLevel = LevelOperations.CurrentLevelInfo;

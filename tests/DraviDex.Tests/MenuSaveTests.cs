@@ -31,7 +31,7 @@ namespace DraviDex.Tests
         public void ProgressSavedInTheMenuComesBackOnTheNextStart()
         {
             BootToMenu();
-            MenuSceneParts.Notify();
+            MenuScene.Notify();
             var lStuff = Get<IPlayerStuff>();
             var lDb = Get<IHunterDb>();
             lStuff.Account.ExecutePayment(new Payment(new Gold(750), PaymentOperation.Deposit));
@@ -49,7 +49,7 @@ namespace DraviDex.Tests
             SaveUtils.Save<PlayerSave>();
 
             Assert.DoesNotContain("Shotgun", File.ReadAllText(SaveFile));
-            MenuSceneParts.Restart(Folder);
+            MenuScene.Restart(Folder);
             lStuff = Get<IPlayerStuff>();
             lDb = Get<IHunterDb>();
             Assert.Equal(750m, lStuff.Account.Balance);
@@ -75,7 +75,7 @@ namespace DraviDex.Tests
         public void TheInspectorTriggersSaveLoadResetAndClearThePrefs()
         {
             BootToMenu();
-            MenuSceneParts.Notify();
+            MenuScene.Notify();
             var lStuff = Get<IPlayerStuff>();
             lStuff.Scores = 300;
             lStuff.Adblock = true;
@@ -97,7 +97,7 @@ namespace DraviDex.Tests
             Engine.Run(1);
             Assert.Equal(0, lStuff.Scores);
             Assert.False(lStuff.Adblock);
-            MenuSceneParts.Restart(Folder);
+            MenuScene.Restart(Folder);
             Assert.Equal(0, Get<IPlayerStuff>().Scores);
         }
 

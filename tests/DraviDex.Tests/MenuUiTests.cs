@@ -28,7 +28,7 @@ namespace DraviDex.Tests
         [Fact]
         public void NotificationsShowOneAtATimeInTheirQueueOrder()
         {
-            var lWindow = MenuSceneParts.Notify();
+            var lWindow = MenuScene.Notify();
             var lReacted = 0;
             lWindow.Enqueue(Notice("Late", 2), Notice("Early", 1, () => lReacted++));
             Assert.False(lWindow.IsActive);
@@ -94,7 +94,7 @@ namespace DraviDex.Tests
             Assert.Equal(0.25f, lMusicSource.audioSource.volume);
 
             Application.Quit();
-            MenuSceneParts.Restart(Folder);
+            MenuScene.Restart(Folder);
             NGUITools.soundVolume = 1f;
             Settings(out lMusic, out lEffects, out lAutoAim);
             Assert.Equal(0.25f, lMusic.sliderValue);

@@ -27,11 +27,6 @@ namespace DraviDex.Tests
             return lObject;
         }
 
-        private static void Click(GameObject button)
-        {
-            button.SendMessage("OnClick", SendMessageOptions.RequireReceiver);
-        }
-
         [Fact]
         public void WindowsOpenFromTheirButtonAndCloseFromTheirEntry()
         {
@@ -52,11 +47,11 @@ namespace DraviDex.Tests
             Engine.Run(1);
             Assert.False(lWindow.IsActive);
 
-            Click(lControl.gameObject);
+            MenuScene.Click(lControl.gameObject);
             Assert.True(lWindow.IsActive);
             Assert.Same(lWindow, UIWindow.GetWindow("SETTINGS"));
             Assert.Same(lEntry, lWindow.GetEntry(lEntry.ID));
-            Click(lEntry.gameObject);
+            MenuScene.Click(lEntry.gameObject);
             Assert.False(lWindow.IsActive);
             Assert.Equal(new[] { WindowAction.CloseWindow, WindowAction.OpenWindow, WindowAction.CloseWindow }, lActions);
             Assert.Equal(new[] { lEntry.ID }, lSelected);
@@ -87,11 +82,11 @@ namespace DraviDex.Tests
             lBack.relations.Add(new UINavigator.Relation { eventType = UINavigator.NavigationEvent.OnEnter, message = new VALTANIX.Message { enabled = true, enableReceiver = true, receiver = lEntered } });
             lMain.SetActive(true);
 
-            Click(lPlay.gameObject);
+            MenuScene.Click(lPlay.gameObject);
             Assert.False(lMain.activeSelf);
             Assert.True(lBack.gameObject.activeInHierarchy);
             Assert.True(lEntered.activeSelf);
-            Click(lBack.gameObject);
+            MenuScene.Click(lBack.gameObject);
             Assert.False(lLevels.activeSelf);
             Assert.True(lPlay.gameObject.activeInHierarchy);
             Assert.Null(UINavigator.GetLastPoint());
@@ -140,7 +135,7 @@ namespace DraviDex.Tests
         public void ViewsFollowTheirModelThroughAContextReference()
         {
             BootToMenu();
-            MenuSceneParts.Notify();
+            MenuScene.Notify();
             var lStuff = Get<IPlayerStuff>();
             var lRow = Asleep("Weapon[3] - Crossbow");
             var lModel = lRow.AddComponent<PlayerWeaponViewModel>();

@@ -61,26 +61,19 @@ namespace DraviDex.Tests
             Assert.Equal(new[] { (int)ResourceLoadImportance.LoadBeforeLevel }, lReady.Distinct());
         }
 
-        /// <summary>
-        /// The bundles copied beside the test's saves, which the engine then reads.
-        /// </summary>
-        private string CopyOfStreamingAssets()
+        [Fact]
+        public void ABundleThatCannotBeReadStaysFailedAndNothingLoadsFromIt()
         {
+            // The bundles are copied beside the test's saves: one unreadable, two missing, one a
+            // link to nothing (found, but its download fails).
             var lStreaming = Path.Combine(Folder, "StreamingAssets");
             Directory.CreateDirectory(lStreaming);
             foreach (var lFile in Directory.GetFiles(Engine.StreamingAssetsPath))
                 File.Copy(lFile, Path.Combine(lStreaming, Path.GetFileName(lFile)));
             Engine.StreamingAssetsPath = lStreaming;
-            return lStreaming;
-        }
-
-        [Fact]
-        public void ABundleThatCannotBeReadStaysFailedAndNothingLoadsFromIt()
-        {
-            // One bundle unreadable, one missing, one a link to nothing (found, but its download fails).
-            var lStreaming = CopyOfStreamingAssets();
             File.WriteAllText(Path.Combine(lStreaming, "weaponmodels.unity3d"), "PK not a bundle");
             File.Delete(Path.Combine(lStreaming, "longaudioclips.unity3d"));
+            File.Delete(Path.Combine(lStreaming, "Graveyard.unity3d"));
             File.Delete(Path.Combine(lStreaming, "perks.unity3d"));
             File.CreateSymbolicLink(Path.Combine(lStreaming, "perks.unity3d"), Path.Combine(Folder, "gone"));
 
@@ -102,6 +95,13 @@ namespace DraviDex.Tests
             Assert.Empty(Loader(ResourceType.LongAudioClips).ObjectStorage);
             Assert.NotEmpty(Loader(ResourceType.CharacterModels).ObjectStorage);
             Assert.True(Get<IResourcesReadiness>().Ready((int)ResourceLoadImportance.LoadBeforeMenu));
+
+            // A level whose bundle is gone, and which the build does not hold, is refused.
+            LevelOperations.ChangeLevel("Graveyard", lDone.Add);
+            Engine.Run(10);
+            Assert.Equal(new[] { false }, lDone);
+            Assert.Contains("without bundle, but you don't even want to add it to build settings", Log);
+            Assert.Equal("Main Menu", Application.loadedLevelName);
         }
 
         [Fact]
@@ -116,20 +116,6 @@ namespace DraviDex.Tests
             Assert.Contains(lProgress, x => x > 0f && x < 1f);
             Assert.All(lProgress, x => Assert.InRange(x, 0f, 1f));
             Assert.Equal(10, lRequest.Assets.Count);
-        }
-
-        [Fact]
-        public void ALevelWithoutItsBundleThatTheBuildDoesNotHoldIsRefusedAndTheMenuStays()
-        {
-            File.Delete(Path.Combine(CopyOfStreamingAssets(), "Graveyard.unity3d"));
-            BootToMenu();
-            var lLoaded = new List<bool>();
-            LevelOperations.ChangeLevel("Graveyard", lLoaded.Add);
-            Engine.Run(10);
-
-            Assert.Equal(new[] { false }, lLoaded);
-            Assert.Contains("without bundle, but you don't even want to add it to build settings", Log);
-            Assert.Equal("Main Menu", Application.loadedLevelName);
         }
     }
 }
