@@ -15,7 +15,7 @@ namespace DraviDex.Tests
     /// engine content: the character models bundle holds blank prefabs, which a test fills with the
     /// components the prefab held before the game spawns it through its pool.
     /// </summary>
-    public class ActorsTests : World
+    public class ActorsTests : LevelWorld
     {
         /// <summary>
         /// Boots to the menu and makes the named level current, as its load did.
@@ -25,23 +25,6 @@ namespace DraviDex.Tests
             BootToMenu();
             LevelOperations.CurrentLevelInfo = new Property<PersistentLevelInfo>(LevelInfoHolder.Instance.LevelInfos.First(l => l.LevelName == level));
             new GameObject("DynamicObject").AddComponent<DynamicObject>();
-        }
-
-        /// <summary>
-        /// The level scene's LevelEvents and TimerSetup; the level's timer starts on the next
-        /// frame and with it LevelStarting.
-        /// </summary>
-        private static void StartLevel()
-        {
-            var lLevel = new GameObject("Level");
-            lLevel.SetActive(false);
-            lLevel.AddComponent<LevelEvents>();
-            var lTimer = lLevel.AddComponent<TimerSetup>();
-            lTimer.gameTimer.initialTime = new TimerSetup.TimeSpanSerialized();
-            lTimer.gameTimer.interval = new TimerSetup.TimeSpanSerialized { minutes = 5 };
-            lLevel.SetActive(true);
-            Engine.Run(1);
-            LevelEvents.StartLevel();
         }
 
         private static T Add<T>(GameObject prefab) where T : Component
@@ -304,7 +287,7 @@ namespace DraviDex.Tests
             lMud.gameObject.AddComponent<BoxCollider>().isTrigger = true;
             foreach (var lHazard in new Component[] { lPlate, lSpikes, lFlames, lTimer, lGate, lMud })
                 lHazard.gameObject.SetActive(true);
-            StartLevel();
+            StartLevel("Secret Level", 5);
             Assert.False(lFlames.gameObject.activeSelf);
 
             // A mob on the plate does nothing; the player sets it off after its delay.

@@ -57,7 +57,7 @@ namespace DraviDex.Tests
         }
 
         [Fact]
-        public void ReloaderGameFlowDebugAndAdminConsoleDriveTimeAndLevel()
+        public void ReloaderAndGameFlowDebugDriveTimeAndLevel()
         {
             BootToMenu();
             var lTools = new GameObject("Debug");

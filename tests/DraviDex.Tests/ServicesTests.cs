@@ -116,16 +116,13 @@ namespace DraviDex.Tests
             Assert.False(Heyzap.Heyzap.IsAvailable);
             Assert.DoesNotContain("Heyzap:", Log);
 
+            // The mock's show and banner are the debug GUI's test.
             Heyzap.Heyzap.SDK = null;
             Heyzap.Heyzap.Fetch();
-            Heyzap.Heyzap.Show();
             Heyzap.Heyzap.Hide();
-            Heyzap.Heyzap.ShowBanner(Heyzap.HeyzapPosition.Top);
             Assert.False(Heyzap.Heyzap.IsAvailable);
             Assert.Contains("Heyzap: Fetch Interstitial", Log);
-            Assert.Contains("Heyzap: Show Interstitial", Log);
             Assert.Contains("Heyzap: Hide Interstitial", Log);
-            Assert.Contains("Heyzap: Show Banner -> Position = Top", Log);
         }
 
         [Fact]
