@@ -130,7 +130,7 @@ namespace UnityEngine
         internal static IEnumerable<string> Files(string directory)
         {
             return Directory.Exists(directory)
-                ? Directory.EnumerateFiles(directory, "*", SearchOption.AllDirectories).Where(f => !f.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)).OrderBy(f => f, StringComparer.Ordinal)
+                ? Directory.EnumerateFiles(directory, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal)
                 : Enumerable.Empty<string>();
         }
 
