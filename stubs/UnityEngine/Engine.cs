@@ -74,6 +74,7 @@ namespace UnityEngine
             sDestroys.Clear();
             Coroutines.Reset();
             Time.Reset();
+            Random.Reset();
             Application.Reset();
             Input.Reset();
             GUI.Reset();

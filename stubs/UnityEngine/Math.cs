@@ -298,6 +298,8 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random rng = new System.Random();
+        // The engine's reset starts the numbers again from one seed, so a world built after it draws the same ones.
+        internal static void Reset() { rng = new System.Random(1); }
         /// <summary>
         /// A float in [0, 1], both ends included.
         /// </summary>
