@@ -68,12 +68,7 @@ namespace DraviDex.Tests
             }
             foreach (var lPart in parts)
                 lObject.AddComponent(lPart);
-            var lHand = new GameObject("Hand");
-            lHand.transform.parent = lObject.transform;
-            lHand.transform.localPosition = new Vector3(0.4f, 1, 0);
-            var lHandAttribute = lHand.AddComponent<ModelAttribute>();
-            lHandAttribute.modelAttributeTypes.Add(ModelAttributeType.WeaponHolder);
-            lObject.GetComponent<AttributeHolder>().ModelAttributes.Add(lHandAttribute);
+            lObject.GetComponent<AttributeHolder>().ModelAttributes.Add(Attribute(lObject, "Hand", new Vector3(0.4f, 1, 0), ModelAttributeType.WeaponHolder));
             lObject.GetComponent<CharacterStatInteraction>().characterInfo = new CharacterInfo(name, type, score, perkChance, 100, role, "", 2, 2);
             var lStats = lObject.GetComponent<BaseStats>();
             Set(lStats, "mParsedVitality", vitality);
@@ -113,12 +108,20 @@ namespace DraviDex.Tests
             var lModel = StaticResourceManager.ResourceManager.GetWeaponModel(weapon);
             if (lModel.GetComponent<AttributeHolder>() != null)
                 return;
-            var lSource = new GameObject("ParticleSource");
-            lSource.transform.parent = lModel.transform;
-            lSource.transform.localPosition = new Vector3(0, 1, 0.5f);
-            var lAttribute = lSource.AddComponent<ModelAttribute>();
-            lAttribute.modelAttributeTypes.Add(ModelAttributeType.ParticleSource);
-            lModel.AddComponent<AttributeHolder>().ModelAttributes.Add(lAttribute);
+            lModel.AddComponent<AttributeHolder>().ModelAttributes.Add(Attribute(lModel, "ParticleSource", new Vector3(0, 1, 0.5f), ModelAttributeType.ParticleSource));
+        }
+
+        /// <summary>
+        /// A point of the model, as its prefab marked it: a child at that place with its attribute.
+        /// </summary>
+        internal static ModelAttribute Attribute(GameObject model, string name, Vector3 position, ModelAttributeType type)
+        {
+            var lPoint = new GameObject(name);
+            lPoint.transform.parent = model.transform;
+            lPoint.transform.localPosition = position;
+            var lAttribute = lPoint.AddComponent<ModelAttribute>();
+            lAttribute.modelAttributeTypes.Add(type);
+            return lAttribute;
         }
 
         /// <summary>

@@ -46,15 +46,11 @@ namespace DraviDex.Tests
             Set(lStats, "mParsedSpeed", 3f);
             Set(lStats, "mParsedAgility", 100f);
             Set(lStats, "mParsedDamage", 100f);
-            var lHead = new GameObject("Head");
-            lHead.transform.parent = lPrefab.transform;
-            lHead.transform.localPosition = new Vector3(0, 1.7f, 0);
-            lHead.AddComponent<ModelAttribute>().modelAttributeTypes.Add(ModelAttributeType.Head);
-            var lHand = new GameObject("Hand");
-            lHand.transform.parent = lPrefab.transform;
-            lHand.transform.localPosition = new Vector3(0.4f, 1.2f, 0);
-            lHand.AddComponent<ModelAttribute>().modelAttributeTypes.Add(ModelAttributeType.WeaponHolder);
-            Add<AttributeHolder>(lPrefab).ModelAttributes.AddRange(new[] { lHead.GetComponent<ModelAttribute>(), lHand.GetComponent<ModelAttribute>() });
+            Add<AttributeHolder>(lPrefab).ModelAttributes.AddRange(new[]
+            {
+                ActorTests.Attribute(lPrefab, "Head", new Vector3(0, 1.7f, 0), ModelAttributeType.Head),
+                ActorTests.Attribute(lPrefab, "Hand", new Vector3(0.4f, 1.2f, 0), ModelAttributeType.WeaponHolder)
+            });
             var lCollider = Add<CapsuleCollider>(lPrefab);
             lCollider.center = new Vector3(0, 1, 0);
             Add<Rigidbody>(lPrefab);

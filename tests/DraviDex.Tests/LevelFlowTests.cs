@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BRARIMEX.Payments;
 using DraviDex.Data;
-using DraviDex.Finances;
 using DraviDex.Player;
 using DraviDex.Save;
 using DraviDex.UI;
@@ -43,7 +42,7 @@ namespace DraviDex.Tests
 
         private static void Deposit(int amount)
         {
-            Get<IPlayerStuff>().Account.ExecutePayment(new Payment(new Gold(amount), PaymentOperation.Deposit));
+            MenuScene.Pay(Get<IPlayerStuff>().Account, amount, PaymentOperation.Deposit);
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System.Linq;
 using BRARIMEX.Features.Timer;
 using BRARIMEX.Payments;
 using DraviDex.Data;
-using DraviDex.Finances;
 using DraviDex.Host;
 using DraviDex.Player;
 using DraviDex.Save;
@@ -141,7 +140,7 @@ namespace DraviDex.Tests
             lData.TowerHealth = 100;
             lData.Skull = 7;
             Scoreboard.IncrementScore(30);
-            Get<IPlayerStuff>().Account.ExecutePayment(new Payment(new Gold(25), PaymentOperation.Deposit));
+            MenuScene.Pay(Get<IPlayerStuff>().Account, 25, PaymentOperation.Deposit);
             KillingInteractions.Score += 10;
             KillingInteractions.KillStreak++;
             KillingInteractions.Score += 10;
@@ -304,7 +303,7 @@ namespace DraviDex.Tests
             BootToMenu();
             CharacterPrefab("DraviDex", ModelType.Player, CreatureRole.Player, 100f, typeof(NewPerkExecutor), typeof(CharacterPerkManager));
             var lAccount = Get<IPlayerStuff>().Account;
-            lAccount.ExecutePayment(new Payment(new Gold(150), PaymentOperation.Deposit));
+            MenuScene.Pay(lAccount, 150, PaymentOperation.Deposit);
             var lHud = BuildHud();
             var lTap = DefeatWindows(lHud);
             StartLevel("Graveyard", 3, PlayerScene);

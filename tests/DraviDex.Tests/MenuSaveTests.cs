@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using BRARIMEX.Payments;
 using DraviDex.Data;
-using DraviDex.Finances;
 using DraviDex.Host;
 using DraviDex.Player;
 using DraviDex.Save;
@@ -34,7 +33,7 @@ namespace DraviDex.Tests
             MenuScene.Notify();
             var lStuff = Get<IPlayerStuff>();
             var lDb = Get<IHunterDb>();
-            lStuff.Account.ExecutePayment(new Payment(new Gold(750), PaymentOperation.Deposit));
+            MenuScene.Pay(lStuff.Account, 750, PaymentOperation.Deposit);
             lStuff.Scores = 1200;
             lDb.Weapons["Shotgun"].IsPurchased = true;
             lStuff.Equipment.EquipWeapon(lDb.Weapons["Shotgun"]);

@@ -4,7 +4,6 @@ using System.Linq;
 using BRARIMEX.Data;
 using BRARIMEX.Payments;
 using DraviDex.Data;
-using DraviDex.Finances;
 using DraviDex.Player;
 using DraviDex.UI;
 using UniBinding;
@@ -125,7 +124,7 @@ namespace DraviDex.Tests
             Engine.Run(30);
             Assert.Equal(Color.red, lLabel.color);
 
-            lStuff.Account.ExecutePayment(new Payment(new Gold(200), PaymentOperation.Deposit));
+            MenuScene.Pay(lStuff.Account, 200, PaymentOperation.Deposit);
             Engine.Run(30);
             Assert.Equal(Color.white, lLabel.color);
         }
