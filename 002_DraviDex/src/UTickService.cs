@@ -261,7 +261,8 @@ public sealed class UTickService : MonoBehaviour, ITickService
 
             mTimeStamp = Stopwatch.GetTimestamp();
 
-            foreach (var tickable in Tickables)
+            // A copy is walked, so a tickable may register another from inside its Tick.
+            foreach (var tickable in new List<ITickable>(Tickables))
             {
                 // Stamps come from Stopwatch ticks, so tickables measure real time regardless of
                 // the time scale.

@@ -146,6 +146,30 @@ namespace DraviDex.Tests
         }
 
         [Fact]
+        public void ATimerRegisteredFromAnotherTimersTickIsTickedAndTheFirstTicksOn()
+        {
+            BootToMenu();
+            var lService = TickServiceFactory.GetService(TickServiceType.Unity3D);
+            var lFirst = new ExternalDuplexTimer(new TimerSettings { Interval = TimeSpan.FromMinutes(1) });
+            var lSecond = new ExternalDuplexTimer(new TimerSettings { Interval = TimeSpan.FromMinutes(1) });
+            var lFirstTicks = 0;
+            var lSecondTicks = 0;
+            lFirst.Ticked += (sender, time) =>
+            {
+                if (lFirstTicks++ == 0)
+                    lService.Register(lSecond);
+            };
+            lSecond.Ticked += (sender, time) => lSecondTicks++;
+            lFirst.Start();
+            lSecond.Start();
+            lService.Register(lFirst);
+
+            Engine.Run(5);
+            Assert.Equal(5, lFirstTicks);
+            Assert.Equal(4, lSecondTicks);
+        }
+
+        [Fact]
         public void TheScreenIsKeptAwake()
         {
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
