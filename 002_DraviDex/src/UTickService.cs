@@ -161,8 +161,8 @@ public sealed class UTickService : MonoBehaviour, ITickService
     public void Stop()
     {
         _isRunning = false;
-        // Stopping by method name does not end a coroutine started from an IEnumerator, so the
-        // loop exits because IsRunning turns false.
+        // The coroutine was started by its method name, so stopping by that name ends it at once
+        // and a Start in the same frame cannot leave two loops running.
         StopCoroutine("TickCoroutine");
         _tickCoroutine = null;
     }
@@ -183,7 +183,7 @@ public sealed class UTickService : MonoBehaviour, ITickService
         _isRunning = enabled = true;
         if (_tickCoroutine == null)
         {
-            _tickCoroutine = StartCoroutine(TickCoroutine());
+            _tickCoroutine = StartCoroutine("TickCoroutine");
         }
     }
 
@@ -205,8 +205,10 @@ public sealed class UTickService : MonoBehaviour, ITickService
 
     public void OnDisable()
     {
-        // Unity stops coroutines on disable, so the handle is cleared so OnEnable can start a new
+        // Unity stops coroutines only when the object is deactivated, not when the component is
+        // disabled, so the loop is stopped here and the handle cleared so OnEnable can start a new
         // one.
+        StopCoroutine("TickCoroutine");
         _tickCoroutine = null;
     }
 

@@ -170,6 +170,31 @@ namespace DraviDex.Tests
         }
 
         [Fact]
+        public void APauseOrADisableUndoneWithinAFrameLeavesTheTimerTickingOncePerFrame()
+        {
+            BootToMenu();
+            var lService = UTickService.Get();
+            var lTimer = new ExternalDuplexTimer(new TimerSettings { Interval = TimeSpan.FromMinutes(1) });
+            var lTicks = 0;
+            lTimer.Ticked += (sender, time) => lTicks++;
+            lTimer.Start();
+            lService.Register(lTimer);
+            Engine.Run(1);
+
+            BRARIMEX.GameFlow.Pause();
+            BRARIMEX.GameFlow.Resume();
+            lTicks = 0;
+            Engine.Run(5);
+            Assert.Equal(5, lTicks);
+
+            lService.enabled = false;
+            lService.enabled = true;
+            lTicks = 0;
+            Engine.Run(5);
+            Assert.Equal(5, lTicks);
+        }
+
+        [Fact]
         public void TheScreenIsKeptAwake()
         {
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
