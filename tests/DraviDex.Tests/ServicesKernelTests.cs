@@ -10,6 +10,7 @@ using UNinja;
 using UNinja.ServiceLactor;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace DraviDex.Tests
 {
@@ -79,6 +80,35 @@ namespace DraviDex.Tests
             lLocatorObject.SetActive(false);
             Assert.NotSame(lNinja.Locator, ServiceLocator.Current);
             Assert.Same(lMain.Get<IHunterDb>(), ServiceLocator.Current.GetInstance<IHunterDb>());
+        }
+
+        [Fact]
+        public void ANewLocatorKernelTakesTheLocatorOverWhenTheOldOneIsDestroyed()
+        {
+            BootToMenu();
+            Object.DestroyImmediate(Startup.Kernel.gameObject);
+
+            // The next scene's sound source wakes before its kernel and reads the Locator.
+            var lScene = new GameObject("Level Scene");
+            lScene.SetActive(false);
+            var lMusic = new GameObject("Music");
+            lMusic.transform.parent = lScene.transform;
+            var lSource = lMusic.AddComponent<SpecialAudioSource>();
+            lSource.globalSoundType = GlobalSoundType.BackgroundMusic;
+            lSource.audioSource = lMusic.AddComponent<AudioSource>();
+            var lKernelObject = new GameObject("Level Kernel");
+            lKernelObject.transform.parent = lScene.transform;
+            var lKernel = lKernelObject.AddComponent<UKernel>();
+            lKernel.locator = true;
+            lKernelObject.AddComponent<SettingsModule>();
+            lScene.SetActive(true);
+            Assert.Same(lKernel.Kernel, UKernel.Locator);
+
+            var lAudio = UKernel.Locator.Get<IAudioSettings>();
+            var lVolume = lAudio.MusicVolume;
+            lAudio.MusicVolume = lVolume / 2f;
+            Assert.Equal(lVolume / 2f, lSource.audioSource.volume);
+            lAudio.MusicVolume = lVolume;
         }
     }
 }

@@ -55,8 +55,8 @@ namespace UNinja
 
         #region Public fields
         /// <summary>
-        /// The first kernel to wake with this set becomes the static Locator. Any later one only
-        /// logs a conflict.
+        /// The first kernel to wake with this set becomes the static Locator until it is destroyed.
+        /// Any later one only logs a conflict while it lives.
         /// </summary>
         public bool locator;
 
@@ -208,6 +208,14 @@ namespace UNinja
         public void OnDestroy()
         {
             RemoveKernel(this);
+
+            // A destroyed locator gives the Locator up, and the next access wakes the scene's
+            // kernels again, so a new locator-marked one can claim it.
+            if (mLocator != null && mLocator == _kernel)
+            {
+                mLocator = null;
+                mRegistryAwaken = false;
+            }
         }
 
         #endregion
