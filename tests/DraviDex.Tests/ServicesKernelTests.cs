@@ -36,6 +36,9 @@ namespace DraviDex.Tests
             Assert.Same(lExtra, UKernel.GetKernel("Extra"));
             Assert.NotNull(lExtra.Kernel.Get<IGameSettings>());
             Assert.Null(lExtra.Kernel.TryGet<IHunterDb>());
+            // A second kernel under the same key is not registered, and its end leaves the first.
+            Object.DestroyImmediate(new GameObject("Extra").AddComponent<UKernel>());
+            Assert.Same(lExtra, UKernel.GetKernel("Extra"));
 
             // A reference by key, and a switch by index over it and the second kernel.
             var lSwitchObject = new GameObject("Switch");

@@ -236,7 +236,13 @@ namespace UNinja
         
         private static void RemoveKernel(UKernel kernel)
         {
-            Registry.Remove(kernel.KernelKey);
+            // Only the registered kernel removes its key; a later one with the same key was never
+            // registered.
+            UKernel registered;
+            if (Registry.TryGetValue(kernel.KernelKey, out registered) && ReferenceEquals(registered, kernel))
+            {
+                Registry.Remove(kernel.KernelKey);
+            }
         }
 
         private static void AwakeRegistry()
