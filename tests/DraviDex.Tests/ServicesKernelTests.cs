@@ -78,6 +78,12 @@ namespace DraviDex.Tests
             Assert.Same(lNinja.Locator, ServiceLocator.Current);
             Assert.NotNull(ServiceLocator.Current.GetInstance<IGameSettings>());
             Assert.Throws<CommonServiceLocator.ActivationException>(() => ServiceLocator.Current.GetInstance<IHunterDb>());
+            // Another one enabled and disabled meanwhile hands back to this one.
+            var lOtherObject = new GameObject("Other Locator");
+            var lOther = lOtherObject.AddComponent<NinjaLocator>();
+            Assert.Same(lOther.Locator, ServiceLocator.Current);
+            lOtherObject.SetActive(false);
+            Assert.Same(lNinja.Locator, ServiceLocator.Current);
             // Disabled, it hands back to the one before: the default, which answers from the
             // kernel locator.
             lLocatorObject.SetActive(false);

@@ -110,8 +110,12 @@ namespace UNinja.ServiceLactor
             }
             else
             {
-                // get last history instance
+                // get last history instance, and take it off the history
                 ActiveLocator = History.LastOrDefault();
+                if (History.Count > 0)
+                {
+                    History.RemoveAt(History.Count - 1);
+                }
             }
         }
 
