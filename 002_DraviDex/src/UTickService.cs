@@ -63,8 +63,14 @@ public sealed class UTickService : MonoBehaviour, ITickService
     public static UTickService Get(GameObject go)
     {
         // With a GameObject, returns the service already on it or adds one, rather than falling
-        // back to the shared one.
-        return go != null ? (go.GetComponent<UTickService>() ?? go.AddComponent<UTickService>()) : Get();
+        // back to the shared one. Unity's == is used, as ?? would take the editor's stand-in for a
+        // missing component as a service.
+        if (go == null)
+        {
+            return Get();
+        }
+        var service = go.GetComponent<UTickService>();
+        return service != null ? service : go.AddComponent<UTickService>();
     }
 
     /// <summary>
