@@ -135,7 +135,7 @@ namespace UniBinding
         }
     }
 
-    [UnityEngine.SerializeField]
+    [System.Serializable]
     public class PropertyBindBase
     {
         [UnityEngine.SerializeField]
