@@ -45,6 +45,8 @@ namespace UNinja
                     catch (Exception mException)
                     {
                         Debug.LogError(string.Format("Exception while resolving request for service '{0}':\n{1}", request.Service, mException));
+                        // Current holds no instance for the failed step, so nothing is yielded.
+                        continue;
                     }
                     yield return mCoroutine.Current;
                 }
