@@ -39,12 +39,12 @@ namespace UniBinding
 
             if (!string.IsNullOrEmpty(function))
             {
-                // `children` broadcasts to the receiver and all its descendants. In both cases a
-                // missing handler is not an error.
+                // `children` broadcasts to the receiver and all its descendants. In both cases
+                // `options` says whether a missing handler is an error.
                 if (children)
-                    pReceiver.BroadcastMessage(function, SendMessageOptions.DontRequireReceiver);
+                    pReceiver.BroadcastMessage(function, options);
                 else
-                    pReceiver.SendMessage(function, SendMessageOptions.DontRequireReceiver);
+                    pReceiver.SendMessage(function, options);
             }
         }
     }
