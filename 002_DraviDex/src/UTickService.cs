@@ -63,8 +63,14 @@ public sealed class UTickService : MonoBehaviour, ITickService
     public static UTickService Get(GameObject go)
     {
         // With a GameObject, returns the service already on it or adds one, rather than falling
-        // back to the shared one.
-        return go != null ? (go.GetComponent<UTickService>() ?? go.AddComponent<UTickService>()) : Get();
+        // back to the shared one. Unity's == is used, as ?? would take the editor's stand-in for a
+        // missing component as a service.
+        if (go == null)
+        {
+            return Get();
+        }
+        var service = go.GetComponent<UTickService>();
+        return service != null ? service : go.AddComponent<UTickService>();
     }
 
     /// <summary>
@@ -161,8 +167,8 @@ public sealed class UTickService : MonoBehaviour, ITickService
     public void Stop()
     {
         _isRunning = false;
-        // Stopping by method name does not end a coroutine started from an IEnumerator, so the
-        // loop exits because IsRunning turns false.
+        // The coroutine was started by its method name, so stopping by that name ends it at once
+        // and a Start in the same frame cannot leave two loops running.
         StopCoroutine("TickCoroutine");
         _tickCoroutine = null;
     }
@@ -183,7 +189,7 @@ public sealed class UTickService : MonoBehaviour, ITickService
         _isRunning = enabled = true;
         if (_tickCoroutine == null)
         {
-            _tickCoroutine = StartCoroutine(TickCoroutine());
+            _tickCoroutine = StartCoroutine("TickCoroutine");
         }
     }
 
@@ -205,8 +211,10 @@ public sealed class UTickService : MonoBehaviour, ITickService
 
     public void OnDisable()
     {
-        // Unity stops coroutines on disable, so the handle is cleared so OnEnable can start a new
+        // Unity stops coroutines only when the object is deactivated, not when the component is
+        // disabled, so the loop is stopped here and the handle cleared so OnEnable can start a new
         // one.
+        StopCoroutine("TickCoroutine");
         _tickCoroutine = null;
     }
 
@@ -261,7 +269,8 @@ public sealed class UTickService : MonoBehaviour, ITickService
 
             mTimeStamp = Stopwatch.GetTimestamp();
 
-            foreach (var tickable in Tickables)
+            // A copy is walked, so a tickable may register another from inside its Tick.
+            foreach (var tickable in new List<ITickable>(Tickables))
             {
                 // Stamps come from Stopwatch ticks, so tickables measure real time regardless of
                 // the time scale.

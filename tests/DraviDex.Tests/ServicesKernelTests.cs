@@ -10,6 +10,7 @@ using UNinja;
 using UNinja.ServiceLactor;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace DraviDex.Tests
 {
@@ -35,6 +36,9 @@ namespace DraviDex.Tests
             Assert.Same(lExtra, UKernel.GetKernel("Extra"));
             Assert.NotNull(lExtra.Kernel.Get<IGameSettings>());
             Assert.Null(lExtra.Kernel.TryGet<IHunterDb>());
+            // A second kernel under the same key is not registered, and its end leaves the first.
+            Object.DestroyImmediate(new GameObject("Extra").AddComponent<UKernel>());
+            Assert.Same(lExtra, UKernel.GetKernel("Extra"));
 
             // A reference by key, and a switch by index over it and the second kernel.
             var lSwitchObject = new GameObject("Switch");
@@ -74,11 +78,46 @@ namespace DraviDex.Tests
             Assert.Same(lNinja.Locator, ServiceLocator.Current);
             Assert.NotNull(ServiceLocator.Current.GetInstance<IGameSettings>());
             Assert.Throws<CommonServiceLocator.ActivationException>(() => ServiceLocator.Current.GetInstance<IHunterDb>());
+            // Another one enabled and disabled meanwhile hands back to this one.
+            var lOtherObject = new GameObject("Other Locator");
+            var lOther = lOtherObject.AddComponent<NinjaLocator>();
+            Assert.Same(lOther.Locator, ServiceLocator.Current);
+            lOtherObject.SetActive(false);
+            Assert.Same(lNinja.Locator, ServiceLocator.Current);
             // Disabled, it hands back to the one before: the default, which answers from the
             // kernel locator.
             lLocatorObject.SetActive(false);
             Assert.NotSame(lNinja.Locator, ServiceLocator.Current);
             Assert.Same(lMain.Get<IHunterDb>(), ServiceLocator.Current.GetInstance<IHunterDb>());
+        }
+
+        [Fact]
+        public void ANewLocatorKernelTakesTheLocatorOverWhenTheOldOneIsDestroyed()
+        {
+            BootToMenu();
+            Object.DestroyImmediate(Startup.Kernel.gameObject);
+
+            // The next scene's sound source wakes before its kernel and reads the Locator.
+            var lScene = new GameObject("Level Scene");
+            lScene.SetActive(false);
+            var lMusic = new GameObject("Music");
+            lMusic.transform.parent = lScene.transform;
+            var lSource = lMusic.AddComponent<SpecialAudioSource>();
+            lSource.globalSoundType = GlobalSoundType.BackgroundMusic;
+            lSource.audioSource = lMusic.AddComponent<AudioSource>();
+            var lKernelObject = new GameObject("Level Kernel");
+            lKernelObject.transform.parent = lScene.transform;
+            var lKernel = lKernelObject.AddComponent<UKernel>();
+            lKernel.locator = true;
+            lKernelObject.AddComponent<SettingsModule>();
+            lScene.SetActive(true);
+            Assert.Same(lKernel.Kernel, UKernel.Locator);
+
+            var lAudio = UKernel.Locator.Get<IAudioSettings>();
+            var lVolume = lAudio.MusicVolume;
+            lAudio.MusicVolume = lVolume / 2f;
+            Assert.Equal(lVolume / 2f, lSource.audioSource.volume);
+            lAudio.MusicVolume = lVolume;
         }
     }
 }

@@ -45,6 +45,8 @@ namespace UNinja
                     catch (Exception mException)
                     {
                         Debug.LogError(string.Format("Exception while resolving request for service '{0}':\n{1}", request.Service, mException));
+                        // Current holds no instance for the failed step, so nothing is yielded.
+                        continue;
                     }
                     yield return mCoroutine.Current;
                 }
@@ -55,8 +57,8 @@ namespace UNinja
 
         #region Public fields
         /// <summary>
-        /// The first kernel to wake with this set becomes the static Locator. Any later one only
-        /// logs a conflict.
+        /// The first kernel to wake with this set becomes the static Locator until it is destroyed.
+        /// Any later one only logs a conflict while it lives.
         /// </summary>
         public bool locator;
 
@@ -208,6 +210,14 @@ namespace UNinja
         public void OnDestroy()
         {
             RemoveKernel(this);
+
+            // A destroyed locator gives the Locator up, and the next access wakes the scene's
+            // kernels again, so a new locator-marked one can claim it.
+            if (mLocator != null && mLocator == _kernel)
+            {
+                mLocator = null;
+                mRegistryAwaken = false;
+            }
         }
 
         #endregion
@@ -228,7 +238,13 @@ namespace UNinja
         
         private static void RemoveKernel(UKernel kernel)
         {
-            Registry.Remove(kernel.KernelKey);
+            // Only the registered kernel removes its key; a later one with the same key was never
+            // registered.
+            UKernel registered;
+            if (Registry.TryGetValue(kernel.KernelKey, out registered) && ReferenceEquals(registered, kernel))
+            {
+                Registry.Remove(kernel.KernelKey);
+            }
         }
 
         private static void AwakeRegistry()
