@@ -22,7 +22,7 @@ public class BaseComponent : MonoBehaviour
 	public IMovable mMovable;
 	[HideInInspector]
 	public IAnimable mAnimable;
-	[HideInInspector]
+	[field: HideInInspector]
 	public IPerkable mPerkable { get; protected set; }
 	[HideInInspector]
 	public IPlayerInput mPlayerInput;

@@ -19,7 +19,6 @@ public class CharacterEffects
     /// Each get builds a new list, so adding or removing items here never changes
     /// characterEffectEntries. The list is empty when nothing matches.
     /// </summary>
-    [SerializeField]
     public List<CharacterEffectEntry> DamageReceivingEffects
     {
         get
@@ -28,7 +27,6 @@ public class CharacterEffects
         }
     }
 
-    [SerializeField]
     public List<CharacterEffectEntry> HealReceivingEffects
     {
         get
@@ -37,7 +35,6 @@ public class CharacterEffects
         }
     }
 
-    [SerializeField]
     public List<CharacterEffectEntry> DamageDealingEffects
     {
         get
@@ -46,7 +43,6 @@ public class CharacterEffects
         }
     }
 
-    [SerializeField]
     public List<CharacterEffectEntry> DeathEffects
     {
         get

@@ -31,7 +31,6 @@ public class InitialLoadConfig
     /// Done when the whole bundle was requested and loaded, or when every key is marked done. With
     /// no keys this is true.
     /// </summary>
-    [SerializeField]
     public bool Proceeded
     {
         get

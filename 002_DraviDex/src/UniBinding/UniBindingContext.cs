@@ -135,7 +135,6 @@ namespace UniBinding
         }
     }
 
-    [UnityEngine.SerializeField]
     public class PropertyBindBase
     {
         [UnityEngine.SerializeField]
