@@ -9,11 +9,11 @@ public class FollowCamera : MonoBehaviour
 
     public Transform cameraTransform;
 
-    private void Awake()
+    private void OnEnable()
     {
         cameraTransform = transform;
-        // Subscribed in Awake but removed in OnDisable, so after a disable the camera no longer
-        // reacts to these events.
+        // Subscribed on each enable and removed in OnDisable, so a disabled camera ignores these
+        // events.
         CharacterStatInteraction.OnPlayerRespawn += OnCharacterStatInteractionOnOnPlayerRespawn;
         CharacterStatInteraction.OnPlayerDeath += OnCharacterStatInteractionOnOnPlayerDeath;
         DraviDex.GameEvents.OnPlayerResurrect += GameEventsOnOnPlayerResurrect;

@@ -199,6 +199,9 @@ namespace DraviDex.Tests
             EnterLevel("Secret Level");
             Player("DraviDex", 100);
             var lFollow = new GameObject("Main Camera").AddComponent<FollowCamera>();
+            // A scene toggle turns the camera off and on again before the player comes.
+            lFollow.gameObject.SetActive(false);
+            lFollow.gameObject.SetActive(true);
             var lDeathCamera = new GameObject("Death Camera").AddComponent<PlayerDeathCamera>();
             CharacterStatInteraction lDead = null;
             DraviDex.GameEvents.OnPlayerDeath += s => lDead = s;
