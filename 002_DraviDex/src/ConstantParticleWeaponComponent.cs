@@ -40,10 +40,7 @@ public class ConstantParticleWeaponComponent : AbstractWeaponComponent
 
     public override void PostInitialization()
     {
-        DamagingElement = StaticResourceManager.ResourceManager.SpawnDamagingElement(WeaponInfo.WeaponName,
-                                                                                           mWeaponParticleSource.
-                                                                                               position,
-                                                                                           Root.transform.rotation);
+        DamagingElement = StaticResourceManager.ResourceManager.GetWeaponDamagingElement(WeaponInfo.WeaponName);
 
 
         DamagingElement =

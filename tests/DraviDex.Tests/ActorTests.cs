@@ -548,6 +548,27 @@ namespace DraviDex.Tests
         }
 
         [Fact]
+        public void AConstantParticleWeaponKeepsOneEmitterAtItsParticleSource()
+        {
+            InLevel("Pumpkin Field");
+            GiveParticleSource("crossbow");
+            var lManager = (NewResourceManager)StaticResourceManager.ResourceManager;
+            var lStream = lManager.GetWeaponDamagingElement("Crossbow");
+            lStream.AddComponent<ParticleEmitter>();
+            lStream.AddComponent<ParticleDamagingElement>();
+            Set(lManager.WeaponInfos.Find(item => item.CharacterName == "DraviDex" && item.WeaponName == "Crossbow"), "mWeaponType", WeaponType.ConstantParticle);
+            Get<DraviDex.Player.IPlayerStuff>().Equipment.EquipWeapon(Get<IHunterDb>().Weapons["Crossbow"]);
+            var lPlayer = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts);
+            Engine.Run(2);
+
+            // The one emitter in the level hangs under the player's crossbow.
+            var lEmitter = Array.FindAll(Object.FindObjectsOfType<ParticleDamagingElement>(), item => item.transform.root != lStream.transform);
+            Assert.Single(lEmitter);
+            Assert.Same(lPlayer.transform, lEmitter[0].transform.root);
+            Assert.Same(lPlayer.GetComponent<CharacterStatInteraction>(), lEmitter[0].StatInteraction);
+        }
+
+        [Fact]
         public void HealthTowerRepairAndVampirismHealByTheirShares()
         {
             InLevel("Pumpkin Field");
