@@ -109,7 +109,7 @@ public class SpecialAudioSource : MonoBehaviour
         }
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         mSoundManager.Dispose();
     }

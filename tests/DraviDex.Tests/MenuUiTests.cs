@@ -80,6 +80,10 @@ namespace DraviDex.Tests
             var lModel = Settings(out var lMusic, out var lEffects, out var lAutoAim);
             Assert.Equal(1f, lMusic.sliderValue);
             Assert.True(lAutoAim.isChecked);
+            // The music source is turned off and on again, as a scene toggle does.
+            var lMusicSource = Object.FindObjectsOfType<SpecialAudioSource>().Single(x => x.globalSoundType == GlobalSoundType.BackgroundMusic);
+            lMusicSource.gameObject.SetActive(false);
+            lMusicSource.gameObject.SetActive(true);
 
             lMusic.sliderValue = 0.25f;
             lEffects.sliderValue = 0.5f;
@@ -89,7 +93,6 @@ namespace DraviDex.Tests
             Assert.Equal(0.5f, Get<IAudioSettings>().EffectVolume);
             Assert.Equal(0.5f, NGUITools.soundVolume);
             Assert.False(Get<IGameSettings>().AutoAim);
-            var lMusicSource = Object.FindObjectsOfType<SpecialAudioSource>().Single(x => x.globalSoundType == GlobalSoundType.BackgroundMusic);
             Assert.Equal(0.25f, lMusicSource.audioSource.volume);
 
             Application.Quit();
