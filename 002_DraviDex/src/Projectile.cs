@@ -34,7 +34,8 @@ public class Projectile : MonoBehaviour
         Debug.Log("Collided with " + pCollision.gameObject);
         if (EndSound != null)
         {
-            audioSource.PlayOneShot(EndSound);
+            // Played from its own object at the hit point, as the projectile is destroyed below.
+            AudioSource.PlayClipAtPoint(EndSound, transform.position, audioSource.volume);
         }
         ParticleOnCollision.transform.parent = null;
         ParticleOnCollision.particleEmitter.emit = true;

@@ -37,6 +37,17 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         // A one-shot sounds for its clip's length, beside the main clip.
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) mOneShots.Add(new KeyValuePair<AudioClip, float>(clip, 0f)); }
+        // Plays the clip on a new object at the position, destroyed once the clip has sounded.
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
+        {
+            GameObject go = new GameObject("One shot audio");
+            go.transform.position = position;
+            AudioSource source = go.AddComponent<AudioSource>();
+            source.clip = clip;
+            source.volume = volume;
+            source.Play();
+            Destroy(go, clip.length * (Time.timeScale < 0.01f ? 0.01f : Time.timeScale));
+        }
 
         void Update()
         {
