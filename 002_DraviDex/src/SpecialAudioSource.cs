@@ -44,6 +44,10 @@ public class SpecialAudioSource : MonoBehaviour
 
     public void Start()
     {
+        if (audioSource == null)
+        {
+            return;
+        }
         var mAudioSettings = UKernel.Locator.Get<IAudioSettings>();
         // Reapplies the volume in Start so a setting changed between Awake and Start still takes
         // effect.
