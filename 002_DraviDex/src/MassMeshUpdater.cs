@@ -49,7 +49,7 @@ public class MassMeshUpdater : MonoBehaviour
 
             foreach (var c in children)
             {
-                if (NeededMeshes.Contains(c.sharedMaterial.shader.name))
+                if (c.sharedMaterial != null && NeededMeshes.Contains(c.sharedMaterial.shader.name))
                 {
                     if (c.gameObject.GetComponent<ShaderUpdate>() == null)
                     {
