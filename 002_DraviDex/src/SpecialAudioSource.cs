@@ -44,6 +44,10 @@ public class SpecialAudioSource : MonoBehaviour
 
     public void Start()
     {
+        if (audioSource == null)
+        {
+            return;
+        }
         var mAudioSettings = UKernel.Locator.Get<IAudioSettings>();
         // Reapplies the volume in Start so a setting changed between Awake and Start still takes
         // effect.
@@ -109,7 +113,7 @@ public class SpecialAudioSource : MonoBehaviour
         }
     }
 
-    private void OnDisable()
+    private void OnDestroy()
     {
         mSoundManager.Dispose();
     }
