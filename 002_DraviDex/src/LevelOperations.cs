@@ -286,7 +286,7 @@ public static class LevelOperations
         // A new runner object is made for each call and survives scene loads, so a coroutine that
         // swaps scenes keeps running.
         GameObject coroutineRunnerObject = new GameObject("[Coroutine Runner]");
-        MonoBehaviour coroutineExecutor = coroutineRunnerObject.AddComponent<MonoBehaviour>();
+        MonoBehaviour coroutineExecutor = coroutineRunnerObject.AddComponent<DontDestroyOnLoad>();
         coroutineExecutor.StartCoroutine(CoroutineExecutor(coroutineExecutor, coroutine));
     }
 

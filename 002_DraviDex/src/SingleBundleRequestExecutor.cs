@@ -40,7 +40,7 @@ public class SingleBundleRequestExecutor
         GameObject mCoroutineRunner = new GameObject("[Coroutine Runner]");
         GameObject.DontDestroyOnLoad(mCoroutineRunner);
         mCoroutineRunner.hideFlags = HideFlags.HideInHierarchy;
-        return mCoroutineRunner.AddComponent<MonoBehaviour>();
+        return mCoroutineRunner.AddComponent<DontDestroyOnLoad>();
     }
 
     /// <summary>

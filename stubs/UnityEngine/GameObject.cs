@@ -154,6 +154,12 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
+            // The base MonoBehaviour is refused: only a script deriving from it can be added.
+            if (componentType == typeof(MonoBehaviour))
+            {
+                Debug.LogError("AddComponent with MonoBehaviour is not allowed. Create a class that derives from MonoBehaviour and add it instead.");
+                return null;
+            }
             foreach (RequireComponent required in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 if (GetComponent(required.mType) == null)

@@ -220,7 +220,7 @@ namespace UnityEngine
 			// stopped by a scene change.
 			GameObject mGameObject = new GameObject(string.Format("[AssetBundle]{0}", name));
 			UnityEngine.Object.DontDestroyOnLoad(mGameObject);
-			MonoBehaviour mRunner = mGameObject.AddComponent<MonoBehaviour>();
+			MonoBehaviour mRunner = mGameObject.AddComponent<DontDestroyOnLoad>();
 			mRunner.StartCoroutine(Executor(mRunner, coroutine));
 		}
 
