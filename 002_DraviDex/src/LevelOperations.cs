@@ -79,8 +79,8 @@ public static class LevelOperations
                 yield return new WaitForEndOfFrame();
             }
 
-            AssetBundleRequest mLoad = mWww.assetBundle.LoadAsync(mLevelName, typeof(UnityEngine.Object));
-            while (!mLoad.isDone)
+            AssetBundleRequest mLoad = mWww.assetBundle != null ? mWww.assetBundle.LoadAsync(mLevelName, typeof(UnityEngine.Object)) : null;
+            while ((mLoad != null) && !mLoad.isDone)
             {
                 yield return new WaitForEndOfFrame();
             }
@@ -189,8 +189,8 @@ public static class LevelOperations
                 yield return new WaitForEndOfFrame();
             }
 
-            AssetBundleRequest mLoad = mWww.assetBundle.LoadAsync(pLevelName, typeof(UnityEngine.Object));
-            while (!mLoad.isDone)
+            AssetBundleRequest mLoad = mWww.assetBundle != null ? mWww.assetBundle.LoadAsync(pLevelName, typeof(UnityEngine.Object)) : null;
+            while ((mLoad != null) && !mLoad.isDone)
             {
                 yield return new WaitForEndOfFrame();
             }

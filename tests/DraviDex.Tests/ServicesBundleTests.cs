@@ -64,8 +64,8 @@ namespace DraviDex.Tests
         [Fact]
         public void ABundleThatCannotBeReadStaysFailedAndNothingLoadsFromIt()
         {
-            // The bundles are copied beside the test's saves: one unreadable, two missing, one a
-            // link to nothing (found, but its download fails).
+            // The bundles are copied beside the test's saves: one unreadable, two missing, three
+            // links to nothing (found, but their downloads fail), two of them scenes the build holds.
             var lStreaming = Path.Combine(Folder, "StreamingAssets");
             Directory.CreateDirectory(lStreaming);
             foreach (var lFile in Directory.GetFiles(Engine.StreamingAssetsPath))
@@ -76,9 +76,17 @@ namespace DraviDex.Tests
             File.Delete(Path.Combine(lStreaming, "Graveyard.unity3d"));
             File.Delete(Path.Combine(lStreaming, "perks.unity3d"));
             File.CreateSymbolicLink(Path.Combine(lStreaming, "perks.unity3d"), Path.Combine(Folder, "gone"));
+            foreach (var lScene in new[] { "AdditiveScene", "Main Menu" })
+            {
+                File.Delete(Path.Combine(lStreaming, lScene + ".unity3d"));
+                File.CreateSymbolicLink(Path.Combine(lStreaming, lScene + ".unity3d"), Path.Combine(Folder, "gone"));
+            }
+            Application.BuildLevels = new[] { "Main Menu", "AdditiveScene" };
 
-            Startup.Boot();
+            // The additive boot loads its scene and then the menu, both from the build.
+            Startup.Boot(additive: true);
             Engine.Run(30);
+            Assert.Equal("Main Menu", Application.loadedLevelName);
             var lDone = new List<bool>();
             Loader(ResourceType.WeaponModels).LoadResource(new ResourceLoadRequest { Key = "Katana", OnDone = (k, b) => lDone.Add(b), resourceType = ResourceType.WeaponModels });
             Loader(ResourceType.Perks).LoadResource(new ResourceLoadRequest { Key = "health", OnDone = (k, b) => lDone.Add(b), resourceType = ResourceType.Perks });
