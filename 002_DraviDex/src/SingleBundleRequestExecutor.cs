@@ -188,12 +188,14 @@ public class SingleBundleRequestExecutor
         if (assetBundle == null)
         {
             Debug.Log("You want to load all from assetbundle for " + Config.ResourceType + " but assetbundle is not available at the moment. Im just gonna say that its loded for now");
+            pParam.Loaded = true;
             pLoadedAll();
+            UnloadBundle();
             yield break;
         }
         
         var mAsync = assetBundle.LoadAllAsync(Config.StorageType, pLoadedResourceAction);
-        // Loaded is set only in the completion handler, so the bundle stays held until the async
+        // Loaded is set in the completion handler, so the bundle stays held until the async
         // load-all ends.
         mAsync.Completed += () =>
         {

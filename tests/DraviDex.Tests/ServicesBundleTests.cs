@@ -93,11 +93,11 @@ namespace DraviDex.Tests
             Engine.Run(2);
 
             // The failed bundles stay failed; their loaders say they are done rather than hold the
-            // game, and load nothing from the bundles they do not have.
+            // game, load nothing from the bundles they do not have, and answer a later request as
+            // failed.
             Assert.Contains("Unable to load return asset bundle from request", Log);
-            Assert.Contains("Failed to load bundle for WeaponModels", Log);
-            Assert.Contains("Failed to load bundle for Perks", Log);
-            Assert.Empty(lDone);
+            Assert.Contains("No bundle for health", Log);
+            Assert.Equal(new[] { false, false }, lDone);
             Assert.DoesNotContain("ArgumentNullException", Log);
             Assert.Empty(Loader(ResourceType.WeaponModels).ObjectStorage);
             Assert.Empty(Loader(ResourceType.LongAudioClips).ObjectStorage);
@@ -105,6 +105,7 @@ namespace DraviDex.Tests
             Assert.True(Get<IResourcesReadiness>().Ready((int)ResourceLoadImportance.LoadBeforeMenu));
 
             // A level whose bundle is gone, and which the build does not hold, is refused.
+            lDone.Clear();
             LevelOperations.ChangeLevel("Graveyard", lDone.Add);
             Engine.Run(10);
             Assert.Equal(new[] { false }, lDone);
