@@ -224,13 +224,13 @@ public class SingleBundleRequestExecutor
         }
         catch (Exception e)
         {
-            Debug.Log("Failed to load " + mPathData.ResourceBundleName);
+            Debug.Log("Failed to load " + Config.ResourceType);
             bundleState = BundleState.FailedToLoad;
         }
 
         if (mRequest == null)
         {
-            Debug.Log("Couldnt get by name " + mPathData.ResourceBundleName);
+            Debug.Log("Couldnt get by name " + Config.ResourceType);
             bundleState = BundleState.FailedToLoad;
             yield break;
         }
@@ -239,7 +239,7 @@ public class SingleBundleRequestExecutor
 
         if (!String.IsNullOrEmpty(mRequest.error))
         {
-            Debug.Log("Unable to load " + mPathData.ResourceBundleName + ". Error : " + mRequest.error);
+            Debug.Log("Unable to load " + Config.ResourceType + ". Error : " + mRequest.error);
             bundleState = BundleState.FailedToLoad;
             yield break;
         }

@@ -98,7 +98,13 @@ namespace DraviDex.Tests
             Assert.Contains("Unable to load return asset bundle from request", Log);
             Assert.Contains("No bundle for health", Log);
             Assert.Equal(new[] { false, false }, lDone);
+            // A type with no bundle entry is answered as failed too.
+            var lResponses = new List<ResourceLoadResponse>();
+            Get<IResourceSource>().Load(new ResourceLoaderConfig { ResourceType = ResourceType.PerkModels, StorageTypeString = "GameObject" }, new RequestParam { ResourceName = "health", Response = lResponses.Add });
+            Engine.Run(2);
+            Assert.False(lResponses.Single().Successful);
             Assert.DoesNotContain("ArgumentNullException", Log);
+            Assert.DoesNotContain("NullReferenceException", Log);
             Assert.Empty(Loader(ResourceType.WeaponModels).ObjectStorage);
             Assert.Empty(Loader(ResourceType.LongAudioClips).ObjectStorage);
             Assert.NotEmpty(Loader(ResourceType.CharacterModels).ObjectStorage);
