@@ -131,6 +131,19 @@ namespace DraviDex.Tests
             Assert.Contains(lProgress, x => x > 0f && x < 1f);
             Assert.All(lProgress, x => Assert.InRange(x, 0f, 1f));
             Assert.Equal(10, lRequest.Assets.Count);
+
+            // A table saved with Windows line endings names the same assets.
+            var lFolder = Path.Combine(Folder, "perks");
+            Directory.CreateDirectory(lFolder);
+            foreach (var lFile in Directory.GetFiles(Path.Combine(Startup.GameFolder, "Bundles", "perks")))
+                File.Copy(lFile, Path.Combine(lFolder, Path.GetFileName(lFile)));
+            var lTable = Path.Combine(lFolder, "AssetLoadTable.txt");
+            File.WriteAllText(lTable, File.ReadAllText(lTable).Replace("\n", "\r\n"));
+            lWww = new WWW("file://" + lFolder);
+            Assert.True(Engine.RunUntil(() => lWww.isDone, 5));
+            lRequest = lWww.assetBundle.LoadAllAsync(typeof(GameObject));
+            Assert.True(Engine.RunUntil(() => lRequest.IsDone, 100));
+            Assert.Equal(10, lRequest.Assets.Count);
         }
     }
 }

@@ -39,10 +39,10 @@ namespace UnityEngine
 			UnityEngine.Object mTableAsset = assetBundle.Load(TableName, typeof(TextAsset));
 			string mTableData = ((TextAsset)mTableAsset).text;
 
-			// Entries may be split by semicolons or newlines; the empty pieces from trailing or
-			// doubled separators are dropped. A Windows line ending leaves "\r" on each name.
+			// Entries may be split by semicolons or line breaks; the empty pieces from trailing or
+			// doubled separators, a Windows line ending among them, are dropped.
 			IEnumerable<string> mTableQuery =
-				from mTableEntry in mTableData.Split(';', '\n')
+				from mTableEntry in mTableData.Split(';', '\r', '\n')
 				where !string.IsNullOrEmpty(mTableEntry) // Remove empty lines.
 				select mTableEntry;
 
@@ -149,7 +149,7 @@ namespace UnityEngine
 			string mTableData = ((TextAsset)mTableRequest.asset).text;
 
 			IEnumerable<string> mTableQuery =
-				from mTableEntry in mTableData.Split(';', '\n')
+				from mTableEntry in mTableData.Split(';', '\r', '\n')
 				where !string.IsNullOrEmpty(mTableEntry) // Remove empty lines.
 				where assetBundle.Contains(mTableEntry) // Skip for not existing assets.
 				select mTableEntry;
