@@ -19,9 +19,9 @@ public class AssetBundleResourceSource : IResourceSource
 
     public void Load(ResourceLoaderConfig pConfig, ICollection<RequestParam> pRequestParams)
     {
-        SingleBundleRequestExecutor xRequestExecutor = Executor(pConfig);
         foreach (RequestParam xRequestParam in pRequestParams)
         {
+            SingleBundleRequestExecutor xRequestExecutor = Executor(pConfig);
             xRequestExecutor.RequestLoading(xRequestParam);
         }
     }

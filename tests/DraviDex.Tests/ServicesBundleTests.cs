@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using DraviDex.Host;
 using UnityEngine;
@@ -117,6 +118,28 @@ namespace DraviDex.Tests
             Assert.Equal(new[] { false }, lDone);
             Assert.Contains("without bundle, but you don't even want to add it to build settings", Log);
             Assert.Equal("Main Menu", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void WithABundlePerResourceEachQueuedKeyLoadsFromItsOwnBundle()
+        {
+            // The bundles are copied beside the test's saves, with each weapon in a bundle of its own.
+            var lStreaming = Path.Combine(Folder, "StreamingAssets");
+            Directory.CreateDirectory(Path.Combine(lStreaming, "WeaponModels"));
+            foreach (var lFile in Directory.GetFiles(Engine.StreamingAssetsPath))
+                File.Copy(lFile, Path.Combine(lStreaming, Path.GetFileName(lFile)));
+            Engine.StreamingAssetsPath = lStreaming;
+            foreach (var lName in new[] { "Katana", "Shotgun" })
+                using (var lZip = ZipFile.Open(Path.Combine(lStreaming, "WeaponModels", lName + ".unity3d"), ZipArchiveMode.Create))
+                    lZip.CreateEntryFromFile(Path.Combine(Startup.GameFolder, "Bundles", "weaponmodels", lName + ".prefab"), lName + ".prefab");
+            BootToMenu();
+
+            var lResponses = new List<ResourceLoadResponse>();
+            Get<IResourceSource>().Load(new ResourceLoaderConfig { ResourceType = ResourceType.WeaponModels, StorageTypeString = "GameObject", SingleResourceBundles = true },
+                new[] { new RequestParam { ResourceName = "Katana", Response = lResponses.Add }, new RequestParam { ResourceName = "Shotgun", Response = lResponses.Add } });
+            Engine.Run(5);
+
+            Assert.Equal(new[] { "Katana", "Shotgun" }, lResponses.Where(x => x.Successful).Select(x => x.Key));
         }
 
         [Fact]
