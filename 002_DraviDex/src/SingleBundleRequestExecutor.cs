@@ -290,6 +290,7 @@ public class SingleBundleRequestExecutor
             if (mExecutionOver != null)
             {
                 mExecutionOver(this);
+                GameObject.Destroy(mCoroutineRunner.gameObject);
             }
         }
     }

@@ -121,7 +121,7 @@ namespace DraviDex.Tests
         }
 
         [Fact]
-        public void WithABundlePerResourceEachQueuedKeyLoadsFromItsOwnBundle()
+        public void WithABundlePerResourceEachQueuedKeyLoadsFromItsOwnBundleWhoseRunnerThenGoes()
         {
             // The bundles are copied beside the test's saves, with each weapon in a bundle of its own.
             var lStreaming = Path.Combine(Folder, "StreamingAssets");
@@ -133,6 +133,7 @@ namespace DraviDex.Tests
                 using (var lZip = ZipFile.Open(Path.Combine(lStreaming, "WeaponModels", lName + ".unity3d"), ZipArchiveMode.Create))
                     lZip.CreateEntryFromFile(Path.Combine(Startup.GameFolder, "Bundles", "weaponmodels", lName + ".prefab"), lName + ".prefab");
             BootToMenu();
+            var lRunners = Object.FindObjectsOfType<GameObject>().Count(x => x.name == "[Coroutine Runner]");
 
             var lResponses = new List<ResourceLoadResponse>();
             Get<IResourceSource>().Load(new ResourceLoaderConfig { ResourceType = ResourceType.WeaponModels, StorageTypeString = "GameObject", SingleResourceBundles = true },
@@ -140,6 +141,8 @@ namespace DraviDex.Tests
             Engine.Run(5);
 
             Assert.Equal(new[] { "Katana", "Shotgun" }, lResponses.Where(x => x.Successful).Select(x => x.Key));
+            // Each of those executors lets its runner go once it is done.
+            Assert.Equal(lRunners, Object.FindObjectsOfType<GameObject>().Count(x => x.name == "[Coroutine Runner]"));
         }
 
         [Fact]
