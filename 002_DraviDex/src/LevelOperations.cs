@@ -79,8 +79,8 @@ public static class LevelOperations
                 yield return new WaitForEndOfFrame();
             }
 
-            AssetBundleRequest mLoad = mWww.assetBundle.LoadAsync(mLevelName, typeof(UnityEngine.Object));
-            while (!mLoad.isDone)
+            AssetBundleRequest mLoad = mWww.assetBundle != null ? mWww.assetBundle.LoadAsync(mLevelName, typeof(UnityEngine.Object)) : null;
+            while ((mLoad != null) && !mLoad.isDone)
             {
                 yield return new WaitForEndOfFrame();
             }
@@ -189,8 +189,8 @@ public static class LevelOperations
                 yield return new WaitForEndOfFrame();
             }
 
-            AssetBundleRequest mLoad = mWww.assetBundle.LoadAsync(pLevelName, typeof(UnityEngine.Object));
-            while (!mLoad.isDone)
+            AssetBundleRequest mLoad = mWww.assetBundle != null ? mWww.assetBundle.LoadAsync(pLevelName, typeof(UnityEngine.Object)) : null;
+            while ((mLoad != null) && !mLoad.isDone)
             {
                 yield return new WaitForEndOfFrame();
             }
@@ -286,7 +286,7 @@ public static class LevelOperations
         // A new runner object is made for each call and survives scene loads, so a coroutine that
         // swaps scenes keeps running.
         GameObject coroutineRunnerObject = new GameObject("[Coroutine Runner]");
-        MonoBehaviour coroutineExecutor = coroutineRunnerObject.AddComponent<MonoBehaviour>();
+        MonoBehaviour coroutineExecutor = coroutineRunnerObject.AddComponent<DontDestroyOnLoad>();
         coroutineExecutor.StartCoroutine(CoroutineExecutor(coroutineExecutor, coroutine));
     }
 

@@ -40,7 +40,7 @@ public class SingleBundleRequestExecutor
         GameObject mCoroutineRunner = new GameObject("[Coroutine Runner]");
         GameObject.DontDestroyOnLoad(mCoroutineRunner);
         mCoroutineRunner.hideFlags = HideFlags.HideInHierarchy;
-        return mCoroutineRunner.AddComponent<MonoBehaviour>();
+        return mCoroutineRunner.AddComponent<DontDestroyOnLoad>();
     }
 
     /// <summary>
@@ -188,12 +188,14 @@ public class SingleBundleRequestExecutor
         if (assetBundle == null)
         {
             Debug.Log("You want to load all from assetbundle for " + Config.ResourceType + " but assetbundle is not available at the moment. Im just gonna say that its loded for now");
+            pParam.Loaded = true;
             pLoadedAll();
+            UnloadBundle();
             yield break;
         }
         
         var mAsync = assetBundle.LoadAllAsync(Config.StorageType, pLoadedResourceAction);
-        // Loaded is set only in the completion handler, so the bundle stays held until the async
+        // Loaded is set in the completion handler, so the bundle stays held until the async
         // load-all ends.
         mAsync.Completed += () =>
         {
@@ -222,13 +224,13 @@ public class SingleBundleRequestExecutor
         }
         catch (Exception e)
         {
-            Debug.Log("Failed to load " + mPathData.ResourceBundleName);
+            Debug.Log("Failed to load " + Config.ResourceType);
             bundleState = BundleState.FailedToLoad;
         }
 
         if (mRequest == null)
         {
-            Debug.Log("Couldnt get by name " + mPathData.ResourceBundleName);
+            Debug.Log("Couldnt get by name " + Config.ResourceType);
             bundleState = BundleState.FailedToLoad;
             yield break;
         }
@@ -237,7 +239,7 @@ public class SingleBundleRequestExecutor
 
         if (!String.IsNullOrEmpty(mRequest.error))
         {
-            Debug.Log("Unable to load " + mPathData.ResourceBundleName + ". Error : " + mRequest.error);
+            Debug.Log("Unable to load " + Config.ResourceType + ". Error : " + mRequest.error);
             bundleState = BundleState.FailedToLoad;
             yield break;
         }
@@ -288,6 +290,7 @@ public class SingleBundleRequestExecutor
             if (mExecutionOver != null)
             {
                 mExecutionOver(this);
+                GameObject.Destroy(mCoroutineRunner.gameObject);
             }
         }
     }

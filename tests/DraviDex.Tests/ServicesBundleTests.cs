@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using DraviDex.Host;
 using UnityEngine;
@@ -64,8 +65,8 @@ namespace DraviDex.Tests
         [Fact]
         public void ABundleThatCannotBeReadStaysFailedAndNothingLoadsFromIt()
         {
-            // The bundles are copied beside the test's saves: one unreadable, two missing, one a
-            // link to nothing (found, but its download fails).
+            // The bundles are copied beside the test's saves: one unreadable, two missing, three
+            // links to nothing (found, but their downloads fail), two of them scenes the build holds.
             var lStreaming = Path.Combine(Folder, "StreamingAssets");
             Directory.CreateDirectory(lStreaming);
             foreach (var lFile in Directory.GetFiles(Engine.StreamingAssetsPath))
@@ -76,32 +77,72 @@ namespace DraviDex.Tests
             File.Delete(Path.Combine(lStreaming, "Graveyard.unity3d"));
             File.Delete(Path.Combine(lStreaming, "perks.unity3d"));
             File.CreateSymbolicLink(Path.Combine(lStreaming, "perks.unity3d"), Path.Combine(Folder, "gone"));
+            foreach (var lScene in new[] { "AdditiveScene", "Main Menu" })
+            {
+                File.Delete(Path.Combine(lStreaming, lScene + ".unity3d"));
+                File.CreateSymbolicLink(Path.Combine(lStreaming, lScene + ".unity3d"), Path.Combine(Folder, "gone"));
+            }
+            Application.BuildLevels = new[] { "Main Menu", "AdditiveScene" };
 
-            Startup.Boot();
+            // The additive boot loads its scene and then the menu, both from the build.
+            Startup.Boot(additive: true);
             Engine.Run(30);
+            Assert.Equal("Main Menu", Application.loadedLevelName);
             var lDone = new List<bool>();
             Loader(ResourceType.WeaponModels).LoadResource(new ResourceLoadRequest { Key = "Katana", OnDone = (k, b) => lDone.Add(b), resourceType = ResourceType.WeaponModels });
             Loader(ResourceType.Perks).LoadResource(new ResourceLoadRequest { Key = "health", OnDone = (k, b) => lDone.Add(b), resourceType = ResourceType.Perks });
             Engine.Run(2);
 
             // The failed bundles stay failed; their loaders say they are done rather than hold the
-            // game, and load nothing from the bundles they do not have.
+            // game, load nothing from the bundles they do not have, and answer a later request as
+            // failed.
             Assert.Contains("Unable to load return asset bundle from request", Log);
-            Assert.Contains("Failed to load bundle for WeaponModels", Log);
-            Assert.Contains("Failed to load bundle for Perks", Log);
-            Assert.Empty(lDone);
+            Assert.Contains("No bundle for health", Log);
+            Assert.Equal(new[] { false, false }, lDone);
+            // A type with no bundle entry is answered as failed too.
+            var lResponses = new List<ResourceLoadResponse>();
+            Get<IResourceSource>().Load(new ResourceLoaderConfig { ResourceType = ResourceType.PerkModels, StorageTypeString = "GameObject" }, new RequestParam { ResourceName = "health", Response = lResponses.Add });
+            Engine.Run(2);
+            Assert.False(lResponses.Single().Successful);
             Assert.DoesNotContain("ArgumentNullException", Log);
+            Assert.DoesNotContain("NullReferenceException", Log);
             Assert.Empty(Loader(ResourceType.WeaponModels).ObjectStorage);
             Assert.Empty(Loader(ResourceType.LongAudioClips).ObjectStorage);
             Assert.NotEmpty(Loader(ResourceType.CharacterModels).ObjectStorage);
             Assert.True(Get<IResourcesReadiness>().Ready((int)ResourceLoadImportance.LoadBeforeMenu));
 
             // A level whose bundle is gone, and which the build does not hold, is refused.
+            lDone.Clear();
             LevelOperations.ChangeLevel("Graveyard", lDone.Add);
             Engine.Run(10);
             Assert.Equal(new[] { false }, lDone);
             Assert.Contains("without bundle, but you don't even want to add it to build settings", Log);
             Assert.Equal("Main Menu", Application.loadedLevelName);
+        }
+
+        [Fact]
+        public void WithABundlePerResourceEachQueuedKeyLoadsFromItsOwnBundleWhoseRunnerThenGoes()
+        {
+            // The bundles are copied beside the test's saves, with each weapon in a bundle of its own.
+            var lStreaming = Path.Combine(Folder, "StreamingAssets");
+            Directory.CreateDirectory(Path.Combine(lStreaming, "WeaponModels"));
+            foreach (var lFile in Directory.GetFiles(Engine.StreamingAssetsPath))
+                File.Copy(lFile, Path.Combine(lStreaming, Path.GetFileName(lFile)));
+            Engine.StreamingAssetsPath = lStreaming;
+            foreach (var lName in new[] { "Katana", "Shotgun" })
+                using (var lZip = ZipFile.Open(Path.Combine(lStreaming, "WeaponModels", lName + ".unity3d"), ZipArchiveMode.Create))
+                    lZip.CreateEntryFromFile(Path.Combine(Startup.GameFolder, "Bundles", "weaponmodels", lName + ".prefab"), lName + ".prefab");
+            BootToMenu();
+            var lRunners = Object.FindObjectsOfType<GameObject>().Count(x => x.name == "[Coroutine Runner]");
+
+            var lResponses = new List<ResourceLoadResponse>();
+            Get<IResourceSource>().Load(new ResourceLoaderConfig { ResourceType = ResourceType.WeaponModels, StorageTypeString = "GameObject", SingleResourceBundles = true },
+                new[] { new RequestParam { ResourceName = "Katana", Response = lResponses.Add }, new RequestParam { ResourceName = "Shotgun", Response = lResponses.Add } });
+            Engine.Run(5);
+
+            Assert.Equal(new[] { "Katana", "Shotgun" }, lResponses.Where(x => x.Successful).Select(x => x.Key));
+            // Each of those executors lets its runner go once it is done.
+            Assert.Equal(lRunners, Object.FindObjectsOfType<GameObject>().Count(x => x.name == "[Coroutine Runner]"));
         }
 
         [Fact]
@@ -115,6 +156,19 @@ namespace DraviDex.Tests
 
             Assert.Contains(lProgress, x => x > 0f && x < 1f);
             Assert.All(lProgress, x => Assert.InRange(x, 0f, 1f));
+            Assert.Equal(10, lRequest.Assets.Count);
+
+            // A table saved with Windows line endings names the same assets.
+            var lFolder = Path.Combine(Folder, "perks");
+            Directory.CreateDirectory(lFolder);
+            foreach (var lFile in Directory.GetFiles(Path.Combine(Startup.GameFolder, "Bundles", "perks")))
+                File.Copy(lFile, Path.Combine(lFolder, Path.GetFileName(lFile)));
+            var lTable = Path.Combine(lFolder, "AssetLoadTable.txt");
+            File.WriteAllText(lTable, File.ReadAllText(lTable).Replace("\n", "\r\n"));
+            lWww = new WWW("file://" + lFolder);
+            Assert.True(Engine.RunUntil(() => lWww.isDone, 5));
+            lRequest = lWww.assetBundle.LoadAllAsync(typeof(GameObject));
+            Assert.True(Engine.RunUntil(() => lRequest.IsDone, 100));
             Assert.Equal(10, lRequest.Assets.Count);
         }
     }
