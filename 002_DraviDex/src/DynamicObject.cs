@@ -3,7 +3,8 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The last instance to run Awake becomes the scene-wide coroutine host for timed pooled destroys.
+/// The last instance to run Awake must be in the scene for timed pooled destroys; each runs on the
+/// pooled object itself, so a despawn before its time ends it.
 /// </summary>
 public class DynamicObject : MonoBehaviour
 {
@@ -59,7 +60,7 @@ public class DynamicObject : MonoBehaviour
         DynamicResource xDynamicResource = pGameObject.GetComponent<DynamicResource>();
         if (xDynamicResource != null)
         {
-            Instance.StartCoroutine(Instance.Destructor(xDynamicResource, pTime));
+            xDynamicResource.StartCoroutine(Instance.Destructor(xDynamicResource, pTime));
         }
         else
         {

@@ -374,6 +374,16 @@ namespace DraviDex.Tests
             Assert.False(lZombie.activeSelf);
             Assert.Equal(2, Pooled(ResourceType.CharacterModels, "zombie").Length);
             Assert.False(lDebris);
+
+            // Sent back by an abort before its timed destroy is due, then taken again: it stays in
+            // use past that time, and the pool holds the other one only.
+            lZombie = StaticResourceManager.ResourceManager.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity);
+            DynamicObject.Destroy(lZombie, 1f);
+            LevelEvents.FinishCurrentLevel();
+            Assert.Same(lZombie, StaticResourceManager.ResourceManager.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity));
+            Engine.Run(31);
+            Assert.True(lZombie.activeSelf);
+            Assert.Single(Pooled(ResourceType.CharacterModels, "zombie"));
         }
 
         private static CharacterSpecialEffects Effects(string model, params CharacterEffects.CharacterEffectEntry[] entries)
