@@ -65,14 +65,14 @@ public class NPCTargeting : BaseComponent, INotifyPropertyChanged
         get { return mTargetTransform; }
         private set
         {
+            // A target without an AttributeHolder is its own head; no target, no head.
+            TargetHeadTransform = value;
             if (value != null)
             {
                 var AttributeHolder = value.GetComponent<AttributeHolder>();
                 if (AttributeHolder != null)
                 {
                     var head = AttributeHolder.GetAttribute(ModelAttributeType.Head);
-                    // When the target has no AttributeHolder, TargetHeadTransform keeps its
-                    // previous value, which may belong to an earlier target.
                     TargetHeadTransform = head??value;
                 }
             }

@@ -550,13 +550,13 @@ namespace DraviDex.Tests
             });
             new GameObject("DynamicObject").AddComponent<DynamicObject>();
             Player("DraviDex", 100);
-            Mob("Zombie", 50);
-            // The bundle holds no tower model: a blank one stands for it.
-            Character("Reaper", ModelType.Tower, CreatureRole.Tower, 500);
+            Mob("Reaper", 50);
+            // The bundle holds no tower model: a blank one with no marked points stands for it.
+            UnityEngine.Object.DestroyImmediate(Character("Pumpkin", ModelType.Tower, CreatureRole.Tower, 500).GetComponent<AttributeHolder>());
             var lResources = StaticResourceManager.ResourceManager;
-            var lTower = lResources.SpawnCharacter("reaper", new Vector3(0, 0, 20), Quaternion.identity);
+            var lTower = lResources.SpawnCharacter("pumpkin", new Vector3(0, 0, 20), Quaternion.identity);
             var lPlayer = lResources.SpawnCharacter("dravidex", new Vector3(3, 0, 2), Quaternion.identity);
-            var lMob = lResources.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity);
+            var lMob = lResources.SpawnCharacter("reaper", Vector3.zero, Quaternion.identity);
             var lNavigator = lMob.GetComponent<NPCNavigator>();
             Assert.True(Engine.RunUntil(() => lNavigator.Target != null, 60));
             Assert.Same(lTower.transform, lNavigator.Target);
@@ -565,6 +565,13 @@ namespace DraviDex.Tests
             StaticLifeInteraction.DealDamage(lPlayerStats, lMob.GetComponent<Collider>(), lPlayerStats.characterWeaponHolder.UsableWeapon.WeaponInfo);
             Assert.True(lMob.GetComponent<BaseStats>().Health < 50);
             Assert.True(Engine.RunUntil(() => lNavigator.Target == lPlayer.transform, 30));
+
+            // Out of its sight the player leaves it to the tower, which it walks up to and strikes.
+            lPlayer.transform.position = new Vector3(0, 0, -40);
+            var lAnimation = lMob.GetComponent<Animation>();
+            Assert.True(Engine.RunUntil(() => lNavigator.Target == lTower.transform, 30));
+            Assert.True(Engine.RunUntil(() => lAnimation.IsPlaying("attack bare"), 600));
+            Assert.True(Vector3.Distance(lMob.transform.position, lTower.transform.position) < 3);
         }
 
         [Fact]
