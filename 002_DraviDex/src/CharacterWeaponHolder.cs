@@ -114,15 +114,19 @@ public class CharacterWeaponHolder : BaseComponent
         // is found.
         weaponEquipped = false;
 
-        // Old children and caches are cleared only when a separate holder exists, so the
-        // character's own children are never destroyed.
+        // Old children are deleted only when a separate holder exists, so the character's own
+        // children are never destroyed; without one only the old weapon goes.
         if (WeaponHolderTransform != transform)
         {
             DeleteChildren(WeaponHolderTransform);
-            usableWeapon = null;
-            mDamagingElement = null;
-            mWeaponGameObject = null;
         }
+        else if (mWeaponGameObject != null)
+        {
+            Destroy(mWeaponGameObject);
+        }
+        usableWeapon = null;
+        mDamagingElement = null;
+        mWeaponGameObject = null;
 
         var weaponGameObject = StaticResourceManager.ResourceManager.GetWeaponPrefab(characterStatInteraction.characterInfo.CharacterName, pWeaponName);
         if (weaponGameObject == null)

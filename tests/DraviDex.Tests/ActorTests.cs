@@ -282,6 +282,16 @@ namespace DraviDex.Tests
             Assert.Same(lHolder, lHolder.UsableWeapon.Root);
             Assert.Equal(1, lHand.GetChildCount());
             Assert.Equal(lHand, lHolder.WeaponGameObject.transform.parent);
+
+            // A model with no hand holds the weapon itself, and each change replaces it.
+            var lBare = Character("DraviDex", ModelType.Player, CreatureRole.Player, Vector3.zero, PlayerParts,
+                outfit: x => x.GetComponent<AttributeHolder>().ModelAttributes.Clear()).GetComponent<CharacterWeaponHolder>();
+            Assert.Equal("katana", lBare.WeaponName);
+            Get<DraviDex.Player.IPlayerStuff>().Equipment.EquipWeapon(Get<IHunterDb>().Weapons["Revolver"]);
+            Engine.Run(5);
+            Assert.Equal("revolver", lBare.WeaponName);
+            Assert.Same(lBare, lBare.UsableWeapon.Root);
+            Assert.Same(lBare.UsableWeapon, Assert.Single(lBare.GetComponentsInChildren<AbstractWeaponComponent>()));
         }
 
         [Fact]
