@@ -83,9 +83,9 @@ public class BossDeathCamera : MonoBehaviour
             Time.timeScale = TimeScale;
             
 
-            // Half the current frame rate, capped at targetFrameRate; with targetFrameRate -1 the
-            // clamp range is invalid.
-            float mFps = Mathf.Clamp( (1.0f/Time.deltaTime), 0, Application.targetFrameRate ) / 2;
+            // Half the current frame rate, capped at targetFrameRate when one is set (the default
+            // -1 sets none).
+            float mFps = Mathf.Clamp( (1.0f/Time.deltaTime), 0, Application.targetFrameRate > 0 ? Application.targetFrameRate : float.MaxValue ) / 2;
             // Example: 12 × 0.3 × 30 fps gives 108 frames of movement, each 5/108 units.
             int mFramesToRun = (int)( UnmodifiedPauseTime * TimeScale * mFps );
             // A zero frame count divides to infinity, but the loop then never runs.

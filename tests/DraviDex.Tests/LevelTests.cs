@@ -346,6 +346,8 @@ namespace DraviDex.Tests
             lHero.Spawn(lHero.SpawnObject);
             Engine.Run(3);
             var lEndings = Endings();
+            // No frame rate target, the engine's default.
+            Application.targetFrameRate = -1;
 
             Kill(CreatureRegistry.FindByRole(CreatureRole.Boss).Single().Stats);
             Assert.Equal(new[] { "PreWon" }, lEndings);
