@@ -211,8 +211,10 @@ namespace DraviDex.Tests
             Engine.Run(1);
             Assert.Equal(lPlayer.transform.position, lFollow.transform.position);
 
-            // Killed by the level: the death camera dives in slow motion with the level's events
-            // held, then the death is reported and time runs again.
+            // Killed by the level, with no frame rate target (the engine's default): the death
+            // camera dives in slow motion with the level's events held, then the death is reported
+            // and time runs again.
+            Application.targetFrameRate = -1;
             lPlayer.ReceiveDamageFromScene(SceneDamagerType.InstaDeath, 1000);
             Assert.Null(lFollow.targetTransform);
             Engine.Run(2);
