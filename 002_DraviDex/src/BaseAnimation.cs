@@ -8,6 +8,10 @@ public abstract class BaseAnimation : BaseComponent, IAnimable
 	public override void SecondRun()
 	{
 		base.SecondRun();
+		// A reused resource kept its handlers through OnDisable, so they are taken off before
+		// being added again.
+		if (mBaseActionScript != null) mBaseActionScript.OnAttack -= Attack;
+		characterStatInteraction.OnDeath -= Die;
 		if (mBaseActionScript != null) mBaseActionScript.OnAttack += Attack;
 		characterStatInteraction.OnDeath += Die;
 	}

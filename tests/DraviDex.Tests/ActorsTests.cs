@@ -364,6 +364,8 @@ namespace DraviDex.Tests
             Assert.Empty(CreatureRegistry.FindByRole(CreatureRole.Mob));
             Assert.Same(lZombie, StaticResourceManager.ResourceManager.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity));
             Assert.Equal(50, lZombie.GetComponent<BaseStats>().Health);
+            var lDeath = (Delegate)typeof(CharacterStatInteraction).GetField("OnDeath", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lZombie.GetComponent<CharacterStatInteraction>());
+            Assert.Single(lDeath.GetInvocationList(), x => x.Target is NPCAnimation);
 
             // A timed destroy returns a pooled object after its time and destroys anything else.
             var lDebris = new GameObject("Debris");
