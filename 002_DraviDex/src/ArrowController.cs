@@ -74,14 +74,17 @@ public class ArrowController : MonoBehaviour
     }
 
     /// <summary>
-    /// When the player model changes, the arrow is hidden and marked as waiting, so the next
-    /// registered player re-aims it at the last target.
+    /// When the player model changes, the arrow is hidden and, unless its hint is off, marked as
+    /// waiting, so the next registered player re-aims it at the last target.
     /// </summary>
     private void PlayerSpawnerOnModelChanging(object sender, EventArgs eventArgs)
     {
         if (arrowSetup.hintArrow != null)
         {
-            arrowSetup.hintArrowState = ArrowSetup.HintArrowState.WaitingForTarget;
+            if (arrowSetup.hintArrowState != ArrowSetup.HintArrowState.Off)
+            {
+                arrowSetup.hintArrowState = ArrowSetup.HintArrowState.WaitingForTarget;
+            }
             arrowSetup.hintArrow.DeactivateArrow();
         }
     }

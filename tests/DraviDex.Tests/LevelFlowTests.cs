@@ -122,6 +122,11 @@ namespace DraviDex.Tests
             Assert.Equal(string.Empty, lHud.GuideMessage);
             Assert.False(lArrow.gameObject.activeSelf);
 
+            // The player's model is rebuilt meanwhile: the arrow stays off with its hint.
+            DraviDex.Spawners.PlayerSpawner.ChangeModel();
+            Engine.Run(1);
+            Assert.False(lArrow.gameObject.activeSelf);
+
             // Each hit puts the hint off for its whole delay again.
             Engine.Run(20);
             lBoss.GetComponent<CharacterStatInteraction>().ReceiveDamage(10f, lZombieStats, null, false);
