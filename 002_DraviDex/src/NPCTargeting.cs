@@ -101,8 +101,8 @@ public class NPCTargeting : BaseComponent, INotifyPropertyChanged
             return false;
         }
         RaycastHit sightHit = new RaycastHit();
-        // Any hit, including the target's own collider, counts as not visible.
-        if (Physics.Raycast(transform.position, TargetTransform.position - transform.position, out sightHit))
+        // Any hit but the target's own collider counts as not visible.
+        if (Physics.Raycast(transform.position, TargetTransform.position - transform.position, out sightHit) && sightHit.collider != TargetTransform.collider)
         {
             return false;
         }

@@ -110,6 +110,7 @@ namespace DraviDex.Tests
             Assert.True(Engine.RunUntil(() => lAnimation.IsPlaying("attack bare"), 300));
             Assert.True(Vector3.Distance(lMob.transform.position, lPlayer.transform.position) < 1.5f);
             Assert.Same(lPlayer.transform, lMob.GetComponent<NPCTargeting>().TargetTransform);
+            Assert.True(lMob.GetComponent<NPCTargeting>().TargetVisible());
 
             // The clip's damage event, as the engine sends it at its frame.
             lMob.SendMessage("Execute", "Damage_bare", SendMessageOptions.RequireReceiver);
