@@ -31,7 +31,7 @@ public class DamagingElement : MonoBehaviour
                 var instance = (GameObject)Instantiate(collisionParticle, new Vector3(pGameObject.transform.position.x, pGameObject.transform.position.y, pGameObject.transform.position.z), Random.rotation);
                 instance.transform.position = new Vector3(instance.transform.position.x, instance.transform.position.y + 2, instance.transform.position.z);
 
-                for (int i = 0; i < instance.transform.GetChildCount() - 1; i++)
+                for (int i = instance.transform.GetChildCount() - 1; i >= 0; i--)
                 {
                     var transform1 = instance.transform.GetChild(i);
                     transform1.transform.parent = null;
