@@ -110,6 +110,7 @@ namespace DraviDex.Tests
             Assert.True(Engine.RunUntil(() => lAnimation.IsPlaying("attack bare"), 300));
             Assert.True(Vector3.Distance(lMob.transform.position, lPlayer.transform.position) < 1.5f);
             Assert.Same(lPlayer.transform, lMob.GetComponent<NPCTargeting>().TargetTransform);
+            Assert.True(lMob.GetComponent<NPCTargeting>().TargetVisible());
 
             // The clip's damage event, as the engine sends it at its frame.
             lMob.SendMessage("Execute", "Damage_bare", SendMessageOptions.RequireReceiver);
@@ -214,8 +215,10 @@ namespace DraviDex.Tests
             Engine.Run(1);
             Assert.Equal(lPlayer.transform.position, lFollow.transform.position);
 
-            // Killed by the level: the death camera dives in slow motion with the level's events
-            // held, then the death is reported and time runs again.
+            // Killed by the level, with no frame rate target (the engine's default): the death
+            // camera dives in slow motion with the level's events held, then the death is reported
+            // and time runs again.
+            Application.targetFrameRate = -1;
             lPlayer.ReceiveDamageFromScene(SceneDamagerType.InstaDeath, 1000);
             Assert.Null(lFollow.targetTransform);
             Engine.Run(2);
@@ -365,6 +368,8 @@ namespace DraviDex.Tests
             Assert.Empty(CreatureRegistry.FindByRole(CreatureRole.Mob));
             Assert.Same(lZombie, StaticResourceManager.ResourceManager.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity));
             Assert.Equal(50, lZombie.GetComponent<BaseStats>().Health);
+            var lDeath = (Delegate)typeof(CharacterStatInteraction).GetField("OnDeath", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lZombie.GetComponent<CharacterStatInteraction>());
+            Assert.Single(lDeath.GetInvocationList(), x => x.Target is NPCAnimation);
 
             // A timed destroy returns a pooled object after its time and destroys anything else.
             var lDebris = new GameObject("Debris");
@@ -377,6 +382,16 @@ namespace DraviDex.Tests
             Assert.False(lZombie.activeSelf);
             Assert.Equal(2, Pooled(ResourceType.CharacterModels, "zombie").Length);
             Assert.False(lDebris);
+
+            // Sent back by an abort before its timed destroy is due, then taken again: it stays in
+            // use past that time, and the pool holds the other one only.
+            lZombie = StaticResourceManager.ResourceManager.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity);
+            DynamicObject.Destroy(lZombie, 1f);
+            LevelEvents.FinishCurrentLevel();
+            Assert.Same(lZombie, StaticResourceManager.ResourceManager.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity));
+            Engine.Run(31);
+            Assert.True(lZombie.activeSelf);
+            Assert.Single(Pooled(ResourceType.CharacterModels, "zombie"));
         }
 
         private static CharacterSpecialEffects Effects(string model, params CharacterEffects.CharacterEffectEntry[] entries)
@@ -543,13 +558,13 @@ namespace DraviDex.Tests
             });
             new GameObject("DynamicObject").AddComponent<DynamicObject>();
             Player("DraviDex", 100);
-            Mob("Zombie", 50);
-            // The bundle holds no tower model: a blank one stands for it.
-            Character("Reaper", ModelType.Tower, CreatureRole.Tower, 500);
+            Mob("Reaper", 50);
+            // The bundle holds no tower model: a blank one with no marked points stands for it.
+            UnityEngine.Object.DestroyImmediate(Character("Pumpkin", ModelType.Tower, CreatureRole.Tower, 500).GetComponent<AttributeHolder>());
             var lResources = StaticResourceManager.ResourceManager;
-            var lTower = lResources.SpawnCharacter("reaper", new Vector3(0, 0, 20), Quaternion.identity);
+            var lTower = lResources.SpawnCharacter("pumpkin", new Vector3(0, 0, 20), Quaternion.identity);
             var lPlayer = lResources.SpawnCharacter("dravidex", new Vector3(3, 0, 2), Quaternion.identity);
-            var lMob = lResources.SpawnCharacter("zombie", Vector3.zero, Quaternion.identity);
+            var lMob = lResources.SpawnCharacter("reaper", Vector3.zero, Quaternion.identity);
             var lNavigator = lMob.GetComponent<NPCNavigator>();
             Assert.True(Engine.RunUntil(() => lNavigator.Target != null, 60));
             Assert.Same(lTower.transform, lNavigator.Target);
@@ -558,6 +573,13 @@ namespace DraviDex.Tests
             StaticLifeInteraction.DealDamage(lPlayerStats, lMob.GetComponent<Collider>(), lPlayerStats.characterWeaponHolder.UsableWeapon.WeaponInfo);
             Assert.True(lMob.GetComponent<BaseStats>().Health < 50);
             Assert.True(Engine.RunUntil(() => lNavigator.Target == lPlayer.transform, 30));
+
+            // Out of its sight the player leaves it to the tower, which it walks up to and strikes.
+            lPlayer.transform.position = new Vector3(0, 0, -40);
+            var lAnimation = lMob.GetComponent<Animation>();
+            Assert.True(Engine.RunUntil(() => lNavigator.Target == lTower.transform, 30));
+            Assert.True(Engine.RunUntil(() => lAnimation.IsPlaying("attack bare"), 600));
+            Assert.True(Vector3.Distance(lMob.transform.position, lTower.transform.position) < 3);
         }
 
         [Fact]
