@@ -48,6 +48,14 @@ namespace DraviDex.Tests
             lWindow.React();
             Assert.False(lWindow.IsActive);
             Assert.Null(lWindow.Current);
+
+            // Moving on while a notice shows replaces it with the next in the queue.
+            lWindow.Enqueue(Notice("First", 1), Notice("Second", 2), Notice("Third", 3));
+            lWindow.Play();
+            lWindow.MoveNext();
+            Assert.Equal("Second", lWindow.HeaderText);
+            lWindow.React();
+            Assert.Equal("Third", lWindow.HeaderText);
         }
 
         /// <summary>

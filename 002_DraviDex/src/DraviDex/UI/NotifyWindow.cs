@@ -154,8 +154,14 @@ namespace DraviDex.UI
             if (Current == null)
                 return;
 
+            // Closed as paused, so the close handler does not move on past the item taken above.
             if (IsActive)
+            {
+                var paused = IsPaused;
+                IsPaused = true;
                 CloseWindow();
+                IsPaused = paused;
+            }
 
             Populate(Current);
             OpenWindow();
