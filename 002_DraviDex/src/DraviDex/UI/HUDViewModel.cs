@@ -470,9 +470,8 @@ namespace DraviDex.UI
 
 			var levelInfo = LevelOperations.CurrentLevelInfo;
 
-			// CurrentLevelInfo is treated as nullable, but Value is read here before the null
-			// check further down.
-			switch (levelInfo.Value.LevelMissionType)
+			// With no current level info, the tower health display is left as it is.
+			switch (levelInfo != null ? levelInfo.Value.LevelMissionType : LevelMissionType.None)
 			{
 				case LevelMissionType.MainMenu:
 				case LevelMissionType.Survival:
