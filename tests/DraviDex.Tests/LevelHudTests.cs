@@ -354,6 +354,11 @@ namespace DraviDex.Tests
             Defeat(lPlayer);
             var lResurrect = UIWindow.GetWindow<ResurrectWindow>();
             lTap.SendMessage("OnClick", SendMessageOptions.RequireReceiver);
+            // The panel hidden and shown again mid-race: the race waits for a first tap again.
+            lTap.gameObject.SetActive(false);
+            lTap.gameObject.SetActive(true);
+            Assert.False(Engine.RunUntil(() => { System.Threading.Thread.Sleep(5); return !lResurrect.IsActive; }, 100));
+            lTap.SendMessage("OnClick", SendMessageOptions.RequireReceiver);
             // The race runs on real time.
             Assert.True(Engine.RunUntil(() => { System.Threading.Thread.Sleep(5); return !lResurrect.IsActive; }, 400));
             Assert.True(lHud.HasSecondChance);

@@ -95,6 +95,14 @@ namespace DraviDex.UI
             mIsPlaying = false;
         }
 
+        /// <summary>
+        /// A race left by disabling is stopped; on enable it waits for a first tap again.
+        /// </summary>
+        public void OnDisable()
+        {
+            this.mTimer.Stop();
+        }
+
         public void Update()
         {
             this.UpdateRealTimeDelta();
