@@ -343,6 +343,11 @@ namespace DraviDex.Tests
             Assert.Equal(5f, lPlayer.GetComponent<BaseStats>().Speed, 3);
             Assert.Empty(CharacterPerkManager.PerkEntries);
             Assert.Empty(lHudPerks.perkGrid.GetComponentsInChildren<UIPerk>());
+
+            // A tower wearing the text: no text prefab is set for its kind, so it shows no numbers.
+            Character("Tower", ModelType.Tower, CreatureRole.Tower, new Vector3(5, 0, 5), new[] { typeof(BaseStats), typeof(CharacterStatInteraction), typeof(AttributeHolder) },
+                outfit: o => new GameObject("Text") { transform = { parent = o.transform } }.AddComponent<UICreatureText>());
+            Assert.DoesNotContain("NullReferenceException", Log);
         }
 
         /// <summary>

@@ -261,6 +261,12 @@ namespace DraviDex.UI
 
         public void OnEnable()
         {
+            // A creature with no text prefab takes no entry and shows no numbers.
+            if (prefab == null)
+            {
+                return;
+            }
+
             // Each enable takes its own entry, anchored to this creature.
             Entry = GetEntry(prefab);
             Entry.AbortDisable();
@@ -278,7 +284,10 @@ namespace DraviDex.UI
         public void OnDisable()
         {
             // The entry goes back to the pool only after its numbers have faded.
-            Entry.Disable(true);
+            if (Entry != null)
+            {
+                Entry.Disable(true);
+            }
 
             switch (_modelType)
             {
