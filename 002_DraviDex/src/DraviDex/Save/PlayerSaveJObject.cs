@@ -729,9 +729,9 @@ namespace DraviDex.Save
 
         /// <summary>
         /// A live two-way view over another list. Nothing is cached; every read converts from the
-        /// source and every write converts into it. Contains, IndexOf and Remove compare the
-        /// converted value using the source list's own equality. On a JArray that is reference
-        /// equality, so a freshly made JValue for a reward string is never found.
+        /// source and every write converts into it. Contains, IndexOf and Remove convert each
+        /// source item back and compare it with the default equality of T1, so a reward string is
+        /// found by its text.
         /// </summary>
         private class ListConvert<T1, T2> : IList<T1>
         {
@@ -769,7 +769,7 @@ namespace DraviDex.Save
 
             public bool Contains(T1 item)
             {
-                return mSource.Contains(Convert(item));
+                return IndexOf(item) >= 0;
             }
 
             public void CopyTo(T1[] array, int arrayIndex)
@@ -780,7 +780,10 @@ namespace DraviDex.Save
 
             public bool Remove(T1 item)
             {
-                return mSource.Remove(Convert(item));
+                var index = IndexOf(item);
+                if (index >= 0)
+                    mSource.RemoveAt(index);
+                return index >= 0;
             }
 
             public int Count => mSource.Count;
@@ -788,7 +791,7 @@ namespace DraviDex.Save
 
             public int IndexOf(T1 item)
             {
-                return mSource.IndexOf(Convert(item));
+                return mSource.Select<T2, T1>(Convert).ToList().IndexOf(item);
             }
 
             public void Insert(int index, T1 item)
