@@ -135,6 +135,13 @@ namespace DraviDex.Tests
             MenuScene.Pay(lStuff.Account, 200, PaymentOperation.Deposit);
             Engine.Run(30);
             Assert.Equal(Color.white, lLabel.color);
+
+            // Once the view is gone, the balance no longer colours the label.
+            Object.Destroy(lColor);
+            Engine.Run(1);
+            MenuScene.Pay(lStuff.Account, 200, PaymentOperation.Withdraw);
+            Engine.Run(30);
+            Assert.Equal(Color.white, lLabel.color);
         }
 
         [Fact]

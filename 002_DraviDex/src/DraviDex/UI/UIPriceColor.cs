@@ -75,6 +75,14 @@ public class UIPriceColor : View
 		}
 	}
 
+	/// <summary>
+	/// The account outlives the view, so its balance subscription is released here.
+	/// </summary>
+	public void OnDestroy()
+	{
+		mBalanceHandle.Dispose();
+	}
+
 	#endregion
 
 	#region Methods
