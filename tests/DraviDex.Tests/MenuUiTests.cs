@@ -127,8 +127,11 @@ namespace DraviDex.Tests
             var lColor = lLabel.gameObject.AddComponent<UIPriceColor>();
             lColor.PropertyName = "UnlockPrice";
             lRow.SetActive(true);
-            lModel.PlayerStuff = lStuff;
+            // The row refreshes once with its weapon before the player's stuff reaches it.
             lModel.Weapon = Get<IHunterDb>().Weapons["Crossbow"];
+            Engine.Run(1);
+            Assert.DoesNotContain("NullReferenceException", Log);
+            lModel.PlayerStuff = lStuff;
             Engine.Run(30);
             Assert.Equal(Color.red, lLabel.color);
 

@@ -428,8 +428,8 @@ namespace DraviDex.UI
 
         /// <summary>
         /// The order of checks matters: an equipped weapon is green even when purchased, and only
-        /// an unpurchased weapon is checked against the balance. That check reads PlayerStuff and
-        /// Weapon without null checks, so both must be set before the view is marked dirty.
+        /// an unpurchased weapon is checked against the balance. That check waits for PlayerStuff,
+        /// and reads Weapon without a null check.
         /// </summary>
         private void RefreshButtonColor()
         {
@@ -441,7 +441,7 @@ namespace DraviDex.UI
             {
                 SetButtonColor(Color.white);
             }
-            else if(PlayerStuff.Account.Balance < Weapon.Price)
+            else if(PlayerStuff != null && PlayerStuff.Account.Balance < Weapon.Price)
             {
                 SetButtonColor(expensive);
             }
