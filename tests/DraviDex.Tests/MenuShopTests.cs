@@ -206,6 +206,12 @@ namespace DraviDex.Tests
             MenuScene.Click(lVampire.button);
             Assert.False(lVampire.Skin.IsPurchased);
             Assert.True(lNoFunds.IsActive);
+
+            // A row that refreshes with the player's stuff before its skin reaches it.
+            var lRow = new GameObject("Skin Row").AddComponent<SkinViewModel>();
+            lRow.PlayerStuff = lStuff;
+            Engine.Run(1);
+            Assert.DoesNotContain("NullReferenceException", Log);
         }
 
         [Fact]

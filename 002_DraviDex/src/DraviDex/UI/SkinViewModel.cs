@@ -187,9 +187,8 @@ public class SkinViewModel : ViewModel
 
 	public bool IsEquiped
 	{
-		// Skin is read here without a null check, so Skin must be assigned before Equipment-driven
-		// refreshes run.
-		get { return Equipment != null && Skin.Equals(Equipment.Skin); }
+		// A row with no skin yet counts as not equipped.
+		get { return Equipment != null && Skin != null && Skin.Equals(Equipment.Skin); }
 	}
 
 	public bool IsLocked
@@ -285,10 +284,10 @@ public class SkinViewModel : ViewModel
 	private void RefreshButtonColor()
 	{
 		// Order matters: equipped wins over purchased, and only unpurchased looks are compared
-		// with the balance; PlayerStuff and Skin must both be set by then.
+		// with the balance, once the row has its skin; PlayerStuff must be set by then.
 		if (IsEquiped) { SetButtonColor(equiped); }
 		else if (IsPurchased) { SetButtonColor(Color.white); }
-		else if (PlayerStuff.Account.Balance < Skin.Price){SetButtonColor(expensive); }
+		else if (Skin != null && PlayerStuff.Account.Balance < Skin.Price){SetButtonColor(expensive); }
 		else {SetButtonColor(Color.white); }
 	}
 
