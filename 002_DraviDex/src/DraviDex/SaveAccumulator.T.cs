@@ -40,7 +40,7 @@ namespace DraviDex {
 
 		#endregion
 		
-		protected virtual object DefaultAccumulator { get { return Accumulator; } }
+		protected abstract object DefaultAccumulator { get; }
 		protected object Accumulator { get { return _accumulator; } set { _accumulator = value; } }
 
 		/// <summary>
