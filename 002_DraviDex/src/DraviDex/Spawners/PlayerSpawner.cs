@@ -15,7 +15,7 @@ namespace DraviDex.Spawners
     {
         /// <summary>
         /// True while the player is being respawned for a model swap; it suppresses respawn
-        /// invulnerability and is reset on death or destroy.
+        /// invulnerability and is reset once that spawn is done, on death or on destroy.
         /// </summary>
         public static bool ChangingModels;
         public static PlayerSpawner Instance;
@@ -73,6 +73,7 @@ namespace DraviDex.Spawners
                 ModelChanging(null,null);
             }
             SpawnPlayer(true);
+            ChangingModels = false;
         }
 
         /// <summary>
