@@ -46,7 +46,7 @@ namespace UnityEngine
             Coroutines.Stop(c => c.mOwner == this && c.mMethodName == methodName);
         }
 
-        internal void StopAllCoroutines()
+        public void StopAllCoroutines()
         {
             Coroutines.Stop(c => c.mOwner == this);
         }

@@ -36,7 +36,8 @@ namespace DraviDex.Spawners
         protected override void StaticLevelInteractionsOnOnLevelFinish(object sender, System.EventArgs eventArgs)
         {
             // Clears the list on abort so the next level does not wait on towers from the last
-            // one.
+            // one, and stops this tower's wait, which would otherwise read the empty list.
+            StopAllCoroutines();
             OrderList=new List<TowerSpawner>();
         }
 
