@@ -137,6 +137,9 @@ namespace DraviDex.UI
 
         private void OnTimeExtended()
         {
+            // The next entry into the blink window starts the curve from its beginning again.
+            this._blinkStartTime = -1f;
+
             if (this.perkIcon != null)
             {
                 this.perkIcon.alpha = 1f;
