@@ -48,6 +48,14 @@ namespace DraviDex.Tests
             lWindow.React();
             Assert.False(lWindow.IsActive);
             Assert.Null(lWindow.Current);
+
+            // Moving on while a notice shows replaces it with the next in the queue.
+            lWindow.Enqueue(Notice("First", 1), Notice("Second", 2), Notice("Third", 3));
+            lWindow.Play();
+            lWindow.MoveNext();
+            Assert.Equal("Second", lWindow.HeaderText);
+            lWindow.React();
+            Assert.Equal("Third", lWindow.HeaderText);
         }
 
         /// <summary>
@@ -122,12 +130,22 @@ namespace DraviDex.Tests
             var lColor = lLabel.gameObject.AddComponent<UIPriceColor>();
             lColor.PropertyName = "UnlockPrice";
             lRow.SetActive(true);
-            lModel.PlayerStuff = lStuff;
+            // The row refreshes once with its weapon before the player's stuff reaches it.
             lModel.Weapon = Get<IHunterDb>().Weapons["Crossbow"];
+            Engine.Run(1);
+            Assert.DoesNotContain("NullReferenceException", Log);
+            lModel.PlayerStuff = lStuff;
             Engine.Run(30);
             Assert.Equal(Color.red, lLabel.color);
 
             MenuScene.Pay(lStuff.Account, 200, PaymentOperation.Deposit);
+            Engine.Run(30);
+            Assert.Equal(Color.white, lLabel.color);
+
+            // Once the view is gone, the balance no longer colours the label.
+            Object.Destroy(lColor);
+            Engine.Run(1);
+            MenuScene.Pay(lStuff.Account, 200, PaymentOperation.Withdraw);
             Engine.Run(30);
             Assert.Equal(Color.white, lLabel.color);
         }
