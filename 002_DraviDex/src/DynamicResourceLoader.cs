@@ -56,7 +56,11 @@ public class DynamicResourceLoader
         {
             return null;
         }
-        DynamicResource xDynamicResource = xGameObject.GetComponent<DynamicResource>() ?? xGameObject.AddComponent<DynamicResource>();
+        DynamicResource xDynamicResource = xGameObject.GetComponent<DynamicResource>();
+        if (xDynamicResource == null)
+        {
+            xDynamicResource = xGameObject.AddComponent<DynamicResource>();
+        }
         xDynamicResource.transform.position = pPosition;
         xDynamicResource.transform.rotation = pRotation;
         xGameObject.SetActive(true);

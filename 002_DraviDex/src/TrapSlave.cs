@@ -39,8 +39,9 @@ public class TrapSlave : AbstractTrapSlave
         if (Sound != null)
         {
             // ExecutrTrap plays through this AudioSource, so one must exist whenever Sound is set.
-            var source = gameObject.GetComponent<AudioSource>() ??
-                         gameObject.AddComponent<AudioSource>(); // add audio source if it's not exist
+            var source = gameObject.GetComponent<AudioSource>();
+            if (source == null)
+                source = gameObject.AddComponent<AudioSource>(); // add audio source if it's not exist
             var sets = UKernel.Locator.Get<IAudioSettings>();
             if (sets != null && source != null) source.volume = sets.EffectVolume;
         }
