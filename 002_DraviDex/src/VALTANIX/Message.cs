@@ -36,10 +36,10 @@ namespace VALTANIX {
 			}
 
 			if (children) {
-				// DontRequireReceiver is always used, and the options field is never read.
-				pReceiver.BroadcastMessage(function, SendMessageOptions.DontRequireReceiver);
+				// The options field says whether a missing handler is an error.
+				pReceiver.BroadcastMessage(function, options);
 			} else {
-				pReceiver.SendMessage(function, SendMessageOptions.DontRequireReceiver);
+				pReceiver.SendMessage(function, options);
 			}
 		}
 	}
