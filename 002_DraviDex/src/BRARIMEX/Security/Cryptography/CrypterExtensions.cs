@@ -9,7 +9,7 @@ namespace BRARIMEX.Security.Cryptography
 	{
 		public static string Encrypt(this ICrypter crypter, string text, Encoding encoding = null)
 		{
-			var mEncoding = encoding ?? Encoding.ASCII;
+			var mEncoding = encoding ?? Encoding.UTF8;
 			var data = mEncoding.GetBytes(text);
 			var enc = Encrypt(crypter, data);
 			return Convert.ToBase64String(enc);
@@ -34,7 +34,7 @@ namespace BRARIMEX.Security.Cryptography
 
 		public static string Decrypt(this ICrypter crypter, string cipher, Encoding encoding = null)
 		{
-			var mEncoding = encoding ?? Encoding.ASCII;
+			var mEncoding = encoding ?? Encoding.UTF8;
 			var data = Convert.FromBase64String(cipher);
 			byte[] dec = Decrypt(crypter, data);
 			return mEncoding.GetString(dec);
