@@ -136,8 +136,9 @@ namespace BRARIMEX.IO.Files {
                 Debug.Log(string.Format("Dirrectory created: {0}", directory));
             }
 
-            // An asset is not written to disk here; CreateAsset only loads what is at the path.
-            return data is UnityEngine.Object ? CreateAsset(AssetPath, data as UnityEngine.Object) : CreateEmptyFile(AssetPath);
+            // An asset is not written to disk here; CreateAsset only loads what is at the path. Only
+            // null data makes an empty file; other data that is not a Unity object fails the cast.
+            return data != null ? CreateAsset(AssetPath, (UnityEngine.Object)data) : CreateEmptyFile(AssetPath);
         }
 
         protected void UpdateAsset(string assetPath) {
