@@ -182,6 +182,12 @@ namespace DraviDex.Tests
             lLoop.Tick(lSecond * 2 + lSecond / 2);
             Assert.True(lLoop.IsRunning);
             Assert.Equal(TimeSpan.Zero, lLoop.DuplexTime);
+            lLoop.Tick(lSecond * 2 + lSecond * 3 / 4);
+            lLoop.Stop();
+            lLoop.Tick(lSecond * 5);
+            lLoop.Start();
+            lLoop.Tick(lSecond * 5 + lSecond / 4);
+            Assert.Equal(TimeSpan.FromSeconds(0.5), lLoop.DuplexTime);
 
             var lPingPong = lStarted(TimerDirection.Down, TimerWrapMode.PingPong);
             Assert.Equal(TimerDirection.Down, lPingPong.Direction);

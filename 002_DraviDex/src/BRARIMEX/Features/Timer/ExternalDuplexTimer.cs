@@ -57,10 +57,11 @@ namespace BRARIMEX.Features.Timer
         /// <param name="currentTime">Current time (stamp).</param>
         public void Tick(long currentTime)
         {
-            // A stopped timer ignores ticks but still takes no note of the time, so its next tick
-            // after Start can count the gap.
+            // A stopped timer ignores ticks but takes note of the time, so its next tick after
+            // Start does not count the stopped stretch.
             if (!IsRunning)
             {
+                LastTick = currentTime;
                 return;
             }
 
