@@ -102,7 +102,7 @@ namespace BRARIMEX.IO.Files {
         public void Save(object data) {
             switch (FileMode) {
                 case ReferenceMode.Asset:
-                    if (UnityEngine.Application.isEditor) {
+                    if (!UnityEngine.Application.isEditor) {
                         throw new System.IO.IOException("Cant save asset while runtime.");
                     }
                     break;
