@@ -11,10 +11,10 @@ namespace BRARIMEX.IO.Files {
         [SerializeField] private UnityFolder _folder;
         [SerializeField] private ReferenceMode _fileMode;
         /// <summary>
-        /// Set by Folder, FilePath and FileMode; tells RefreshFile to rebuild File before the next
-        /// use.
+        /// Set at first and by Folder, FilePath and FileMode; tells RefreshFile to rebuild File
+        /// before the next use.
         /// </summary>
-        private bool _isFileDirty;
+        private bool _isFileDirty = true;
         private ISerializer _serializer;
         [SerializeField] private TextAsset _textFile;
         private System.IO.FileAccess _fileAccess;
