@@ -82,8 +82,11 @@ namespace BRARIMEX.Data
 
         public void Clear()
         {
-            // Does not touch the cells stored in the columns, so new rows reuse indexes whose
-            // cells still hold old values.
+            // The cells stored in the columns go too, so new rows that reuse these indexes start
+            // empty.
+            foreach (var column in mParentTable.Columns)
+                column.Cells.Clear();
+
             mRows.Clear();
         }
 
