@@ -92,7 +92,7 @@ namespace BRARIMEX.Security.Cryptography
 			if (_stream == null || _transform == null)
 				throw new System.ObjectDisposedException(GetType().FullName);
 
-			var writer = new CryptoStream(_stream, _transform, CryptoStreamMode.Write);
+			var writer = new CryptoStream(_stream, _transform, CryptoStreamMode.Write, true);
 			writer.Write(buffer, offset, count);
 			writer.FlushFinalBlock();
 			writer.Clear();
