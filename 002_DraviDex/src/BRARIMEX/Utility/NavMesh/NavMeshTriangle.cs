@@ -41,11 +41,13 @@ namespace BRARIMEX.Utility.NavMesh
         }
 
         /// <summary>
-        /// Clears the static reference so helpers throw instead of using a destroyed component.
+        /// Clears the static reference when it is this one, so helpers throw instead of using a
+        /// destroyed component but keep a newer one.
         /// </summary>
         void OnDestroy()
         {
-            Instance = null;
+            if (Instance == this)
+                Instance = null;
         }
 
     }
