@@ -35,6 +35,8 @@ namespace DraviDex.Tests
             Assert.Equal(PaymentAccountError.NotEnoughFunds, MenuScene.Pay(lAccount, 101, PaymentOperation.Withdraw));
             var lDollars = new Payment(new BRARIMEX.Finances.Currency("Dollar", "$", "USD"), 10, PaymentOperation.Deposit);
             Assert.Equal(PaymentAccountError.NotSupportedCurrency, lAccount.ExecutePayment(lDollars));
+            var lNoOperation = MenuScene.Pay(lAccount, 10, PaymentOperation.None);
+            Assert.Equal(PaymentAccountError.None, lNoOperation & (PaymentAccountError.NotSupportedCurrency | PaymentAccountError.MaximumReached));
             Assert.Equal(100m, lAccount.Balance);
         }
 

@@ -13,7 +13,7 @@ namespace BRARIMEX.Payments
         NotSupportedCurrency = 1 << 0,
         NotEnoughFunds = 1 << 1,
         MaximumReached = 1 << 2,
-        NotSupportedOperation = (1 << 0) | (1 << 2),
+        NotSupportedOperation = 1 << 3,
         NotSynchronized = 1 << 14,
         Blocked = 1 << 15,
         /// <summary>
