@@ -116,18 +116,18 @@ namespace BRARIMEX.Utility.NavMesh
                 navMeshLayerMask = 1 << navMeshLayerBitMask;
             }
             NavMeshPath path = new NavMeshPath();
-            return UnityEngine.NavMesh.CalculatePath(pFrom, pTo, navMeshLayerMask, path);
+            return UnityEngine.NavMesh.CalculatePath(pFrom, pTo, navMeshLayerMask, path) && path.status == NavMeshPathStatus.PathComplete;
         }
 
         /// <summary>
-        /// Counts as reachable only when a path exists and its corner length is strictly below
-        /// pMaxDistance; a path exactly pMaxDistance long is rejected.
+        /// Counts as reachable only when a complete path exists and its corner length is strictly
+        /// below pMaxDistance; a path exactly pMaxDistance long is rejected.
         /// </summary>
         public static bool IsDestinationReachable(Vector3 pFrom, Vector3 pTo, int pLayerBitMask, float pMaxDistance)
         {
             NavMeshPath path = new NavMeshPath();
  
-            if (UnityEngine.NavMesh.CalculatePath(pFrom, pTo, pLayerBitMask, path))
+            if (UnityEngine.NavMesh.CalculatePath(pFrom, pTo, pLayerBitMask, path) && path.status == NavMeshPathStatus.PathComplete)
             {
                 float totalLength = path.PathLength(pFrom);
 
