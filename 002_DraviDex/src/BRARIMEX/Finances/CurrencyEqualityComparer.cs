@@ -21,7 +21,7 @@ namespace BRARIMEX.Finances
         [DebuggerStepThrough]
         public override int GetHashCode(ICurrency obj)
         {
-            var tuple = new Tuple<string, string, string>(obj.Name, obj.Sign, obj.CountryCode);
+            var tuple = new Tuple<string, string>(obj.Name, obj.CountryCode);
 
             return tuple.GetHashCode();
         }
