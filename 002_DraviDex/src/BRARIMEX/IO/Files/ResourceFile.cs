@@ -81,7 +81,7 @@ namespace BRARIMEX.IO.Files {
         /// </summary>
         public bool Exists {
             get {
-                bool exists = true;
+                bool exists = false;
 
                 if (Application.isEditor) {
                     string path = !Path.HasExtension(FullName) ? Path.ChangeExtension(FullName, "asset") : FullName;
