@@ -26,7 +26,7 @@ namespace BRARIMEX.Reactive
 
 		public ReactiveField<T> Bind<T>(Expression<System.Func<T>> selector)
 		{
-			return ReactiveField.Create(this, selector, mHandler);
+			return ReactiveField.Create(creator, selector, mHandler);
 		}
 
 		private static void VerifyProperty(string propertyName)
