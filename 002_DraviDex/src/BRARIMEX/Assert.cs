@@ -40,10 +40,10 @@ namespace BRARIMEX
             NotNull(valueType, "valueType");
             NotNull(baseType, "baseType");
 
-            // The check runs with baseType as the source, so this passes when valueType is
-            // baseType or one of its ancestors.
-            if (!valueType.IsAssignableFrom(baseType))
-                throw new InvalidCastException(string.Format("{0} is not assignable from {1}!", valueType, baseType));
+            // The check runs with valueType as the source, so this passes when valueType is
+            // baseType or one of its descendants.
+            if (!baseType.IsAssignableFrom(valueType))
+                throw new InvalidCastException(string.Format("{0} is not assignable to {1}!", valueType, baseType));
         }
     }
 
