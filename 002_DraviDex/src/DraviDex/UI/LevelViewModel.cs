@@ -207,7 +207,8 @@ namespace DraviDex.UI
 		
 		/// <summary>
 		/// Handlers are subscribed before ChangeLevel so the changing and starting events of this
-		/// load are not missed; each one unsubscribes itself after firing.
+		/// load are not missed; each one unsubscribes itself after firing, the pre-start one only
+		/// at the menu's pre-start, so a restart of the level shows the comic again.
 		/// </summary>
 		public void StartLevel()
 		{
