@@ -611,11 +611,6 @@ namespace DraviDex.Tests
             stats.ReceiveDamageFromScene(SceneDamagerType.InstaDeath, stats.mLifeStats.Health + 1f);
         }
 
-        private static int Runners()
-        {
-            return Object.FindObjectsOfType<GameObject>().Count(x => x.name == "[Coroutine Runner]");
-        }
-
         /// <summary>
         /// Runs frames for about the given real time (the tick service reads real time), or until
         /// the condition holds.

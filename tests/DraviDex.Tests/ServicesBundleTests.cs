@@ -133,7 +133,7 @@ namespace DraviDex.Tests
                 using (var lZip = ZipFile.Open(Path.Combine(lStreaming, "WeaponModels", lName + ".unity3d"), ZipArchiveMode.Create))
                     lZip.CreateEntryFromFile(Path.Combine(Startup.GameFolder, "Bundles", "weaponmodels", lName + ".prefab"), lName + ".prefab");
             BootToMenu();
-            var lRunners = Object.FindObjectsOfType<GameObject>().Count(x => x.name == "[Coroutine Runner]");
+            var lRunners = Runners();
 
             var lResponses = new List<ResourceLoadResponse>();
             Get<IResourceSource>().Load(new ResourceLoaderConfig { ResourceType = ResourceType.WeaponModels, StorageTypeString = "GameObject", SingleResourceBundles = true },
@@ -142,7 +142,7 @@ namespace DraviDex.Tests
 
             Assert.Equal(new[] { "Katana", "Shotgun" }, lResponses.Where(x => x.Successful).Select(x => x.Key));
             // Each of those executors lets its runner go once it is done.
-            Assert.Equal(lRunners, Object.FindObjectsOfType<GameObject>().Count(x => x.name == "[Coroutine Runner]"));
+            Assert.Equal(lRunners, Runners());
         }
 
         [Fact]

@@ -86,6 +86,14 @@ namespace DraviDex.Tests
             return UKernel.Locator.Get<T>();
         }
 
+        /// <summary>
+        /// The coroutine runners the game's loaders have made and not yet let go.
+        /// </summary>
+        protected static int Runners()
+        {
+            return UnityEngine.Object.FindObjectsOfType<GameObject>().Count(x => x.name == "[Coroutine Runner]");
+        }
+
         protected static void Set(object target, string field, object value)
         {
             target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
