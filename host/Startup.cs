@@ -54,7 +54,7 @@ namespace DraviDex.Host
         private static readonly string[] Tables = { "Weapons", "Stats", "Levels", "Skins", "SkinStats", "Perks", "Market", "Achievements" };
 
         /// <summary>
-        /// The game's folder (002_DraviDex), which holds Resources and StreamingAssets.
+        /// The game's folder (DraviDex), which holds Resources and StreamingAssets.
         /// </summary>
         public static string GameFolder
         {
@@ -62,11 +62,11 @@ namespace DraviDex.Host
             {
                 for (var lDir = new DirectoryInfo(AppContext.BaseDirectory); lDir != null; lDir = lDir.Parent)
                 {
-                    var lGame = Path.Combine(lDir.FullName, "002_DraviDex");
+                    var lGame = Path.Combine(lDir.FullName, "DraviDex");
                     if (Directory.Exists(Path.Combine(lGame, "Resources")))
                         return lGame;
                 }
-                throw new DirectoryNotFoundException("002_DraviDex not found above " + AppContext.BaseDirectory);
+                throw new DirectoryNotFoundException("DraviDex not found above " + AppContext.BaseDirectory);
             }
         }
 
