@@ -105,7 +105,7 @@ public class BTAttackerC0T0 : Tree
 	/// Reflection is skipped for the blueprint type because TickAgent and ResetAgent already call
 	/// its methods directly when no forward is set.
 	/// </summary>
-	internal BTAttackerC0T0(BAAttacker_AttackerBlueprint agent) : this((IAgent)agent, false) {}
+	internal BTAttackerC0T0(BAAttacker_AttackerBlueprint agent) : this(agent, false) {}
 
 	private int activeComponent = -1;
 	private int activeID = -1;
