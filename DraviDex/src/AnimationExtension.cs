@@ -23,8 +23,7 @@ public static class AnimationExtension
         }
 
         // Returns null when no animation name matches.
-        string mNames = mAnimationNames.GetRandom();
-        return mNames;
+        return mAnimationNames.GetRandom();
     }
 
     public static string RandomAnimationNameContaining(this Animation pAnimation, string pIncludedName)
@@ -40,8 +39,7 @@ public static class AnimationExtension
             }
         }
 
-        string mNames = mAnimationNames.GetRandom();
-        return mNames;
+        return mAnimationNames.GetRandom();
     }
 
     /// <summary>

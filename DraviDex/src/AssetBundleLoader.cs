@@ -197,8 +197,7 @@ public class AssetBundleLoader
 			{
 				// The file scheme is prefixed because the editor lookup parses this string as a
 				// Uri and reads its absolute path.
-				string url = string.Format("file://{0}", Application.streamingAssetsPath);
-				return url;
+				return string.Format("file://{0}", Application.streamingAssetsPath);
 			}
 		}
 

@@ -12,7 +12,6 @@ public class BundleResourceSourceModule : UNinjaModule
 
     private IResourceSource Create(IContext pContext)
     {
-        var xAssetBundleResourceSource = new AssetBundleResourceSource();
-        return xAssetBundleResourceSource;
+        return new AssetBundleResourceSource();
     }
 }
