@@ -350,15 +350,15 @@ public class BaseStats : BaseComponent, IBaseStats, ILifeStats
 
         // Only bonuses for the equipped skin are applied.
         var skinStat = repo.Where(item => item.SkinName == playerEquipmen.Equipment.Skin.Name);
-        foreach (var sws in skinStat)
+        foreach (var skinStatData in skinStat)
         {
-            var statName = sws.StatName;
+            var statName = skinStatData.StatName;
             var stat = LocalStat(statName);
             if (stat == null)
             {
                 continue;
             }
-            stat.ChangeValue(mPlayerRepo, sws.Value);
+            stat.ChangeValue(mPlayerRepo, skinStatData.Value);
         }
     }
 

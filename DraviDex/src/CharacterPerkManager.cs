@@ -181,8 +181,8 @@ public class PercentuallyModifiableFloat : ModifiableFloat
 
         if (pPercentage > 0f)
         {
-            float a;
-            if (!FutureChange.TryGetValue(pChanger, out a))
+            float changeValue;
+            if (!FutureChange.TryGetValue(pChanger, out changeValue))
             {
                 float ChangeRate = Value*(pPercentage/100f);
                 Value += ChangeRate;
@@ -203,10 +203,10 @@ public class PercentuallyModifiableFloat : ModifiableFloat
     /// </summary>
     public override void ChangeValueBack(object pChanger)
     {
-        float a;
-        if (FutureChange.TryGetValue(pChanger, out a))
+        float changeValue;
+        if (FutureChange.TryGetValue(pChanger, out changeValue))
         {
-            Value -= a;
+            Value -= changeValue;
             FutureChange.Remove(pChanger);
         }
     }
