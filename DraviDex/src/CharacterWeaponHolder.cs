@@ -144,9 +144,9 @@ public class CharacterWeaponHolder : BaseComponent
         // Every part of the weapon takes the character's layer.
         var transforms = WeaponGameObject.GetComponentsInChildren<Transform>();
 
-        foreach (var transform1 in transforms)
+        foreach (var partTransform in transforms)
         {
-            transform1.gameObject.layer = gameObject.layer;
+            partTransform.gameObject.layer = gameObject.layer;
         }
 
         WeaponGameObject.layer = gameObject.layer;

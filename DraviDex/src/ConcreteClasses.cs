@@ -10,15 +10,15 @@ public class ColliderTrapMaster : AbstractTrapMaster
 
     void OnTriggerEnter(Collider pCollider)
     {
-        var etstat = pCollider.gameObject.GetComponent<CharacterStatInteraction>();
+        var statInteraction = pCollider.gameObject.GetComponent<CharacterStatInteraction>();
 
-        if (etstat == null)
+        if (statInteraction == null)
         {
             return;
         }
 
         // Entries in TriggeredBy are ModelType values, not CreatureRole values.
-        if (TriggeredBy.Contains(etstat.characterInfo.ModelType))
+        if (TriggeredBy.Contains(statInteraction.characterInfo.ModelType))
         {
             ExecuteTrap();
         }

@@ -33,9 +33,9 @@ public class DamagingElement : MonoBehaviour
 
                 for (int i = instance.transform.GetChildCount() - 1; i >= 0; i--)
                 {
-                    var transform1 = instance.transform.GetChild(i);
-                    transform1.transform.parent = null;
-                    transform1.particleEmitter.emit = true;
+                    var child = instance.transform.GetChild(i);
+                    child.transform.parent = null;
+                    child.particleEmitter.emit = true;
                 }
             }
         }

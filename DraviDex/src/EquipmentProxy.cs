@@ -58,12 +58,12 @@ public class EquipmentProxy : INotifyPropertyChanged, IEquipmentProxy
 		if (xPlayerStuff == null) return;
 
 		xPlayerStuff.Equipment.OnPropertyChanged(item => item.Skin, OnSkinChanged);
-		var z_Skinrequest = new ResourceLoadRequest { resourceType = ResourceType.CharacterModels, Key = xPlayerStuff.Equipment.Skin.ModelName, OnDone = SkinRequestSolved, resourceLoadImportance = ResourceLoadImportance.LoadBeforeMenu };
-        mSkinQueue.Operation(z_Skinrequest);
+		var xSkinRequest = new ResourceLoadRequest { resourceType = ResourceType.CharacterModels, Key = xPlayerStuff.Equipment.Skin.ModelName, OnDone = SkinRequestSolved, resourceLoadImportance = ResourceLoadImportance.LoadBeforeMenu };
+        mSkinQueue.Operation(xSkinRequest);
 
 		xPlayerStuff.Equipment.OnPropertyChanged(item => item.PrimaryWeapon, OnWeaponChanged);
-		var z_Weaponrequest = new ResourceLoadRequest { resourceType = ResourceType.WeaponModels, Key = xPlayerStuff.Equipment.PrimaryWeapon.PrefabName, OnDone = PrimaryWeaponRequestSolved, resourceLoadImportance = ResourceLoadImportance.LoadBeforeMenu };
-        mWeaponQueue.Operation(z_Weaponrequest);
+		var xWeaponRequest = new ResourceLoadRequest { resourceType = ResourceType.WeaponModels, Key = xPlayerStuff.Equipment.PrimaryWeapon.PrefabName, OnDone = PrimaryWeaponRequestSolved, resourceLoadImportance = ResourceLoadImportance.LoadBeforeMenu };
+        mWeaponQueue.Operation(xWeaponRequest);
     }
 
     private void SkinRequestSolved(string pModelName, bool pSuccess)
