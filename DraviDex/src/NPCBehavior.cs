@@ -21,7 +21,7 @@ public class NPCBehavior : BaseComponent, Behave.Runtime.IAgent
     public float attackRange; 
 
     private TargetLogic mTargetLogicBackupField;
-    private TargetingSelection TTargetingSelection;
+    private TargetingSelection mTargetingSelection;
     public CharacterStatInteraction Player;
     public CharacterStatInteraction Tower;
     /// <summary>
@@ -37,19 +37,19 @@ public class NPCBehavior : BaseComponent, Behave.Runtime.IAgent
             switch (value)
             {
                 case TargetLogic.None:
-                    //nothing to do TTargetingSelection should be empty
+                    //nothing to do mTargetingSelection should be empty
                     break;
                 case TargetLogic.PlayerOnly:
-                    TTargetingSelection = PlayerOnly;
+                    mTargetingSelection = PlayerOnly;
                     break;
                 case TargetLogic.TowerOnly:
-                    TTargetingSelection = TowerOnly;
+                    mTargetingSelection = TowerOnly;
                     break;
                 case TargetLogic.PlayerThenTower:
-                    TTargetingSelection = PlayerThenTower;
+                    mTargetingSelection = PlayerThenTower;
                     break;
                 case TargetLogic.PlayerIfVisible:
-                    TTargetingSelection = PlayerIfVisible;
+                    mTargetingSelection = PlayerIfVisible;
                     break;
             }
         }
@@ -118,7 +118,7 @@ public class NPCBehavior : BaseComponent, Behave.Runtime.IAgent
 
     void SelectTargetSelectionScenario()
     {
-        TTargetingSelection = null;
+        mTargetingSelection = null;
         // One logic is picked at random from the level's allowed set, with None as the fallback.
         mTargetLogic = LevelOperations.CurrentLevelInfo.Value.TargetLogic.GetRandom<TargetLogic>(TargetLogic.None);
         if (mTargetLogic == TargetLogic.None)
@@ -148,16 +148,16 @@ public class NPCBehavior : BaseComponent, Behave.Runtime.IAgent
     }
     CharacterStatInteraction ClosestCreatureByType(ModelType pModelType,bool pEnabledOnly)
     {
-        var balls = CreatureRegistry.FindByModelType(pModelType);
+        var creatures = CreatureRegistry.FindByModelType(pModelType);
 
         // With pEnabledOnly false, inactive or dead creatures are kept, and their GameObject may
         // be null in the ordering.
-        var pelda = (from item in balls
+        var closest = (from item in creatures
                    where !pEnabledOnly || (item.GameObject != null && item.GameObject.activeInHierarchy && !item.Stats.mLifeStats.IsDead)
                    orderby Vector3.Magnitude(item.GameObject.transform.position - transform.position) ascending
                    select item).FirstOrDefault();
 
-        return pelda == null ? null : pelda.Stats;
+        return closest == null ? null : closest.Stats;
 
     }
 
@@ -167,9 +167,9 @@ public class NPCBehavior : BaseComponent, Behave.Runtime.IAgent
     }
     public BehaveResult TickCheckForTargetAction(Behave.Runtime.Tree sender)
     {
-        if (TTargetingSelection != null)
+        if (mTargetingSelection != null)
         {
-            return TTargetingSelection();
+            return mTargetingSelection();
         }
         return BehaveResult.Failure;
     }
