@@ -108,12 +108,12 @@ public class LevelEvents: MonoBehaviour
     /// Ignores every layer but 2 and, once initialized, ignores later signals too, so pre-start
     /// happens only once per Start.
     /// </summary>
-    private void OnReady(int i)
+    private void OnReady(int pResourceLayer)
     {
         if(ResourcesInitialized)
             return;
         
-        if (i == 2)
+        if (pResourceLayer == 2)
         {            
             PreStartCurrentLevel();
             ResourcesInitialized = true;

@@ -20,15 +20,15 @@ public class LoadAdditive: MonoBehaviour
         if(AdditiveSceneLoaded)
             return;
         AdditiveSceneLoaded = true;
-        StartCoroutine(LevelOperations.LoadSceneAsyncAdditive("AdditiveScene", PAction));             
+        StartCoroutine(LevelOperations.LoadSceneAsyncAdditive("AdditiveScene", OnAdditiveSceneLoaded));             
     }
     
     /// <summary>
     /// After the additive scene loads, the game moves straight to the level named "Main Menu".
     /// </summary>
-    private void PAction(bool b)
+    private void OnAdditiveSceneLoaded(bool loaded)
     {
-        if(b)
+        if(loaded)
             LevelOperations.ChangeLevel("Main Menu");
         else
         {
@@ -39,6 +39,6 @@ public class LoadAdditive: MonoBehaviour
     IEnumerator LoadCallback(bool status)
     {
         yield return new WaitForSeconds(0.5f);
-        PAction(status);
+        OnAdditiveSceneLoaded(status);
     }
 }
