@@ -83,11 +83,11 @@ public class NPCNavigator : BaseMovement, INpcMovable
             return npcTargeting.TargetWithinAttackRange();
         }
     }
-    private bool mSkip
+    private bool CanMove
     {
         get
         {
-            // Despite its name, true means there is something to do: the agent is active, the NPC
+            // True means there is something to do: the agent is active, the NPC
             // is alive and a target is set.
             return !AgentDisabled && !mLifeStats.IsDead && Target != null;
         }
@@ -95,7 +95,7 @@ public class NPCNavigator : BaseMovement, INpcMovable
     public override void Update()
     {
         base.Update();
-        if (!mSkip) return;
+        if (!CanMove) return;
         if (MovementPause) return;
         if (TargetReached) return;
         // Stops repathing once in range, so the agent keeps its last destination instead of
@@ -109,7 +109,7 @@ public class NPCNavigator : BaseMovement, INpcMovable
     public override void LateUpdate()
     {
         base.LateUpdate();
-        if (!mSkip) return;
+        if (!CanMove) return;
         if (TargetReached || npcTargeting.TargetProjectionWithinRange())
         {
             Vector3 dirVector = Target.position - transform.position;
