@@ -112,8 +112,6 @@ public static class CreatureRegistry
                 .OrderBy(item => Vector3.Magnitude(item.GameObject.transform.position - pMeasureFrom))
                 .FirstOrDefault();
 
-        if (mClosest == null) return null;
-
         return mClosest;
     }
 

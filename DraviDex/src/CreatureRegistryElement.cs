@@ -63,6 +63,6 @@ public class CreatureRegistryElement
     public static Collider[] GetCreatureColliders(Transform pCreatureTransform)
     {
         // Includes colliders on the object itself and on all active children.
-        return pCreatureTransform.GetComponentsInChildren<Collider>(); ;
+        return pCreatureTransform.GetComponentsInChildren<Collider>();
     }
 }

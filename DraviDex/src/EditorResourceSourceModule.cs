@@ -12,7 +12,6 @@ public class EditorResourceSourceModule : UNinjaModule
 
     private IResourceSource Create(IContext pContext)
     {
-        var xEditorResourceSource = new EditorResourceSource();
-        return xEditorResourceSource;
+        return new EditorResourceSource();
     }
 }

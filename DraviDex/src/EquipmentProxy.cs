@@ -52,8 +52,7 @@ public class EquipmentProxy : INotifyPropertyChanged, IEquipmentProxy
         mSkinQueue = new RequestStack<ResourceLoadRequest>(StaticResourceManager.ResourceManager.LoadingRequest, OnLoaded);
         mWeaponQueue = new RequestStack<ResourceLoadRequest>(StaticResourceManager.ResourceManager.LoadingRequest, null);
 
-		var xRoot = UKernel.Locator;
-		var xPlayerStuff = xRoot.Get<IPlayerStuff>();
+		var xPlayerStuff = UKernel.Locator.Get<IPlayerStuff>();
 		// If there is no player data, no subscriptions are made and no models are requested.
 		if (xPlayerStuff == null) return;
 

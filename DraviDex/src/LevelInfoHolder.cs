@@ -21,8 +21,7 @@ public class LevelInfoHolder : BaseScriptableHolder
         {
             if (mInstance == null)
             {
-                UnityEngine.Object instance = Resources.Load(typeof(LevelInfoHolder).Name);
-                mInstance = (LevelInfoHolder) (instance);
+                mInstance = (LevelInfoHolder) Resources.Load(typeof(LevelInfoHolder).Name);
             }
             return mInstance;
         }
