@@ -94,7 +94,7 @@ public class LevelEvents: MonoBehaviour
         mResourceReadiness = UKernel.Locator.Get<IResourcesReadiness>();
         // Layer 2 is the readiness layer this level waits for; if it is already ready, pre-start
         // runs at once and no handler is attached.
-        if(mResourceReadiness.Ready(2))
+        if(mResourceReadiness.Ready((int)ResourceLoadImportance.LoadBeforeLevel))
         {
             PreStartCurrentLevel();
         }
@@ -113,7 +113,7 @@ public class LevelEvents: MonoBehaviour
         if(ResourcesInitialized)
             return;
         
-        if (pResourceLayer == 2)
+        if (pResourceLayer == (int)ResourceLoadImportance.LoadBeforeLevel)
         {            
             PreStartCurrentLevel();
             ResourcesInitialized = true;

@@ -115,11 +115,11 @@ public static class LevelOperations
         int mLayer = 0;
         if (pLevelInfo.LevelMissionType == LevelMissionType.MainMenu)
         {
-            mLayer = 1;
+            mLayer = (int)ResourceLoadImportance.LoadBeforeMenu;
         }
         else
         {
-            mLayer = 2;
+            mLayer = (int)ResourceLoadImportance.LoadBeforeLevel;
         }
 
         if (mLayer != 0)
