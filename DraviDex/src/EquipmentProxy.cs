@@ -52,18 +52,17 @@ public class EquipmentProxy : INotifyPropertyChanged, IEquipmentProxy
         mSkinQueue = new RequestStack<ResourceLoadRequest>(StaticResourceManager.ResourceManager.LoadingRequest, OnLoaded);
         mWeaponQueue = new RequestStack<ResourceLoadRequest>(StaticResourceManager.ResourceManager.LoadingRequest, null);
 
-		var xRoot = UKernel.Locator;
-		var xPlayerStuff = xRoot.Get<IPlayerStuff>();
+		var xPlayerStuff = UKernel.Locator.Get<IPlayerStuff>();
 		// If there is no player data, no subscriptions are made and no models are requested.
 		if (xPlayerStuff == null) return;
 
 		xPlayerStuff.Equipment.OnPropertyChanged(item => item.Skin, OnSkinChanged);
-		var z_Skinrequest = new ResourceLoadRequest { resourceType = ResourceType.CharacterModels, Key = xPlayerStuff.Equipment.Skin.ModelName, OnDone = SkinRequestSolved, resourceLoadImportance = ResourceLoadImportance.LoadBeforeMenu };
-        mSkinQueue.Operation(z_Skinrequest);
+		var xSkinRequest = new ResourceLoadRequest { resourceType = ResourceType.CharacterModels, Key = xPlayerStuff.Equipment.Skin.ModelName, OnDone = SkinRequestSolved, resourceLoadImportance = ResourceLoadImportance.LoadBeforeMenu };
+        mSkinQueue.Operation(xSkinRequest);
 
 		xPlayerStuff.Equipment.OnPropertyChanged(item => item.PrimaryWeapon, OnWeaponChanged);
-		var z_Weaponrequest = new ResourceLoadRequest { resourceType = ResourceType.WeaponModels, Key = xPlayerStuff.Equipment.PrimaryWeapon.PrefabName, OnDone = PrimaryWeaponRequestSolved, resourceLoadImportance = ResourceLoadImportance.LoadBeforeMenu };
-        mWeaponQueue.Operation(z_Weaponrequest);
+		var xWeaponRequest = new ResourceLoadRequest { resourceType = ResourceType.WeaponModels, Key = xPlayerStuff.Equipment.PrimaryWeapon.PrefabName, OnDone = PrimaryWeaponRequestSolved, resourceLoadImportance = ResourceLoadImportance.LoadBeforeMenu };
+        mWeaponQueue.Operation(xWeaponRequest);
     }
 
     private void SkinRequestSolved(string pModelName, bool pSuccess)

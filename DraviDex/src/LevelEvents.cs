@@ -94,7 +94,7 @@ public class LevelEvents: MonoBehaviour
         mResourceReadiness = UKernel.Locator.Get<IResourcesReadiness>();
         // Layer 2 is the readiness layer this level waits for; if it is already ready, pre-start
         // runs at once and no handler is attached.
-        if(mResourceReadiness.Ready(2))
+        if(mResourceReadiness.Ready((int)ResourceLoadImportance.LoadBeforeLevel))
         {
             PreStartCurrentLevel();
         }
@@ -108,12 +108,12 @@ public class LevelEvents: MonoBehaviour
     /// Ignores every layer but 2 and, once initialized, ignores later signals too, so pre-start
     /// happens only once per Start.
     /// </summary>
-    private void OnReady(int i)
+    private void OnReady(int pResourceLayer)
     {
         if(ResourcesInitialized)
             return;
         
-        if (i == 2)
+        if (pResourceLayer == (int)ResourceLoadImportance.LoadBeforeLevel)
         {            
             PreStartCurrentLevel();
             ResourcesInitialized = true;
