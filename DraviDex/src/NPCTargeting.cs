@@ -123,8 +123,7 @@ public class NPCTargeting : BaseComponent, INotifyPropertyChanged
             {
                 Vector3 curCorner = path.corners[i];
                 Vector3 nextCorner = path.corners[i + 1];
-                RaycastHit[] collisions = new RaycastHit[0];
-                collisions = Physics.RaycastAll(curCorner, nextCorner - curCorner,Vector3.Magnitude(nextCorner - curCorner), 1 << LayerMask.NameToLayer("PathBlock"));
+                RaycastHit[] collisions = Physics.RaycastAll(curCorner, nextCorner - curCorner,Vector3.Magnitude(nextCorner - curCorner), 1 << LayerMask.NameToLayer("PathBlock"));
                 if (collisions.Length > 0)
                 {
                     return false;

@@ -133,7 +133,7 @@ public class NewResourceManager : MonoBehaviour, IResourceManager
         // Picks a random short clip whose key contains both "attack" and the weapon name. The clip
         // is then looked up again by that key.
         var lSoundClips = StorageContaining(new List<string> { "attack", pWeaponName.ToLower() });
-        return lSoundClips == null ? null : ShortAudioByName(((LoadedResource)lSoundClips).Key);
+        return lSoundClips == null ? null : ShortAudioByName(lSoundClips.Key);
     }
 
     public void SpawnPerk(CharacterStatInteraction pCharacterStatInteraction)
@@ -208,8 +208,7 @@ public class NewResourceManager : MonoBehaviour, IResourceManager
         var lAudioStorage = GetByType(ResourceType.ShortAudioClips).resourceLoaderBase.ObjectStorage;
         // Every fragment must appear in the key. An empty fragment list matches every stored clip.
         var lResults = lAudioStorage.Where(item => pOccurances.All(occurance => item.Key.Contains(occurance.ToLower())));
-        var lFinalResult = lResults.ToList();
-        return lFinalResult.GetRandom();
+        return lResults.ToList().GetRandom();
     }
 
     public AudioClip AttackSound(BaseComponent baseComponent)

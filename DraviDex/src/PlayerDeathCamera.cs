@@ -68,8 +68,7 @@ public class PlayerDeathCamera : MonoBehaviour
         // Waits one frame so the player's death has been processed before the player is looked up
         // again.
         yield return new WaitForEndOfFrame(); //wait for player to be destroyed into a ghost
-        CharacterStatInteraction stats = mCharacterStatInteraction;
-        if (stats != null)
+        if (mCharacterStatInteraction != null)
         {
             transform.position = mCharacterStatInteraction.transform.position + Vector3.up*DefaultHeight;
             // Blocks level conclusion during the dive so that a win or loss cannot interrupt it.

@@ -277,8 +277,7 @@ public class SingleBundleRequestExecutor
     /// </summary>
     private void UnloadBundle()
     {
-        var all = mRequests.All(item => item.Loaded);
-        if (all)
+        if (mRequests.All(item => item.Loaded))
         {
             mRequests = new List<RequestParam>();
             bundleState = BundleState.Unloaded;
