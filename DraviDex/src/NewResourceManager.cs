@@ -132,8 +132,8 @@ public class NewResourceManager : MonoBehaviour, IResourceManager
     {
         // Picks a random short clip whose key contains both "attack" and the weapon name. The clip
         // is then looked up again by that key.
-        var lSoundClips = StorageContaining(new List<string> { "attack", pWeaponName.ToLower() });
-        return lSoundClips == null ? null : ShortAudioByName(lSoundClips.Key);
+        var lSoundClip = StorageContaining(new List<string> { "attack", pWeaponName.ToLower() });
+        return lSoundClip == null ? null : ShortAudioByName(lSoundClip.Key);
     }
 
     public void SpawnPerk(CharacterStatInteraction pCharacterStatInteraction)

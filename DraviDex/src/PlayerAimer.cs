@@ -76,8 +76,8 @@ public class PlayerAimer : BaseComponent
             {
                 // RaycastAll returns hits in no set order, so the nearest hit is taken; a closer
                 // non-creature collider blocks this ray.
-                RaycastHit item = hits.OrderBy(item1 => item1.distance).FirstOrDefault();
-                var spotted = CreatureRegistry.FindByCollider(item.collider);
+                RaycastHit nearestHit = hits.OrderBy(hit => hit.distance).FirstOrDefault();
+                var spotted = CreatureRegistry.FindByCollider(nearestHit.collider);
                 if (spotted != null && StaticLifeInteraction.CanAttack(characterStatInteraction, spotted.Stats))
                 {
                     return spotted.Stats;

@@ -54,11 +54,11 @@ public class PlayerInput : BaseComponent, INotifyPropertyChanged, IPlayerInput
     }
 
 
-    private void OnPropertyChanged( string s )
+    private void OnPropertyChanged( string propertyName )
     {
         if ( this.PropertyChanged != null )
         {
-            this.PropertyChanged( this, new PropertyChangedEventArgs( s ) );
+            this.PropertyChanged( this, new PropertyChangedEventArgs( propertyName ) );
         }
     }
 

@@ -37,10 +37,10 @@ public class SingleBundleRequestExecutor
 
     private MonoBehaviour GetCoroutineRunner()
     {
-        GameObject mCoroutineRunner = new GameObject("[Coroutine Runner]");
-        GameObject.DontDestroyOnLoad(mCoroutineRunner);
-        mCoroutineRunner.hideFlags = HideFlags.HideInHierarchy;
-        return mCoroutineRunner.AddComponent<DontDestroyOnLoad>();
+        GameObject go = new GameObject("[Coroutine Runner]");
+        GameObject.DontDestroyOnLoad(go);
+        go.hideFlags = HideFlags.HideInHierarchy;
+        return go.AddComponent<DontDestroyOnLoad>();
     }
 
     /// <summary>

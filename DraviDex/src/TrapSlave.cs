@@ -42,8 +42,8 @@ public class TrapSlave : AbstractTrapSlave
             var source = gameObject.GetComponent<AudioSource>();
             if (source == null)
                 source = gameObject.AddComponent<AudioSource>(); // add audio source if it's not exist
-            var sets = UKernel.Locator.Get<IAudioSettings>();
-            if (sets != null && source != null) source.volume = sets.EffectVolume;
+            var audioSettings = UKernel.Locator.Get<IAudioSettings>();
+            if (audioSettings != null && source != null) source.volume = audioSettings.EffectVolume;
         }
 
         // These static events are unsubscribed in OnDestroy.
