@@ -193,10 +193,10 @@ public class PlayerAnimation : BaseAnimation {
         mBaseActionScript.OnAttack += BaseActionScriptOnOnAttack;
 		characterStatInteraction.Resurrecting += CharacterStatInteractionOnResurrecting;
         DraviDex.GameEvents.OnPlayerDefeat += CharacterStatInteractionDefeat;
-        DraviDex.GameEvents.OnPlayerDeath += GameEventsOnPlayerPreDeath;
+        DraviDex.GameEvents.OnPlayerDeath += GameEventsOnOnPlayerDeath;
 	}
 
-    private void GameEventsOnPlayerPreDeath(CharacterStatInteraction pCharacterStatInteraction)
+    private void GameEventsOnOnPlayerDeath(CharacterStatInteraction pCharacterStatInteraction)
     {
         // Plays for any player death event, whatever character the argument carries.
         if (!String.IsNullOrEmpty(DeathAnimationName))
@@ -345,6 +345,6 @@ public class PlayerAnimation : BaseAnimation {
         mBaseActionScript.OnAttack -= BaseActionScriptOnOnAttack;
         characterStatInteraction.Resurrecting -= CharacterStatInteractionOnResurrecting;
         DraviDex.GameEvents.OnPlayerDefeat -= CharacterStatInteractionDefeat;
-        DraviDex.GameEvents.OnPlayerDeath -= GameEventsOnPlayerPreDeath;
+        DraviDex.GameEvents.OnPlayerDeath -= GameEventsOnOnPlayerDeath;
 	}
 }

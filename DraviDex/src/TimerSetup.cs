@@ -26,10 +26,10 @@ public class TimerSetup : MonoBehaviour {
     private void SubscribePersistentEvents(ExternalDuplexTimer pTimer)
     {
         // Only the Elapsed event is handled; it signals the level timeout.
-        pTimer.Elapsed += PTimerOnStopped;
+        pTimer.Elapsed += PTimerOnElapsed;
     }
 
-    private void PTimerOnStopped(IWatch sender, DateTime signalTime)
+    private void PTimerOnElapsed(IWatch sender, DateTime signalTime)
     {
         LevelConclusionListener.Timeout();
     }

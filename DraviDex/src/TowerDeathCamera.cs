@@ -10,17 +10,17 @@ public class TowerDeathCamera : MonoBehaviour
     private void OnEnable()
     {
         camera.enabled = false;
-        // Subscribes to the pre-lost event even though the handler's name says pre-won.
-        LevelEvents.OnLevelPreLost += LevelEventsOnOnLevelPreWon;
+        // Subscribes to the pre-lost event.
+        LevelEvents.OnLevelPreLost += LevelEventsOnOnLevelPreLost;
     }
 
     private void OnDisable()
     {
-        LevelEvents.OnLevelPreLost -= LevelEventsOnOnLevelPreWon;
+        LevelEvents.OnLevelPreLost -= LevelEventsOnOnLevelPreLost;
     }
 
 
-    private void LevelEventsOnOnLevelPreWon(object sender, System.EventArgs e)
+    private void LevelEventsOnOnLevelPreLost(object sender, System.EventArgs e)
     {
         StartCoroutine(TowerDeathDelay());
     }
