@@ -68,8 +68,7 @@ public class PlayerDeathCamera : MonoBehaviour
         // Waits one frame so the player's death has been processed before the player is looked up
         // again.
         yield return new WaitForEndOfFrame(); //wait for player to be destroyed into a ghost
-        CharacterStatInteraction stats = mCharacterStatInteraction;
-        if (stats != null)
+        if (mCharacterStatInteraction != null)
         {
             transform.position = mCharacterStatInteraction.transform.position + Vector3.up*DefaultHeight;
             // Blocks level conclusion during the dive so that a win or loss cannot interrupt it.
@@ -78,16 +77,16 @@ public class PlayerDeathCamera : MonoBehaviour
             camera.enabled = true;
 
             // The estimate is half the current frame rate, capped at the target frame rate. For
-            // example, at 60 fps with a target of 60: mFps is 30, i = 12*0.3*30 = 108 frames, and
+            // example, at 60 fps with a target of 60: mFps is 30, mFrameCount = 12*0.3*30 = 108 frames, and
             // each frame moves 10/108 ≈ 0.093 units; the default target -1 sets no cap.
             float mFps = Mathf.Clamp(1f/Time.deltaTime, 0, Application.targetFrameRate > 0 ? Application.targetFrameRate : float.MaxValue)/2f;
 
-            // If i is 0, as under about half a frame per second, the division gives infinity and
+            // If mFrameCount is 0, as under about half a frame per second, the division gives infinity and
             // the loop is skipped.
-            int i = (int) (UnmodifiedPauseTime*TimeScale*mFps);
-            float mMovementPerFrame = MaxDive/i;
+            int mFrameCount = (int) (UnmodifiedPauseTime*TimeScale*mFps);
+            float mMovementPerFrame = MaxDive/mFrameCount;
 
-            for (int j = 0; j < i; j++)
+            for (int j = 0; j < mFrameCount; j++)
             {
                 transform.position = new Vector3(transform.position.x, transform.position.y - mMovementPerFrame,
                     transform.position.z);

@@ -37,10 +37,10 @@ public class SingleBundleRequestExecutor
 
     private MonoBehaviour GetCoroutineRunner()
     {
-        GameObject mCoroutineRunner = new GameObject("[Coroutine Runner]");
-        GameObject.DontDestroyOnLoad(mCoroutineRunner);
-        mCoroutineRunner.hideFlags = HideFlags.HideInHierarchy;
-        return mCoroutineRunner.AddComponent<DontDestroyOnLoad>();
+        GameObject go = new GameObject("[Coroutine Runner]");
+        GameObject.DontDestroyOnLoad(go);
+        go.hideFlags = HideFlags.HideInHierarchy;
+        return go.AddComponent<DontDestroyOnLoad>();
     }
 
     /// <summary>
@@ -277,8 +277,7 @@ public class SingleBundleRequestExecutor
     /// </summary>
     private void UnloadBundle()
     {
-        var all = mRequests.All(item => item.Loaded);
-        if (all)
+        if (mRequests.All(item => item.Loaded))
         {
             mRequests = new List<RequestParam>();
             bundleState = BundleState.Unloaded;
