@@ -7,15 +7,15 @@ namespace BRARIMEX.IO
     {
         public static string Serialize(this ISerializer serializer, object value)
         {
-            using (var mss = new MemoryStream())
+            using (var stream = new MemoryStream())
             {
-                serializer.Serialize(mss, value);
+                serializer.Serialize(stream, value);
 
                 // The stream is rewound before reading, or the reader would start at the end and
                 // return nothing.
-                mss.Position = 0;
+                stream.Position = 0;
 
-                using (var reader = new StreamReader(mss))
+                using (var reader = new StreamReader(stream))
                     return reader.ReadToEnd();
             }
         }
@@ -23,14 +23,14 @@ namespace BRARIMEX.IO
         public static object Deserialize(this ISerializer serializer, string data, Type objectType)
         {
             // AutoFlush pushes the text into the stream on each write, before it is rewound.
-            using (var mss = new MemoryStream())
-            using (var writer = new StreamWriter(mss) { AutoFlush = true })
+            using (var stream = new MemoryStream())
+            using (var writer = new StreamWriter(stream) { AutoFlush = true })
             {
                 writer.Write(data);
 
-                mss.Position = 0;
+                stream.Position = 0;
 
-                return serializer.Deserialize(mss, objectType);
+                return serializer.Deserialize(stream, objectType);
             }
         }
     }

@@ -113,12 +113,12 @@ namespace BRARIMEX.IO.Files {
         protected object OpenOrCreateFile() { return OpenFile(!Application.isEditor) ?? CreateFile(); }
 
         protected object OpenFile(bool @throw = false) {
-            UnityEngine.Object obj = Resources.Load(ResourcePath);
+            UnityEngine.Object resource = Resources.Load(ResourcePath);
 
-            if (@throw && obj == null)
+            if (@throw && resource == null)
                 throw new FileNotFoundException(string.Format("Resource not found by path {0}.", FullName));
 
-            return obj;
+            return resource;
         }
         protected virtual object CreateFile(object data = null) {
             if (!Application.isEditor) {
