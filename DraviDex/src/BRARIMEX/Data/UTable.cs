@@ -54,9 +54,9 @@ namespace BRARIMEX.Data {
         /// Builds a separate copy from the stored data; the live Table is not changed.
         /// </summary>
         public Table CreateTable() {
-            Table rows = new Table();
-            rows.PopulateTable(_tableData);
-            return rows;
+            Table table = new Table();
+            table.PopulateTable(_tableData);
+            return table;
         }
 
         public void ReloadTable() {

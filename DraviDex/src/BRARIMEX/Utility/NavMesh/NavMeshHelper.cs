@@ -105,15 +105,15 @@ namespace BRARIMEX.Utility.NavMesh
         /// </summary>
         public static bool IsDestinationReachable(Vector3 pFrom, Vector3 pTo, string pNavMeshLayer)
         {
-            int navMeshLayerBitMask = UnityEngine.NavMesh.GetNavMeshLayerFromName(pNavMeshLayer);
+            int navMeshLayerIndex = UnityEngine.NavMesh.GetNavMeshLayerFromName(pNavMeshLayer);
             int navMeshLayerMask;
-            if(navMeshLayerBitMask == -1)
+            if(navMeshLayerIndex == -1)
             {
                 navMeshLayerMask = -1;
             }
             else
             {
-                navMeshLayerMask = 1 << navMeshLayerBitMask;
+                navMeshLayerMask = 1 << navMeshLayerIndex;
             }
             NavMeshPath path = new NavMeshPath();
             return UnityEngine.NavMesh.CalculatePath(pFrom, pTo, navMeshLayerMask, path) && path.status == NavMeshPathStatus.PathComplete;
