@@ -131,7 +131,7 @@ namespace BRARIMEX.IO.Files {
                 return;
 
             // Folder None (0) means FilePath is used as a full path.
-            File = Folder == 0 ? new UnitySystemFile(FilePath) : new UnitySystemFile(Folder, FilePath);
+            File = Folder == UnityFolder.None ? new UnitySystemFile(FilePath) : new UnitySystemFile(Folder, FilePath);
             // Copies the current serializer, which may be null.
             File.Serializer = Serializer;
             _isFileDirty = false;
