@@ -166,10 +166,10 @@ namespace DraviDex.UI
 
             public PerkEntry perkEntry;
 
-            public PerkRunner(GameObject obj)
+            public PerkRunner(GameObject go)
             {
-                this.root = obj;
-                this.uiPerk = obj.GetComponent<UIPerk>();
+                this.root = go;
+                this.uiPerk = go.GetComponent<UIPerk>();
             }
         }
     }

@@ -602,7 +602,7 @@ namespace DraviDex.UI
 					var dialog = UIWindow.GetWindow<UIDialogWindow>("Dialog").Duplicate();
 					dialog.HeaderText = "Level Bonus";
 					dialog.MessageText = string.Format("You get [5CFF00]{0}[-] coins for level completion without HP loss!", Level.HealthCoins);
-					dialog.DialogSelected += (window1, entry) => window1.DestroyWindow();
+					dialog.DialogSelected += (dialogWindow, entry) => dialogWindow.DestroyWindow();
 					dialog.OpenWindow();
 				}
 				
@@ -615,7 +615,7 @@ namespace DraviDex.UI
 					var dialog = UIWindow.GetWindow<UIDialogWindow>("Dialog").Duplicate();
 					dialog.HeaderText = "Level Bonus";
 					dialog.MessageText = string.Format("You get [5CFF00]{0}[-] coins for collecting all perks!", Level.PerkCoins);
-					dialog.DialogSelected += (window1, entry) => window1.DestroyWindow();
+					dialog.DialogSelected += (dialogWindow, entry) => dialogWindow.DestroyWindow();
 					// This moves the second dialog along z so it sits apart from the health bonus
 					// dialog when both open on the same win.
 					dialog.transform.localPosition += new Vector3(0f, 0f, -5f);
