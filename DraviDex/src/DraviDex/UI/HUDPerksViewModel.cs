@@ -50,11 +50,11 @@ namespace DraviDex.UI
                 return;
             }
 
-            GameObject gameObject = this.perkGrid.gameObject;
+            GameObject gridObject = this.perkGrid.gameObject;
 
             foreach (IPerkData perk in this.PerkRepository)
             {
-                PerkRunner runner = new PerkRunner(NGUITools.AddChild(gameObject, this.prefab));
+                PerkRunner runner = new PerkRunner(NGUITools.AddChild(gridObject, this.prefab));
                 runner.root.transform.localScale = this.prefab.transform.localScale;
                 runner.uiPerk.SpriteName = perk.SpriteName;
 

@@ -95,13 +95,13 @@ public class SkinPreviewViewModel : ViewModel
 		if (StaticResourceManager.ResourceManager == null) { return null; }
 			
 		// Create skin object
-		var prefab = StaticResourceManager.ResourceManager.SpawnCharacter(skinPrefab, Vector3.zero, Quaternion.identity);
+		var skin = StaticResourceManager.ResourceManager.SpawnCharacter(skinPrefab, Vector3.zero, Quaternion.identity);
 
-		if (prefab != null)
+		if (skin != null)
 		{
 			// The preview model must not fall or be pushed by physics, so its body is made
 			// kinematic.
-			var rb = prefab.GetComponent<Rigidbody>();
+			var rb = skin.GetComponent<Rigidbody>();
 
 			if (rb != null)
 			{
@@ -109,7 +109,7 @@ public class SkinPreviewViewModel : ViewModel
 				rb.isKinematic = true;
 			}
 
-			var tform = prefab.transform;
+			var tform = skin.transform;
 
 			if (spawn != null)
 			{
@@ -124,7 +124,7 @@ public class SkinPreviewViewModel : ViewModel
 		}
 
 		// Return the skin object
-		return prefab;
+		return skin;
 	}
 
 	public void LoadWeapon(string weaponPrefab)

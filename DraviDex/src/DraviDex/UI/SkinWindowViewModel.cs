@@ -109,13 +109,13 @@ public class SkinWindowViewModel : ViewModel
 		if (error == PaymentAccountError.None)
 		{
 			skin.Unlocked = true;
-			var newWeaponNotify = new NotifyWindow.NotifyContext
+			var newSkinNotify = new NotifyWindow.NotifyContext
 			{
 				MessageText = skin.Name,
 				SpriteName = skin.SpriteName,
 				HeaderText = "New Skin Unlocked!"
 			};
-			UIWindow.GetWindow<NotifyWindow>().Display(newWeaponNotify);
+			UIWindow.GetWindow<NotifyWindow>().Display(newSkinNotify);
 		}
 		else // Otherwise, notify the player that they don't have enough money.
 		{
