@@ -68,38 +68,38 @@ namespace DraviDex.UI
 
         public string Name
         {
-            get { return (string)this.mName; }
+            get { return this.mName; }
             set { this.mName.Set(value); }
         }
 
         public float Progress
         {
-            get { return (float)this.mProgress; }
+            get { return this.mProgress; }
             // Values above 1 are clamped, so progress past the requirement still shows as full.
             set { this.mProgress.Set(Mathf.Clamp01(value)); }
         } 
 
         public int Percents
         {
-            get { return (int)this.mPercents; }
+            get { return this.mPercents; }
             set { this.mPercents.Set(Mathf.Clamp(value, 0, 100)); }
         }
 
         public int Reward
         {
-            get { return (int)this.mReward; }
+            get { return this.mReward; }
             set { this.mReward.Set(value); }
         }
 
         public bool Animate
         {
-            get { return (bool)this.mAnimate; }
+            get { return this.mAnimate; }
             set { this.mAnimate.Set(value); }
         }
 
         public bool Minimize
         {
-            get { return (bool)this.mMinimize; }
+            get { return this.mMinimize; }
             set { this.mMinimize.Set(value); }
         }
 
