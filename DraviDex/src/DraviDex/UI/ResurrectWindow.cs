@@ -28,12 +28,12 @@ namespace DraviDex.UI
         private void Fail(UIResurrect sender)
         {
             // Fail and win select different entries of the dialog.
-            SelectEntry(-2);
+            SelectEntry((int)UIDialogOption.Reject);
         }
 
         private void OnWin(UIResurrect sender)
         {
-            SelectEntry(1);
+            SelectEntry((int)UIDialogOption.Confirm);
         }
     }
 }
