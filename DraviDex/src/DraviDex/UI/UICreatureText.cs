@@ -205,9 +205,6 @@ namespace DraviDex.UI
             {
                 pool.Push(entry);
             }
-            else
-            {
-            }
         }
 
         private TextEntry Entry { get; set; }
@@ -240,7 +237,6 @@ namespace DraviDex.UI
                         case ModelType.Mob:
                         case ModelType.EnemyTower:
                         case ModelType.Crate:
-                        prefab = HUDTextSetup.ZombieTextPrefab;
                         prefab = HUDTextSetup.ZombieTextPrefab;
                         break;
                 }
