@@ -50,11 +50,11 @@ namespace DraviDex.UI
                 return;
             }
 
-            GameObject gameObject = this.perkGrid.gameObject;
+            GameObject gridObject = this.perkGrid.gameObject;
 
             foreach (IPerkData perk in this.PerkRepository)
             {
-                PerkRunner runner = new PerkRunner(NGUITools.AddChild(gameObject, this.prefab));
+                PerkRunner runner = new PerkRunner(NGUITools.AddChild(gridObject, this.prefab));
                 runner.root.transform.localScale = this.prefab.transform.localScale;
                 runner.uiPerk.SpriteName = perk.SpriteName;
 
@@ -166,10 +166,10 @@ namespace DraviDex.UI
 
             public PerkEntry perkEntry;
 
-            public PerkRunner(GameObject obj)
+            public PerkRunner(GameObject go)
             {
-                this.root = obj;
-                this.uiPerk = obj.GetComponent<UIPerk>();
+                this.root = go;
+                this.uiPerk = go.GetComponent<UIPerk>();
             }
         }
     }
