@@ -61,7 +61,7 @@ namespace DraviDex.Data
         public bool IsLocked
         {
             // Unlocked overrides the locked flag.
-            get { return (bool)mIsLocked && !(bool)mUnlocked; }
+            get { return mIsLocked && !mUnlocked; }
             set { mIsLocked.Set(value); }
         }
         

@@ -42,7 +42,7 @@ namespace DraviDex.Data
         public bool IsLocked
         {
             // Unlocked overrides the locked flag, as it does in LevelData.
-            get { return (bool)mIsLocked && !(bool)mUnlocked; }
+            get { return mIsLocked && !mUnlocked; }
             set { mIsLocked.Set(value); }
         }
 
