@@ -11,8 +11,7 @@ namespace DraviDex.Data
         /// </summary>
         public static string GetKey(string name, int level)
         {
-            string key = string.Format("{0}[{1}]", name, level);
-            return key;
+            return string.Format("{0}[{1}]", name, level);
         }
 
         public override string GetKey(IStatData entity)

@@ -75,10 +75,9 @@ namespace DraviDex.Editor
 			// Appends the folder for the running platform; in the editor that is Windows or MAC.
 			get
 			{
-					var path = UsePlatformFolder
+				return UsePlatformFolder
 						? Path.Combine(base.DefaultURL, GetPlatformFolder())
 						: base.DefaultURL;
-				return path;
 
 			}
 			set { base.DefaultURL = value; }

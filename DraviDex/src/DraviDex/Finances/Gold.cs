@@ -11,6 +11,6 @@ namespace DraviDex.Finances
 		/// <summary>
 		/// Each Gold builds its own GoldCurrency. isReadOnly defaults to false.
 		/// </summary>
-		public Gold(decimal amount, bool isReadOnly = false) : base(new GoldCurrency(), amount, isReadOnly) { ; }
+		public Gold(decimal amount, bool isReadOnly = false) : base(new GoldCurrency(), amount, isReadOnly) { }
 	}
 }
