@@ -15,19 +15,19 @@ namespace DraviDex.Modules {
         /// first; a null stat repository yields an empty set.
         /// </summary>
         private IPlayerStatRepository Create(IContext context) {
-            var pStats = new PlayerStatRepository();
-            var stat = context.Kernel.Get<IStatRepository>();
+            var playerStats = new PlayerStatRepository();
+            var stats = context.Kernel.Get<IStatRepository>();
 
-            if(stat != null) {
-                foreach(var s in stat) {
-                    pStats.Save(new PlayerStatData() {
-                        Name = s.Name,
+            if(stats != null) {
+                foreach(var stat in stats) {
+                    playerStats.Save(new PlayerStatData() {
+                        Name = stat.Name,
                         Level = 0,
                     });
                 }
             }
 
-            return pStats;
+            return playerStats;
         }
 
     }
