@@ -35,19 +35,19 @@ namespace UniBinding
 
             // A null value converts to false, any nonzero number to true, and "True"/"False"
             // strings parse. If conversion throws, only a boxed true counts as true.
-            bool b = false;
+            bool active = false;
 
             try
             {
-                b = System.Convert.ToBoolean(value);
+                active = System.Convert.ToBoolean(value);
             }
             catch
             {
-                b = object.Equals(value, true);
+                active = object.Equals(value, true);
             }
             finally
             {
-                SetActive(target, invert ? !b : b);
+                SetActive(target, invert ? !active : active);
             }
         }
 

@@ -165,20 +165,20 @@ namespace UniBinding
         /// </summary>
         public T Get<T>(T defaultValue = default(T))
         {
-            var o = this.Get();
-            if (o == null)
+            var value = this.Get();
+            if (value == null)
             {
                 return default(T);
             }
-            if (o is T)
+            if (value is T)
             {
-                return (T)o;
+                return (T)value;
             }
             try
             {
                 // Convert.ChangeType handles IConvertible types, e.g. the string "42" to int 42;
                 // other mismatches throw and fall to the catch.
-                return (T)Convert.ChangeType(o, typeof(T));
+                return (T)Convert.ChangeType(value, typeof(T));
             }
             catch
             {
