@@ -32,12 +32,12 @@ namespace UNinja
             {
                 // The enumerator is stepped by hand so that only MoveNext sits in the try. C# does
                 // not allow yield return inside a try block that has a catch clause.
-                IEnumerator<object> mCoroutine = base.Resolve(request).GetEnumerator();
+                IEnumerator<object> mEnumerator = base.Resolve(request).GetEnumerator();
                 while (true)
                 {
                     try
                     {
-                        if (!mCoroutine.MoveNext())
+                        if (!mEnumerator.MoveNext())
                         {
                             break;
                         }
@@ -48,7 +48,7 @@ namespace UNinja
                         // Current holds no instance for the failed step, so nothing is yielded.
                         continue;
                     }
-                    yield return mCoroutine.Current;
+                    yield return mEnumerator.Current;
                 }
             }
         }

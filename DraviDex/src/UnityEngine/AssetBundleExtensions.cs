@@ -305,21 +305,21 @@ namespace UnityEngine
 				base.OnLoaded(asset);
 
 				// Assert the required type.
-				T mRequiredType = asset as T;
+				T mTypedAsset = asset as T;
 				// Assets of other types stay in the base list but are left out of the typed list
 				// and the typed event.
-				if (mRequiredType == null)
+				if (mTypedAsset == null)
 				{
 					return;
 				}
 
 				// Add to available assets.
-				mAssets.Add(mRequiredType);
+				mAssets.Add(mTypedAsset);
 
 				// Invoke the loaded event.
 				if (Loaded != null)
 				{
-					Loaded(mRequiredType);
+					Loaded(mTypedAsset);
 				}
 			}
 
