@@ -88,18 +88,18 @@ namespace DraviDex.UI
             // throws.
             foreach (var achievementData in this.Achievements)
             {
-                var go = (GameObject)GameObject.Instantiate(this.prefab);
-                go.name = string.Format("Achievement[{0}] - {1}", i++,achievementData.Name);
-                go.transform.parent = this.table.transform;
-                go.transform.localScale = this.prefab.transform.localScale;
-                go.transform.localPosition = Vector3.zero;
+                var ch = (GameObject)GameObject.Instantiate(this.prefab);
+                ch.name = string.Format("Achievement[{0}] - {1}", i++,achievementData.Name);
+                ch.transform.parent = this.table.transform;
+                ch.transform.localScale = this.prefab.transform.localScale;
+                ch.transform.localPosition = Vector3.zero;
 
                 // Progress is watched so a pop-up shows at the moment an achievement reaches its
                 // requirement; one complete already was announced before.
                 if (achievementData.IsComplete()) this._announced.Add(achievementData);
                 achievementData.OnPropertyChanged(x => x.Progress, OnAchievementProgressChanged);
 
-                var vm = go.GetViewModel<AchieveViewModel>();
+                var vm = ch.GetViewModel<AchieveViewModel>();
                 vm.AchievementData = achievementData;
                 // A row that minimizes changes height, so the table must lay out again.
                 vm.OnPropertyChanged(x => x.Minimize, () => {this.table.repositionNow = true;});

@@ -166,10 +166,10 @@ namespace DraviDex.UI
 
             public PerkEntry perkEntry;
 
-            public PerkRunner(GameObject go)
+            public PerkRunner(GameObject obj)
             {
-                this.root = go;
-                this.uiPerk = go.GetComponent<UIPerk>();
+                this.root = obj;
+                this.uiPerk = obj.GetComponent<UIPerk>();
             }
         }
     }

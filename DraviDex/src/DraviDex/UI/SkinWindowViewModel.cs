@@ -66,15 +66,15 @@ public class SkinWindowViewModel : ViewModel
 		foreach (var skin in Skins)
 		{
 			// Initialize
-			var go = (GameObject)Instantiate(prefab);
+			var obj = (GameObject)Instantiate(prefab);
 			// The counter in the name keeps rows distinct even when two skins share a name.
-			go.name = string.Format("Skin[{0}] - {1}", counter++, skin.Name);
-			go.transform.parent = table.transform;
-			go.transform.localScale = prefab.transform.localScale;
-			go.transform.localPosition = Vector3.zero;
+			obj.name = string.Format("Skin[{0}] - {1}", counter++, skin.Name);
+			obj.transform.parent = table.transform;
+			obj.transform.localScale = prefab.transform.localScale;
+			obj.transform.localPosition = Vector3.zero;
 
 			// Bootstrap
-			var view = go.GetViewModel<SkinViewModel>();
+			var view = obj.GetViewModel<SkinViewModel>();
 			FillView(view, skin);
 		}
 

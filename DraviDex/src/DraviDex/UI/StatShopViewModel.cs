@@ -63,13 +63,13 @@ public class StatShopViewModel : ViewModel
 		foreach (var name in StatRepository.Select(x => x.Name).Distinct())
 		{
 			// Initialize
-			var go = (GameObject)Instantiate(prefab);
-			go.transform.parent = table.transform;
-			go.transform.localScale = prefab.transform.localScale;
-			go.transform.localPosition = Vector3.zero;
+			var obj = (GameObject)Instantiate(prefab);
+			obj.transform.parent = table.transform;
+			obj.transform.localScale = prefab.transform.localScale;
+			obj.transform.localPosition = Vector3.zero;
 
 			// Bootstrap
-			var view = go.GetViewModel<PlayerStatViewModel>();
+			var view = obj.GetViewModel<PlayerStatViewModel>();
 			FillView(view, name);
 		}
 

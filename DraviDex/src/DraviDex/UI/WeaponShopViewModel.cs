@@ -66,14 +66,14 @@ public class WeaponShopViewModel : ViewModel
 		foreach (var weapon in Weapons)
 		{
 			// Initialize
-			var go = (GameObject)Instantiate(prefab);
-			go.name = string.Format("Weapon[{0}] - {1}", counter++, weapon.Name);
-			go.transform.parent = table.transform;
-			go.transform.localScale = prefab.transform.localScale;
-			go.transform.localPosition = Vector3.zero;
+			var obj = (GameObject)Instantiate(prefab);
+			obj.name = string.Format("Weapon[{0}] - {1}", counter++, weapon.Name);
+			obj.transform.parent = table.transform;
+			obj.transform.localScale = prefab.transform.localScale;
+			obj.transform.localPosition = Vector3.zero;
 
 			// Bootstrap
-			var view = go.GetViewModel<PlayerWeaponViewModel>();
+			var view = obj.GetViewModel<PlayerWeaponViewModel>();
 			FillView(view, weapon);
 		}
 		// Reposition lays the table out at once, unlike setting repositionNow, which waits for the
