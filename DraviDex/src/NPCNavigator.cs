@@ -87,8 +87,7 @@ public class NPCNavigator : BaseMovement, INpcMovable
     {
         get
         {
-            // True means there is something to do: the agent is active, the NPC
-            // is alive and a target is set.
+            // True when the agent is active, the NPC is alive and a target is set.
             return !AgentDisabled && !mLifeStats.IsDead && Target != null;
         }
     }

@@ -77,12 +77,12 @@ public class PlayerDeathCamera : MonoBehaviour
             camera.enabled = true;
 
             // The estimate is half the current frame rate, capped at the target frame rate. For
-            // example, at 60 fps with a target of 60: mFps is 30, mFrameCount = 12*0.3*30 = 108 frames, and
-            // each frame moves 10/108 ≈ 0.093 units; the default target -1 sets no cap.
+            // example, at 60 fps with a target of 60: mFps is 30, mFrameCount = 12*0.3*30 = 108
+            // frames, and each frame moves 10/108 ≈ 0.093 units; the default target -1 sets no cap.
             float mFps = Mathf.Clamp(1f/Time.deltaTime, 0, Application.targetFrameRate > 0 ? Application.targetFrameRate : float.MaxValue)/2f;
 
-            // If mFrameCount is 0, as under about half a frame per second, the division gives infinity and
-            // the loop is skipped.
+            // If mFrameCount is 0, as under about half a frame per second, the division gives
+            // infinity and the loop is skipped.
             int mFrameCount = (int) (UnmodifiedPauseTime*TimeScale*mFps);
             float mMovementPerFrame = MaxDive/mFrameCount;
 

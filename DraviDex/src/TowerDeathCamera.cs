@@ -10,7 +10,6 @@ public class TowerDeathCamera : MonoBehaviour
     private void OnEnable()
     {
         camera.enabled = false;
-        // Subscribes to the pre-lost event.
         LevelEvents.OnLevelPreLost += LevelEventsOnOnLevelPreLost;
     }
 
