@@ -22,7 +22,7 @@ public class CharacterSoundManager : BaseComponent
     {
         get
         {
-            if ((this.mAudio == null))
+            if (this.mAudio == null)
             {
                 this.mAudio = this.gameObject.GetComponent<AudioSource>();
             }
@@ -52,7 +52,7 @@ public class CharacterSoundManager : BaseComponent
         this.characterStatInteraction.OnDeath += this.CharacterStatInteractionOnOnDeath;
         this.animationEventManager.OnAnimation += this.AnimationEventManagerOnOnAnimation;
 
-        if ((this.mCharacterPerkManager != null))
+        if (this.mCharacterPerkManager != null)
         {
             // OnPerkUsed is static and the handler ignores the GameObject argument, so this
             // manager plays the sound for every perk used.
@@ -62,7 +62,7 @@ public class CharacterSoundManager : BaseComponent
 
         // Only the player gets looped attack sounds and stops on weapon change, level end or
         // death. OnDisable must repeat this same check to remove them.
-        if (((this.characterStatInteraction.characterInfo.CreatureRole == CreatureRole.Player)))
+        if (this.characterStatInteraction.characterInfo.CreatureRole == CreatureRole.Player)
         {
             this.mAttackDisposable = mPlayerInput.OnPropertyChanged(x => x.Attacking, OnAttackChanged);
 
@@ -131,7 +131,7 @@ public class CharacterSoundManager : BaseComponent
 
     private void PlayAudio(AudioClip pAudioClip)
     {
-        if ((pAudioClip != null))
+        if (pAudioClip != null)
         {
             // PlayOneShot layers over the current clip without replacing it, so a looping attack
             // sound keeps playing. Null clips are ignored.
@@ -149,7 +149,7 @@ public class CharacterSoundManager : BaseComponent
     {
         // Case-insensitive substring match: any animation name that contains "attack" triggers the
         // sound.
-        if ((pAnimationName.ToLower().Contains("attack") && this.characterWeaponHolder.UsableWeapon.WeaponInfo.WeaponSoundMode == WeaponSoundMode.Once))
+        if (pAnimationName.ToLower().Contains("attack") && this.characterWeaponHolder.UsableWeapon.WeaponInfo.WeaponSoundMode == WeaponSoundMode.Once)
         {
             this.PlayAudio(StaticResourceManager.ResourceManager.AttackSound(this));
         }
@@ -186,12 +186,12 @@ public class CharacterSoundManager : BaseComponent
         this.characterStatInteraction.OnDeath -= this.CharacterStatInteractionOnOnDeath;
         this.animationEventManager.OnAnimation -= this.AnimationEventManagerOnOnAnimation;
 
-        if ((this.mCharacterPerkManager != null))
+        if (this.mCharacterPerkManager != null)
         {
             CharacterPerkManager.OnPerkUsed -= this.CharacterPerkManagerOnOnPerkUsed;
         }
 
-        if (((this.characterStatInteraction.characterInfo.CreatureRole == CreatureRole.Player)))
+        if (this.characterStatInteraction.characterInfo.CreatureRole == CreatureRole.Player)
         {
             this.characterWeaponHolder.WeaponChanging -= this.CharacterWeaponHolderOnWeaponChanging;
             LevelEvents.OnLevelPreLost -= LevelEventsOnOnLevelPreLost;

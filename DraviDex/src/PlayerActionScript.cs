@@ -8,13 +8,13 @@ public class PlayerActionScript : BaseActionScript
     public override void LateUpdate()
     {
         base.LateUpdate();
-        if ((this.mLifeStats.IsDead))
+        if (this.mLifeStats.IsDead)
         {
             return;
         }
         // Dead players are skipped above, so IsAttacking keeps its last value after death.
         base.IsAttacking = this.mPlayerInput.Attacking;
-        if (((this.mPlayerInput.Attacking) && !this.mShootingDelay))
+        if (this.mPlayerInput.Attacking && !this.mShootingDelay)
         {
             // The coroutine sets mShootingDelay before its first yield, so the flag is already set
             // when SetAttack runs.

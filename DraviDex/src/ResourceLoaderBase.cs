@@ -47,7 +47,7 @@ public class ResourceLoaderBase : MonoBehaviour
         pResourceKey = pResourceKey.ToLower();
         var result = GetByKey(pResourceKey);
         // Spawning goes through the pool manager, keyed by the stored lowercase key.
-        return result != null ? dynamicResourceLoadingManager.Spawn((result).Key, (GameObject)result.LoadedObject, pVector3, pQuaternion) : null;
+        return result != null ? dynamicResourceLoadingManager.Spawn(result.Key, (GameObject)result.LoadedObject, pVector3, pQuaternion) : null;
 
     }
 

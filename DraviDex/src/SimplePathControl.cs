@@ -23,7 +23,7 @@ public class SimplePathControl : MonoBehaviour
 
     private void Update()
     {
-        if ((Input.GetMouseButtonUp(0)))
+        if (Input.GetMouseButtonUp(0))
         {
             if (animator.isPlaying)
             {
@@ -34,7 +34,7 @@ public class SimplePathControl : MonoBehaviour
                 animator.Play();
             }
         }
-        if ((Input.GetMouseButtonUp(1)))
+        if (Input.GetMouseButtonUp(1))
         {
             animator.Seek(0f);
             if (!animator.isPlaying)
