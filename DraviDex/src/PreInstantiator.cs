@@ -19,7 +19,7 @@ public class PreInstantiator : MonoBehaviour
     }
 
     [SerializeField]
-    public List<InstantiateEntry> Instantiаbles = new List<InstantiateEntry>();
+    public List<InstantiateEntry> Instantiables = new List<InstantiateEntry>();
 
     void Start()
     {
@@ -28,7 +28,7 @@ public class PreInstantiator : MonoBehaviour
 
     private IEnumerator Preinstantiate()
     {
-        foreach (var mInstantiateEntry in Instantiаbles)
+        foreach (var mInstantiateEntry in Instantiables)
         {
             // The wait comes before each entry, so even the first entry is delayed to the end of
             // the frame.

@@ -339,8 +339,8 @@ namespace DraviDex.Tests
             var lLevel = new GameObject("Level Pool");
             lLevel.SetActive(false);
             var lPre = lLevel.AddComponent<PreInstantiator>();
-            lPre.Instantiаbles.Add(new PreInstantiator.InstantiateEntry { resourceType = ResourceType.CharacterModels, resourceName = "zombie", amount = 2 });
-            lPre.Instantiаbles.Add(new PreInstantiator.InstantiateEntry { resourceType = ResourceType.Perks, instantiateAllOfType = true, amount = 1 });
+            lPre.Instantiables.Add(new PreInstantiator.InstantiateEntry { resourceType = ResourceType.CharacterModels, resourceName = "zombie", amount = 2 });
+            lPre.Instantiables.Add(new PreInstantiator.InstantiateEntry { resourceType = ResourceType.Perks, instantiateAllOfType = true, amount = 1 });
             lLevel.SetActive(true);
             Engine.Run(3);
 
