@@ -18,7 +18,7 @@ public class LevelFile : ParticularFile<List<ChangableLevelInfo>>
     {
         BaseFile = new UnitySystemFile(UnityFolder.PersistentData, DefaultPath)
         {
-            Serializer = SerializerFactory.Create("JSON")
+            Serializer = SerializerFactory.Create(SerializerFactory.Json)
         };
     }
 }

@@ -13,7 +13,7 @@ namespace BRARIMEX.IO.Files {
         private static readonly string[] FileExtensions = { ".txt", ".html", ".htm", ".xml", ".bytes" };
 
         public ResourceTextFile(string assetPath) : base(assetPath) {
-            Serializer = SerializerFactory.Create("XML");
+            Serializer = SerializerFactory.Create(SerializerFactory.Xml);
 
             // An empty extension is shown as "(null)" in the error message.
             string extension = Path.GetExtension(assetPath) ?? string.Empty;

@@ -5,7 +5,7 @@ namespace BRARIMEX.IO.JSON
     {
         static JsonTool()
         {
-            SerializerFactory.Register<DefaultJsonSerializer>("JSON", false);
+            SerializerFactory.Register<DefaultJsonSerializer>(SerializerFactory.Json, false);
 
             Serializer = new DefaultJsonSerializer();
         }

@@ -9,7 +9,7 @@ namespace BRARIMEX.IO.XML
 		static XmlTool()
 		{
 			Serializer = new DefaultXmlSerializer();
-			SerializerFactory.Register<DefaultXmlSerializer>("XML", false);
+			SerializerFactory.Register<DefaultXmlSerializer>(SerializerFactory.Xml, false);
 		}
 
 		public static ISerializer Serializer { get; private set; }
