@@ -6,7 +6,8 @@ public interface ILifeStats
 
     #region Public Methods
     /// <summary>
-    /// Both heal methods return the resulting health through the out parameter.
+    /// Both heal methods return the amount healed, capped at the health missing, through the out
+    /// parameter.
     /// </summary>
     void ReceiveHeal(float pHp, out float pHeathValue);
 
@@ -17,7 +18,7 @@ public interface ILifeStats
     /// </summary>
     /// <param name="pHp">Damage points.</param>
     /// <param name="pInvulDependant">True if this damage stands depending on player's invulnerability status. If false skull damage will be thus shown.</param>
-    /// <returns>true if caused death, otherwise false.</returns>
+    /// <returns>true if the damage was applied, false if invulnerability blocked it.</returns>
     bool ReceiveDamage(float pHp, bool pInvulDependant);
 
 
